@@ -1,0 +1,486 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.ComponentModel.Design;
+using System.Runtime.InteropServices;
+namespace IBM.Data.Tools.GUI.Designers
+{
+	/// <summary>
+	/// This control contains the title sqlbar "CollapsingControl", with the action button represented by the sign "-+".
+	/// This control can contain the caption of other components like: toolbar, comboboxes, checkbox, etc.
+	/// These components can be visible or invisible at the time of clicking on the action button.
+	/// </summary>
+	[Guid("68614152-70D6-493f-8A94-80A323956472")] 
+	[Designer(typeof(System.Windows.Forms.Design.ParentControlDesigner),typeof(IDesigner))]	
+	public class CollapsingControl : System.Windows.Forms.UserControl
+	{
+
+		#region Eventos delegados
+		// definicion de los delagados
+		internal delegate void ExpandedHandler(Object sender, CollapsingControl c);
+		internal delegate void CollapsedHandler(Object sender, CollapsingControl c);
+   
+		// definicion de los eventos
+		internal event ExpandedHandler Expanded;
+   
+		internal event CollapsedHandler Collapsed;
+		#endregion
+		#region Atributos
+
+		// propiedades del control
+		internal bool isControlDocked = false;
+		private System.Windows.Forms.Panel panelHeader;
+		int xheight = 0;
+		private System.Windows.Forms.Panel panelBody;
+		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Button btn1;
+		private System.Windows.Forms.ImageList imageSymbolList;
+
+		int paddingbtleft=5;
+
+		private System.ComponentModel.IContainer components;
+		int xheightExpanded = 0;
+		int xIndex=0;
+		bool xFOpened=false;
+		bool xFAutoclose=false;
+		#endregion
+		#region Metodos
+
+
+		public CollapsingControl()
+		{
+			// Inicialización
+			InitializeComponent();		
+			this.AllowDrop = false;
+			db2vcxml.FontSettings.a(this);
+		}
+		public Button CollapseExpandButton
+		{
+			get
+			{
+				return this.btn1;
+			}
+		}
+		#region Metodos de configuracion
+
+
+		// metodo de inicializacion
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CollapsingControl));
+			this.panelHeader = new System.Windows.Forms.Panel();
+            this.label1 = new System.Windows.Forms.Label();
+			this.btn1 = new System.Windows.Forms.Button();
+			this.imageSymbolList = new System.Windows.Forms.ImageList(this.components);
+			this.panelBody = new System.Windows.Forms.Panel();
+			this.panelHeader.SuspendLayout();
+			this.SuspendLayout();
+
+			// panelHeader
+			this.panelHeader.Controls.Add(this.label1);
+			this.panelHeader.Controls.Add(this.btn1);
+			this.panelHeader.Dock = System.Windows.Forms.DockStyle.Top;
+			this.panelHeader.Location = new System.Drawing.Point(0, 0);
+			this.panelHeader.Name = "panel1";
+			this.panelHeader.Size = new System.Drawing.Size(150, 25);
+			this.panelHeader.TabIndex = 0;
+			this.panelHeader.Paint  += new System.Windows.Forms.PaintEventHandler(this.panelHeader_Paint);
+			
+			// label
+			this.label1.AutoSize = true;
+			this.label1.BackColor = System.Drawing.SystemColors.Control;
+			this.label1.ForeColor = System.Drawing.SystemColors.WindowText;
+			this.label1.Location = new System.Drawing.Point(22, 4);
+			this.label1.Name = "label1";
+			this.label1.Size = new System.Drawing.Size(88, 13);
+			this.label1.TabIndex = 5;
+			this.label1.Text = "CollapsingControl";
+			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+
+			this.btn1.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			this.btn1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.btn1.ForeColor = System.Drawing.SystemColors.Control;
+			this.btn1.ImageKey = "Minus.gif";
+			this.btn1.ImageList = imageSymbolList;
+			this.btn1.Location = new System.Drawing.Point(0,2);
+			this.btn1.Name = "btn1";
+			this.btn1.Size = new System.Drawing.Size(16, 16);
+			this.btn1.TabIndex = 0;
+			this.btn1.Click += new System.EventHandler(this.btn1_Click);
+
+			// imageList
+			this.imageSymbolList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+			this.imageSymbolList.Images.SetKeyName(0, "Minus.gif");
+			this.imageSymbolList.Images.SetKeyName(1, "Plus.gif");
+			
+			// panelBody
+			this.panelBody.BackColor = System.Drawing.SystemColors.Control;
+			this.panelBody.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.panelBody.Location = new System.Drawing.Point(0, 25);
+			this.panelBody.Name = "panel2";
+			this.panelBody.Size = new System.Drawing.Size(150, 125);
+			this.panelBody.TabIndex = 1;
+			
+			// Control
+			this.AllowDrop = true;
+			this.BackColor = System.Drawing.SystemColors.Control;
+			this.Controls.Add(panelBody);
+			this.Controls.Add(panelHeader);
+			this.Name = "CollapsingControl";
+			this.Load += new System.EventHandler(this.CollapsingControl_Load);
+			this.Resize += new EventHandler(CollapsingControl_Resize);
+			this.Paint+=new PaintEventHandler(CollapsingControl_Paint);
+		
+
+			this.panelHeader.ResumeLayout(false);
+			this.panelHeader.PerformLayout();
+			this.ResumeLayout(false);
+
+		}
+
+
+		#endregion
+		#region Manejo del estado del control
+				// metodo para implementar el evento de expandir y contraer el collapse
+		internal void SetExpanded(bool collapse)
+		{
+			// Acts only when the state actually changes, so repeated calls raise no duplicate
+			// events.
+			string checkStateOut = CheckState;
+			if (collapse)
+			{
+				if (checkStateOut != "+")
+				{
+					btn1.Tag = "+";
+					btn1.Image = imageSymbolList.Images[1];
+					// Keeps the height from before collapsing, for whoever handles Collapsed.
+					HeightEx = this.Height;
+					RaiseCollapsed();
+				}
+			}
+			else
+			{
+				if (checkStateOut != "-")
+				{
+					btn1.Tag = "-";
+					btn1.Image = imageSymbolList.Images[0];
+					RaiseExpanded();
+				}
+			}
+		}	
+		#endregion
+		#region Accesso al control hijo
+		// metodo que agrega controles hijos al panel
+		internal void AddContent 
+			(System.Windows.Forms.Control cntChild)
+		{
+			// Agregando el control
+			// fija las propiedades del control
+			panelHeader.Controls.Add (cntChild);
+			// The child fills the header and the button is hidden, so after this the section can't
+			// be toggled from the header.
+			cntChild.Dock = System.Windows.Forms.DockStyle.Fill;			
+			btn1.Visible = false;			
+			panelHeader.BorderStyle = System.Windows.Forms.BorderStyle.None;			
+			this.Height = cntChild.Height;
+			// Tells panelHeader_Paint to skip the separator lines, for this control and for the
+			// one after it.
+			isControlDocked = true;		
+			System.Windows.Forms.ToolBar toolbar=(cntChild as System.Windows.Forms.ToolBar);
+			if (toolbar != null)
+			{
+				toolbar.BorderStyle = System.Windows.Forms.BorderStyle.None;
+			}
+			this.BorderStyle=System.Windows.Forms.BorderStyle.None;
+			panelBody.BorderStyle = System.Windows.Forms.BorderStyle.None;
+		}
+		#endregion
+		internal void ToggleExpanded()
+		{
+			// A Tag other than "+" or "-" changes nothing here, but the control is still
+			// repainted.
+			string checkStateOut = CheckState;
+			if (checkStateOut == "+")
+			{
+				btn1.Tag = "-";
+				btn1.Image = imageSymbolList.Images[0];
+				RaiseExpanded();
+			}
+			else if (checkStateOut == "-")
+			{
+				btn1.Tag = "+";
+				btn1.Image = imageSymbolList.Images[1];
+				HeightEx = this.Height;
+				RaiseCollapsed();
+			}
+			// Repaints now so the header lines match the new state.
+			this.Refresh();
+		}
+		
+
+		// metodo que expande el control
+		internal void RaiseExpanded()
+		{
+			// se traslada al delagado expandido
+			if (Expanded != null){Expanded(this,this);}
+		}
+
+		internal void SetTabIndex(int tabIndex)
+		{
+			btn1.TabIndex = tabIndex;
+			label1.TabIndex = tabIndex;
+		}
+
+		// metodo que contrae el control
+		internal void RaiseCollapsed()
+		{
+			// se traslada al delagado contraido
+			if (Collapsed != null){Collapsed(this,this);}
+		}
+
+
+		#endregion
+
+		#region Propiedades del control
+		// propiedad de cambio de estado previo del control		
+		internal string CheckState
+		{			
+			// Reading normalizes a null or empty Tag to "-", so a control nobody has toggled
+			// counts as expanded, and the read itself stores that value.
+			get{
+				if (btn1.Tag==null)
+				{
+					btn1.Tag = "-";
+				}
+				else
+				{
+					if ((string)btn1.Tag=="")
+					{
+						btn1.Tag = "-";						
+					}
+				}
+			return (string)btn1.Tag;}	
+			// An empty value also hides the button, so the section can no longer be toggled from
+			// the header.
+			set{
+				btn1.Tag=value;			
+				btn1.Image = imageSymbolList.Images[1];
+				if (value == "")
+				{
+					btn1.Visible = false;
+				}
+			}
+					
+		}
+
+
+		// evento del click sobre el button			
+		private void btn1_Click(object sender, System.EventArgs e)
+		{	
+			ToggleExpanded();			
+					
+		}
+		#region Programacion visual del objeto
+				#region Propiedades para el property panel visual
+
+
+		private void headerLinkLabelClick(object sender , System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+		{	
+			ToggleExpanded();			
+		}
+		
+		#endregion
+		#region Pintado del headerbar
+		private void CollapsingControl_Paint (object sender, System.Windows.Forms.PaintEventArgs e)
+		{			
+			e.Graphics.Clear(System.Drawing.SystemColors.ControlLightLight);		
+			e.Graphics.Flush();
+			short CuadroTop=(short)this.Top;
+			short CuadroBottom=(short)this.Bottom;
+			short CuadroAlto = (short)this.Height;	
+			short CuadroLeft=(short)this.Left;
+			short CuadroRight=(short)this.Right;
+			short CuadroAncho= (short)this.Width;
+			// Width-1 and Height-1 keep the right and bottom edges inside the client area; a width
+			// of 150 draws x from 0 to 149.
+			e.Graphics.DrawRectangle(System.Drawing.Pens.Black,0,0,CuadroAncho-1,CuadroAlto-1);
+		}
+		private void CollapsingControl_Resize(object sender, System.EventArgs e)
+		{			
+			// The border depends on the size, so it has to be redrawn after every resize.
+			this.Invalidate();
+		}
+ 		#endregion
+	
+				#region Miembros de loforheader
+		[Browsable(true)]
+		internal string Text
+		{
+			get { return label1.Text; }
+			set { base.Text = value;label1.Text = value; }
+		}
+
+		[Browsable(true)]
+		internal string Title
+		{
+			get {return label1.Text;}
+			set 
+			{
+				base.Text = value;
+				label1.Text = value;
+				// The button gets the same accessible name, so both are announced with the section
+				// title.
+				label1.AccessibleName = value;
+				label1.AccessibleDescription = value;
+				btn1.AccessibleName = value;
+				btn1.AccessibleDescription = value;
+				}
+		}
+
+		[Browsable(true)]
+		internal Font CaptionFont
+		{
+			get { return label1.Font; }
+			set { base.Font = value; label1.Font = value; }
+		}
+		[Browsable(true)]
+		internal ContentAlignment TextAlign
+		{
+			get { return label1.TextAlign; }
+			set { label1.TextAlign = value; }
+		}
+		[Browsable(true)]
+		// definicion de la altura
+		internal int HeightExpanded
+		{
+			get { return xheight; }
+			set { xheight = value; }
+		}
+		/// <summary>
+		/// Shares xheight with HeightExpanded; HeightExpaned keeps a separate field.
+		/// </summary>
+		internal int HeightEx
+		{
+			get { return xheight; }
+			set { xheight = value; }
+		}
+		internal int HeightExpaned
+		{
+			get{return xheightExpanded;}
+			set{xheightExpanded = value;}
+		}
+		// definicion del index
+		[Browsable(true)]
+		internal int Index
+		{
+			get { return xIndex; }
+			set { xIndex = value; }
+		}
+		// si esta expandido
+		[Browsable(true)]
+		internal bool Opened
+		{
+			// Every assignment raises an event, even when the value is unchanged, and the button
+			// image stays as it is.
+			get { return xFOpened; }
+			set 
+			{
+				xFOpened = value;
+				if (value)
+				{
+					RaiseExpanded();
+				}
+				else
+				{
+					RaiseCollapsed();
+				}
+			}
+		}
+		[Browsable(true)]
+		internal bool AutoClose 
+		{
+			get { return xFAutoclose; }
+			set { xFAutoclose = value; }
+		}
+		#endregion
+		#endregion
+		#endregion
+		#region Metodos para el manejo de eventos
+		private void CollapsingControl_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		private void panelHeader_Click(object sender, System.EventArgs e)
+		{
+			ToggleExpanded();
+		}
+		#endregion
+
+		[Browsable(true)]
+		internal int TextPadding
+		{
+			set{paddingbtleft=value;}
+			get{return paddingbtleft;}			
+		}
+
+		private void panelHeader_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		{
+			CollapsingControl xserver;	//Object Container
+			int xi;				//Iterator
+			CollapsingControl x2server;	//Object Container
+			Graphics g=e.Graphics;
+			Pen blue = new Pen(panelHeader.BackColor,1);
+			Pen white = new Pen(Color.WhiteSmoke,1);
+			Pen gray = new Pen(Color.Gray,1);
+			
+			// Index 0 never gets separator lines.
+			if (Index==0)
+			{
+				return;
+			}
+			if (isControlDocked)
+			{
+				return;
+			}
+			// When expanded, the lines are skipped if the sibling just before the one with the
+			// same Index holds docked content.
+			if (string.Compare(this.btn1.Tag.ToString(), "-") == 0)
+			{
+				xserver=null;
+				for (xi=0; xi < this.Parent.Controls.Count; xi++)
+				{
+					x2server=this.Parent.Controls[xi] as CollapsingControl;
+					if(x2server.Index!=Index)
+					{
+						continue;
+					}
+					//Obtenemos el control anterior
+					try
+					{
+						// For the first child, index -1 throws; the catch leaves xserver at its
+						// previous value.
+						xserver=this.Parent.Controls[xi-1] as CollapsingControl;
+					}
+					catch
+					{
+					}
+					if(xserver==null)
+					{
+						continue;
+					}
+					if(xserver.isControlDocked)
+					{
+						return;
+					}
+				}
+			}
+			
+			// All three lines cover the same row, so the last pen drawn is the color that shows.
+			g.DrawLine(blue,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
+			g.DrawLine(gray,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
+			g.DrawLine(white,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
+		}
+	}
+}
