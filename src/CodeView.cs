@@ -72,7 +72,7 @@ namespace IBM.Data.Tools.GUI.Designers
             // caret, scroll and focus handlers below. The advise cookie is not kept.
             point.Advise(this, out num);
 
-            if (!Editor.editorFactory.HideCodeWindow)
+            if (!Editor.editorFactory.isActiveViewOpen)
             {
                 // Shows the native pane window unless the editor factory asks for it to stay
                 // hidden. The value 5 is the Win32 SW_SHOW command.

@@ -44,6 +44,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		int xIndex=0;
 		bool xFOpened=false;
 		bool xFAutoclose=false;
+		bool xFLocked=false;
 		#endregion
 		#region Metodos
 
@@ -183,6 +184,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// be toggled from the header.
 			cntChild.Dock = System.Windows.Forms.DockStyle.Fill;			
 			btn1.Visible = false;			
+			xFLocked = true;
 			panelHeader.BorderStyle = System.Windows.Forms.BorderStyle.None;			
 			this.Height = cntChild.Height;
 			// Tells panelHeader_Paint to skip the separator lines, for this control and for the
@@ -270,6 +272,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				if (value == "")
 				{
 					btn1.Visible = false;
+					xFLocked = true;
 				}
 			}
 					
@@ -403,6 +406,23 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			get { return xFAutoclose; }
 			set { xFAutoclose = value; }
+		}
+		/// <summary>
+		/// A section whose collapse button is hidden (docked content such as a toolbar, or a
+		/// section added locked) cannot be collapsed or expanded.
+		/// </summary>
+		internal bool IsLocked
+		{
+			get { return xFLocked; }
+		}
+		/// <summary>
+		/// Lays the header and content out again and repaints the section.
+		/// </summary>
+		internal void RefreshLayout()
+		{
+			panelHeader.PerformLayout();
+			this.PerformLayout();
+			this.Refresh();
 		}
 		#endregion
 		#endregion

@@ -86,7 +86,7 @@ using IBM.Data.Tools.Provider.Common;
             control1.dataGrid1.DataSource = new DataTable();
 
             this.Caption = Utilities.Common.CNLS.loadString("DB2_XMLDES");
-            control1.dB2XSRControl1.lbl.Text = "";
+            control1.dB2XSRControl1.StatusLabel.Text = "";
 
             control1.rtSample.Text = "";
 
@@ -105,7 +105,7 @@ using IBM.Data.Tools.Provider.Common;
             // on the same window makes a button raise its click handler once more.
             control1.dB2XSRControl1.btnOK.Click += new EventHandler(control1.button2_Click);
             control1.dB2XSRControl1.btnCancel.Click += new EventHandler(control1.btnCancel_Click);
-            control1.dB2XSRControl1.btnhelp.Click += new EventHandler(control1.btnhelp_Click);
+            control1.dB2XSRControl1.HelpButton.Click += new EventHandler(control1.btnhelp_Click);
 
 
 
@@ -236,7 +236,7 @@ using IBM.Data.Tools.Provider.Common;
             control1.dB2XSRControl1.btnOpenFile.Text = Utilities.Common.CNLS.loadString("OPEN_XML_FILE");
             control1.dB2XSRControl1.btnOK.Text = Utilities.Common.CNLS.loadString("OK_BUTTON");
             control1.dB2XSRControl1.btnCancel.Text = Utilities.Common.CNLS.loadString("CANCEL_BUTTON");
-            control1.dB2XSRControl1.btnhelp.Text = Utilities.Common.CNLS.loadString("HELP_BUTTON");
+            control1.dB2XSRControl1.HelpButton.Text = Utilities.Common.CNLS.loadString("HELP_BUTTON");
 
 
             // The tab captions are set a second time with the same keys, so the result is the same

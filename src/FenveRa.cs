@@ -284,7 +284,7 @@ namespace IBM.Data.Tools.GUI.Designers
         public EnvDTE._DTE GetTheDTEObject()
         {
             if (FenveRaManager.DesignerPackage != null)
-                return FenveRaManager.DesignerPackage.qi;
+                return FenveRaManager.DesignerPackage.Dte;
             return null;
         }
 
@@ -791,7 +791,9 @@ namespace IBM.Data.Tools.GUI.Designers
 				if (OnActivateHandler(this, info) == false)
 					return false;
 			}
-			return true;
+			// The listeners added with AddDesignerListeners are held by the cores: the old
+			// designer's core hears the deactivation, this one's the activation.
+			return core.CanSwitchDesigners(core, (odesigner != null && odesigner != this) ? odesigner.core : null);
 		}
 
 		#region DesignerServices Implementation
@@ -1176,6 +1178,9 @@ namespace IBM.Data.Tools.GUI.Designers
                 args.ClosingView = this.CurrentActiveView;
                 OnCloseHandler(this, args);
             }
+            // The listeners added with AddDesignerListeners are held by the core.
+            args.ClosingView = this.CurrentActiveView;
+            core.RaiseCloseListeners(this, args);
         }
 
         /// <summary>

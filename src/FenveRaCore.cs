@@ -493,6 +493,15 @@ namespace IBM.Data.Tools.GUI.Designers
 		}
 
 		/// <summary>
+		/// Raises the listeners added with AddCloseDesignerListener.
+		/// </summary>
+		internal void RaiseCloseListeners(object sender, FenveRaCloseEventArgs args)
+		{
+			if (baseCloseDesingerEventHandler != null)
+				baseCloseDesingerEventHandler(sender, args);
+		}
+
+		/// <summary>
 		/// Asks for permission only. Toolbar and menu state are left alone; the strict variant also
 		/// switches them.
 		/// </summary>
@@ -624,7 +633,7 @@ namespace IBM.Data.Tools.GUI.Designers
 						{
 							// The popup's CommandBar is read through late-bound reflection, not a
 							// typed property.
-							Microsoft.VisualStudio.CommandBars.CommandBar tempBar = (Microsoft.VisualStudio.CommandBars.CommandBar) mainCommandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.GetProperty|System.Reflection.BindingFlags.Instance, null, mainCommandBarControl, null);
+							Microsoft.VisualStudio.CommandBars.CommandBar tempBar = (Microsoft.VisualStudio.CommandBars.CommandBar) mainCommandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.GetProperty|System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.Public, null, mainCommandBarControl, null);
 							// Fails into the catch below, returning null, when the menu has fewer
 							// than 10 controls.
 							Microsoft.VisualStudio.CommandBars.CommandBarButton refButton = (Microsoft.VisualStudio.CommandBars.CommandBarButton)(tempBar.Controls[10]);
@@ -744,7 +753,7 @@ namespace IBM.Data.Tools.GUI.Designers
 						if (mainCommandBarControl.Caption.Replace("&","").Equals(viewName)
 							|| mainCommandBarControl.Caption.Equals(fullCaption)
 							|| mainCommandBarControl.Caption.IndexOf(fullCaption) > -1) {
-							Microsoft.VisualStudio.CommandBars.CommandBar tempBar = (Microsoft.VisualStudio.CommandBars.CommandBar) mainCommandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.GetProperty|System.Reflection.BindingFlags.Instance, null, mainCommandBarControl, null);
+							Microsoft.VisualStudio.CommandBars.CommandBar tempBar = (Microsoft.VisualStudio.CommandBars.CommandBar) mainCommandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.GetProperty|System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.Public, null, mainCommandBarControl, null);
 							mainCommandBarControl.Caption = fullCaption;
 							// Add throws if another designer cached the same GUID first, and that
 							// is ignored.
@@ -1247,7 +1256,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			if (this.listOfSections.Contains(sectionWidget))
 			{
 				sectionId = this.listOfSections[sectionWidget] as string;
-				this.collapsingControlManager.SetSectionCollapsed(sectionId, collapse);
+				this.collapsingControlManager.AdjustControl(sectionId, collapse);
 			}
 		}
 

@@ -50,9 +50,29 @@ namespace IBM.Data.Tools.GUI.Designers
 
         #region Static Methods
 
+        /// <summary>
+        /// Finds the designers' toolbar among the IDE's command bars, adding it when it is not
+        /// there, and shows it; the buttons of the toolbar items go on it.
+        /// </summary>
         private static void initializeToolbar()
         {
+            EnvDTE._DTE dte = DesignerWindowController.Dte;
+            if (dte == null && MireRio.Instance != null)
+                dte = MireRio.Instance.Dte;
+            if (dte == null)
+                return;
+
+            CommandBars commandBars = dte.CommandBars as CommandBars;
+            foreach (CommandBar bar in commandBars)
+            {
+                if (bar != null && bar.Name == DesignerToolBarName)
+                    MenuBar = bar;
+            }
+            if (MenuBar != null)
+                MenuBar.Visible = true;
         }
+
+        internal const string DesignerToolBarName = "Designer Toolbar";
 
         #region disableAllBuiltInToolBarItems
 
@@ -129,13 +149,13 @@ namespace IBM.Data.Tools.GUI.Designers
                             // reflection instead of through typed members; a control that lacks
                             // them throws, and the empty catch below ends the whole search,
                             // keeping the value found so far.
-                            CommandBar commandBar = (CommandBar)commandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, commandBarControl, null);
+                            CommandBar commandBar = (CommandBar)commandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.GetProperty, null, commandBarControl, null);
                             IEnumerator ienumControl2 = commandBar.Controls.GetEnumerator();
 
                             while (ienumControl2.MoveNext()) //file, edit, view...
                             {
                                 CommandBarControl barControl = (CommandBarControl)ienumControl2.Current;
-                                string caption = (string)barControl.GetType().InvokeMember("Caption", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, barControl, null);
+                                string caption = (string)barControl.GetType().InvokeMember("Caption", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.GetProperty, null, barControl, null);
 
                                 if (idxSave == 1)
                                     break;
@@ -216,13 +236,13 @@ namespace IBM.Data.Tools.GUI.Designers
                                 break;
 
                             CommandBarControl commandBarControl = (CommandBarControl)ienumControl.Current;
-                            CommandBar commandBar = (CommandBar)commandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, commandBarControl, null);
+                            CommandBar commandBar = (CommandBar)commandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.GetProperty, null, commandBarControl, null);
                             IEnumerator ienumControl2 = commandBar.Controls.GetEnumerator();
 
                             while (ienumControl2.MoveNext()) //file, edit, view...
                             {
                                 CommandBarControl barControl = (CommandBarControl)ienumControl2.Current;
-                                string caption = (string)barControl.GetType().InvokeMember("Caption", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, barControl, null);
+                                string caption = (string)barControl.GetType().InvokeMember("Caption", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.GetProperty, null, barControl, null);
 
                                 if (idxSave == 1)
                                     break;
@@ -409,6 +429,22 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             if (mMenuClickEventHandler != null)
                 mMenuClickEventHandler();
+        }
+
+        /// <summary>
+        /// Puts the item's button on the designers' toolbar, showing the item's label, image,
+        /// tooltip and state; a click on it raises OnClick.
+        /// </summary>
+        internal void Create(FenveRaToolBarItem item)
+        {
+            toolBarItem = item;
+            if (item.ParentDesigner != null)
+                designer = item.ParentDesigner.core;
+            customButton = createToolbarButton(item.ToolBarItemLabel, item.ToolBarItemImage,
+                new _CommandBarButtonEvents_ClickEventHandler(OnButtonClick), MsoControlType.msoControlButton);
+            SetTooltipText(item.ToolBarItemToolTip);
+            SetButtonEnabled(item.Enabled);
+            SetButtonVisible(item.Visible);
         }
 
         internal void SetTooltipText(string text)

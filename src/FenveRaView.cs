@@ -318,7 +318,8 @@ namespace IBM.Data.Tools.GUI.Designers
 			
 			FenveRaManager.CurrentActiveDesigner = activatedDesigner;
 		
-			FenveRaToolBarImp.UpdateShowScriptItem(activatedDesigner);
+			// The designer's toolbar items come back with it (the show script item among them).
+			activatedDesigner.core.HandleActiveDesignerViewAndMenue();
 			
 			// .NET, Widget Refresh
 			activatedDesigner.core.ReFreshView();
@@ -346,8 +347,22 @@ namespace IBM.Data.Tools.GUI.Designers
 		{			
 			// The designer records this view as active before focus moves, so focus handlers see
 			// the new active view.
-			ParentDesigner.core.ActivateView(this);
+			ParentDesigner.core.SwitchToView(this);
 			this.Focus();
+		}
+
+		/// <summary>
+		/// Keeps the given view shown in this view's editor, hosting it there first if needed, so it
+		/// is in place when the editor's frame shows again. False when there is no editor.
+		/// </summary>
+		internal bool ShowMyView(object sender, FenveRaView view)
+		{
+			if (view == null || this.multiViewEditor == null || this.multiViewEditor.designView == null)
+				return false;
+			if (!this.multiViewEditor.designView.Contains(view))
+				this.multiViewEditor.AddView(view);
+			view.Visible = true;
+			return true;
 		}
 
 		/// <summary>

@@ -396,14 +396,14 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			ExpandedControlList.Add(ctlC.Name, ctlC);
 			this.CollapseExpandButton = ctlC.CollapseExpandButton;
-			ctlC.Collapsed += new CollapsingControl.CollapsedDelegate(this.CollapsingControl_Collapsed);
-			ctlC.Expanded += new CollapsingControl.ExpandedDelegate(this.CollapsingControl_Expanded);
+			ctlC.Collapsed += new CollapsingControl.CollapsedHandler(this.CollapsingControl_Collapsed);
+			ctlC.Expanded += new CollapsingControl.ExpandedHandler(this.CollapsingControl_Expanded);
 
 			// Toolbars go through AddControl; any other content is added straight to the section's
 			// Controls.
 			if (ctlRef != null && ctlRef.GetType().Name.ToUpper() == "TOOLBAR")
 			{
-				ctlC.AddControl(ctlRef);
+				ctlC.AddContent(ctlRef);
 			}
 			else
 			{
@@ -421,7 +421,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// renumbers the sections that remain.
 			ctlC.Index = ExpandedControlList.Count-1;
 
-			ctlC.SetIndex(ExpandedControlList.Count - 1);
+			ctlC.SetTabIndex(ExpandedControlList.Count - 1);
 			this.c1.Controls.Add(ctlC);
 			ctlC.Title = SectionCaption;
 
@@ -591,7 +591,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				{
 					if (ctlC.CheckState != "")
 					{
-						ctlC.ForceCollapse(bSetACollapsedControl);
+						ctlC.SetExpanded(bSetACollapsedControl);
 					}
 					return;
 				}

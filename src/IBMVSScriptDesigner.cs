@@ -665,11 +665,14 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			// The special views are rebuilt from scratch, so the SQL viewer is always the only
 			// entry and its index comes from this Add.
-			core.jo.Clear();
+			core.AdditionalViews.Clear();
+			core.analyzerTargets.Clear();
 			Viewer = new SqlDisplayerView();
 			Viewer.SetGeneratorMode(Mode);
-			int index = core.jo.Add(Viewer);
+			int index = core.AdditionalViews.Add(Viewer);
 			Viewer.AttachToDesigner(this, index);
+			// The viewer's SQL editors follow an analyzer the designer is given later.
+			core.analyzerTargets.Add(Viewer);
 		}
 
 		#region Code generation

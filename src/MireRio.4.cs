@@ -156,7 +156,7 @@ namespace IBM.Data.Tools.GUI.Designers
                                     // the control's runtime type; a control without that property
                                     // throws and the whole lookup returns null.
                                     cmdBar = (CommandBar)thisControl.GetType().InvokeMember(
-                                        "CommandBar", BindingFlags.Instance | BindingFlags.GetProperty, null, thisControl, null);
+                                        "CommandBar", BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty, null, thisControl, null);
                                     // The caption is reset to the localized string, so later
                                     // lookups keep matching on menuString even if the designer
                                     // name is no longer in the caption.

@@ -88,6 +88,12 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		internal ArrayList designerViews = new ArrayList();
 
+		/// <summary>
+		/// Views the designer keeps besides its designer views (the script designer's SQL
+		/// displayer); the editor hosts them before the designer views.
+		/// </summary>
+		internal ArrayList AdditionalViews = new ArrayList();
+
 		public string Moniker
 		{
 			get { return this.moniker; }
@@ -125,7 +131,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				this.viewController.host.multiViewEditor.windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, (object)this.moniker);
 
 				if (this.viewController.host.multiViewEditor.m_codeView != null)
-					this.viewController.host.multiViewEditor.m_codeView.SetTitle(this.moniker);
+					this.viewController.host.multiViewEditor.m_codeView.SetUserDataValue(this.moniker);
 
 				VirtualProjectHierarchy hierarchy = MireRio.Instance.GetService<VirtualProjectHierarchy>();
 				if (hierarchy == null)
@@ -479,7 +485,7 @@ namespace IBM.Data.Tools.GUI.Designers
             toolbar_ButtonClick(this, tbce);
         }
 
-		public override SqlAnalysisEngine SqlAnalyzer
+		public override SqlAnalysisEngine SQLAnalyzer
 		{
 			get { return m_sqlAnalyzer; }
 			set
@@ -647,6 +653,18 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			get { return this.toolBarItems; }
 		} // End of ListOfToolBarItems
+
+		/// <summary>
+		/// Lets every view of the activated designer refresh its data, then repaints them.
+		/// </summary>
+		internal void ReFreshView()
+		{
+			foreach (FenveRaView designerView in this.designerViews)
+			{
+				designerView.RefreshViewData();
+				designerView.Refresh();
+			}
+		} // End of ReFreshView
 
 		internal FenveRaView GetDesignerViewAt(int viewID)
 		{

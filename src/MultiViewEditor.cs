@@ -490,7 +490,7 @@ namespace IBM.Data.Tools.GUI.Designers
               codeView.FocusControl();
             // NOTSUPPORTED is returned even after focusing the code view, so the shell goes on to
             // its own handling of this command.
-            return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+            return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
           default:
             break;
         }
@@ -528,7 +528,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
       designViewCommandTarget = this.designView as IOleCommandTarget;
       if (designViewCommandTarget == null)
-        return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+        return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
       return designViewCommandTarget.Exec(ref guidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
     }
     #endregion
@@ -633,7 +633,7 @@ namespace IBM.Data.Tools.GUI.Designers
       monitorUserContext.CreateEmptyContext(out m_userContext);
       m_userContext.AdviseUpdate(this, out m_userContextCookie);
       IVsTrackSelectionEx trackSel = (IVsTrackSelectionEx)sp.GetService(typeof(SVsTrackSelectionEx));
-      trackSel.OnElementValueChange((uint)VSSELELEMID.SEID_UserContext, 0, m_userContext);
+      trackSel.OnElementValueChange((uint)VSConstants.VSSELELEMID.SEID_UserContext, 0, m_userContext);
       return VSConstants.S_OK;
     }
 
@@ -846,7 +846,7 @@ namespace IBM.Data.Tools.GUI.Designers
             ProcessScriptDesignerView(sview);
         }
       }
-      foreach (FenveRaView view in this.editorFactory.designer.core.DesignerViews)
+      foreach (FenveRaView view in this.editorFactory.designer.core.ListOfDesignerViews)
       {
         ScriptCodeEditorView sview = view as ScriptCodeEditorView;
         if (sview == null)

@@ -169,6 +169,7 @@ namespace  IBM.Data.Tools.GUI.Designers
 		/// Static, so every controller shares the one IDE automation object set through SetDte.
 		/// </summary>
 		internal static EnvDTE._DTE dte;
+		internal static EnvDTE._DTE Dte { get { return dte; } }
 
 		/// <summary>
 		/// Stores the automation object of the IDE
@@ -254,7 +255,7 @@ namespace  IBM.Data.Tools.GUI.Designers
 
 			// FRAMECLOSE_NoSave closes the frame and discards pending changes without prompting
 			// the user.
-			host.ParentDesigner.m_multiViewEditorOwner.m_editorFrame.CloseFrame((uint)__VSFRAMECLOSE.FRAMECLOSE_NoSave);
+			host.ParentDesigner.m_multiViewEditorOwner.m_editorFrame.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
 		}//end CloseEditorFrame
 	}//end DesignerWindowController
 }

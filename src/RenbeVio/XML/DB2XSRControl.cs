@@ -212,7 +212,7 @@ namespace RenbeVio.XML
 					{
 						qName = new System.Xml.XmlQualifiedName((item as System.Xml.Schema.XmlSchemaElement).Name, xmlSchema.TargetNamespace);
 						tables.Add(qName);
-						tableDlg.AddElement(qName.Name);
+						tableDlg.AddRootElement(qName.Name);
 					}
 				}
 				// A schema with exactly one global element skips the picker. With none or several,
@@ -225,14 +225,14 @@ namespace RenbeVio.XML
 				{
 					tableDlg.StartPosition = FormStartPosition.CenterParent;
 					tableDlg.ShowDialog();
-					if (tableDlg.SelectedIndex == -1)
+					if (tableDlg.selectedIndex == -1)
 					{
 						return "";
 					}
-					qName = tables[tableDlg.SelectedIndex] as System.Xml.XmlQualifiedName;
+					qName = tables[tableDlg.selectedIndex] as System.Xml.XmlQualifiedName;
 					// The index is reset so a later read of the dialog does not see the old
 					// choice.
-					tableDlg.SelectedIndex=-1;
+					tableDlg.selectedIndex=-1;
 				}
 
 				// The output name is fixed, so each call overwrites the previous sample.

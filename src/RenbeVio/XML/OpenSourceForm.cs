@@ -43,8 +43,8 @@ namespace RenbeVio.XML
 
         public ComboBox cmbConn;
         public Button btnNew;
-        string tempDir = "C:\\VSNETTEMPDIR";
-        string tempDir1 = "C:\\VSNETTEMPDIR\\";
+        string tempDir = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR");
+        string tempDir1 = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR") + Path.DirectorySeparatorChar;
         IVsSolution _svar;
         public string selectedXmlSchemaFile = "";
 
@@ -199,7 +199,7 @@ namespace RenbeVio.XML
             selectedHierarchy.GetProperty(0xFFFFFFFE, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
             if (_dte == null) return language;
 
-            EnvDTE.SolutionClass sln = _dte as EnvDTE.SolutionClass;
+            EnvDTE.Solution sln = _dte as EnvDTE.Solution;
 
             EnvDTE.Projects prjs = sln.Projects;
             // Automation collections are 1-based, so Item(1) is the first project in the solution.
@@ -246,7 +246,7 @@ namespace RenbeVio.XML
             selectedHierarchy.GetProperty(0xFFFFFFFE, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
             if (_dte == null) return;
 
-            EnvDTE.SolutionClass sln = _dte as EnvDTE.SolutionClass;
+            EnvDTE.Solution sln = _dte as EnvDTE.Solution;
             EnvDTE.Projects prjs = sln.Projects;
             EnvDTE.Project project = prjs.Item(1);
             EnvDTE.ProjectItems projItems = project.ProjectItems;
@@ -262,7 +262,7 @@ namespace RenbeVio.XML
             // The project directory is rebuilt from the project file path with a trailing
             // backslash. For "C:\Src\App\App.csproj" this gives "C:\Src\App\", and the output
             // folder becomes "C:\Src\App\bin\Debug".
-            string[] pathParts = project.FullName.Split(new char[] { '\\' });
+            string[] pathParts = project.FullName.Split(new char[] { '\\', '/' });
             string projectDir = "";
             string outputDir = "";
             for (int i = 0; i < pathParts.Length - 1; i++)
@@ -310,7 +310,7 @@ namespace RenbeVio.XML
                         try
                         {
                             FileInfo depInfo = new FileInfo(dependentFile);
-                            File.Copy(selectedXmlSchemaFile, projectDir + "Designer XLinq\\" + depInfo.Name);
+                            File.Copy(dependentFile, projectDir + "Designer XLinq\\" + depInfo.Name);
                             projItems.AddFromFile(projectDir + "Designer XLinq\\" + depInfo.Name);
                         }
                         catch { }

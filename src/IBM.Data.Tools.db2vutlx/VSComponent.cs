@@ -1,0 +1,7 @@
+namespace IBM.Data.Tools.db2vutlx
+{
+	public enum VSComponent
+	{
+		DESIGNERS
+	}
+}

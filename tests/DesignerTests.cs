@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Examples;
+using IBM.Data.Tools.GUI.Designers;
+using IBM.Data.Tools.IBMObjects;
+using IBM.Data.Tools.Utilities.Common;
+using Microsoft.VisualStudio.OLE.Interop;
+using Microsoft.VisualStudio.Shell.Interop;
+using Xunit;
+
+namespace Tests
+{
+	[Collection("Package")]
+	public class DesignerTests
+	{
+		private static readonly Guid TableCommands = new Guid("570C069D-48A4-4192-BADE-901F0145CAA6");
+		private readonly PackageFixture fixture;
+
+		public DesignerTests(PackageFixture fixture)
+		{
+			this.fixture = fixture;
+		}
+
+		private class Listener : FenveRaListener
+		{
+			public int Activated, Deactivated, Closed;
+
+			public override bool ActivateDesigner(object sender, FenveRaActivateEventArgs args) { Activated++; return true; }
+
+			public override bool DeActivateDesigner(object sender, FenveRaActivateEventArgs args) { Deactivated++; return true; }
+
+			public override void CloseDesigner(object sender, FenveRaCloseEventArgs args) { Closed++; }
+		}
+
+		// The start's example designer on a table of the IDE's connection.
+		private FenveRa Open(string table)
+		{
+			return fixture.Ui(() => ExampleRunner.Run(fixture.Ide.Connections.Connections.Keys.First(), "DB2INST1", table));
+		}
+
+		private void Close(params FenveRa[] designers)
+		{
+			fixture.Ui(() =>
+			{
+				foreach (FenveRa designer in designers.Where(d => d.WindowFrame != null))
+					designer.WindowFrame.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
+			});
+		}
+
+		private static IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+				foreach (Control control in new[] { child }.Concat(All(child)))
+					yield return control;
+		}
+
+		[Fact]
+		public void TheExampleOpensAsADocumentWithItsSectionsCodeViewAndToolbar()
+		{
+			FenveRa designer = Open("T_OPEN");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					Assert.Equal(designer.Moniker, fixture.Ide.ActiveDocument.Moniker);
+					Assert.Same(designer, FenveRaManager.CurrentActiveDesigner);
+					ExampleTableView view = Assert.IsType<ExampleTableView>(designer.CurrentActiveView);
+					Assert.True(view.Visible && view.Parent is DesignView);
+					Assert.Equal(new[] { "Table", "Columns" }, All(view).OfType<CollapsingControl>().Where(c => c.CollapseExpandButton.Visible).Select(c => ((Control)c).Text));
+					Assert.Equal("ID INTEGER NOT NULL", view.GetCodeEditor(ExampleTableView.ColumnsEditorName).GetText());
+
+					// The view's toolbar mirrors the IDE's table designer bar; the designer's item activates the view.
+					ToolBar toolbar = (ToolBar)designer.ListOfTemporaryToolBars[0];
+					Assert.Equal(fixture.Ide.CommandBars["IBM Table Designer"].Items.Select(b => b.TooltipText), toolbar.Buttons.Cast<ToolBarButton>().Select(b => b.ToolTipText));
+					FenveRaToolBarItem item = designer.ListOfToolBarItems.Cast<FenveRaToolBarItem>().Single();
+					Assert.Equal(CNLS.loadString("TABLE_COLUMNS_VIEW_TITLE"), item.ToolBarItemToolTip);
+				});
+			}
+			finally
+			{
+				Close(designer);
+			}
+		}
+
+		[Fact]
+		public void DesignerCommandsClickTheMatchingToolbarItemOrShowTheScript()
+		{
+			FenveRa designer = Open("T_ROUTE");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					int clicks = 0;
+					FenveRaView tableView = designer.CurrentActiveView;
+					((FenveRaToolBarItem)designer.ListOfToolBarItems[0]).OnToolBarItemClick += delegate { clicks++; };
+					// Only the commands this designer has a toolbar item for are enabled.
+					Assert.NotEqual(0u, fixture.Ide.QueryCommand(TableCommands, 513) & (uint)OLECMDF.OLECMDF_ENABLED);
+					Assert.Equal(0u, fixture.Ide.QueryCommand(TableCommands, 514) & (uint)OLECMDF.OLECMDF_ENABLED);
+
+					Assert.True(fixture.Ide.ExecCommand(TableCommands, 520));
+					FenveRaView scriptView = designer.CurrentActiveView;
+					Assert.NotSame(tableView, scriptView);
+					Assert.True(scriptView.Visible && !tableView.Visible);
+					Assert.Contains("CREATE TABLE DB2INST1.T_ROUTE (\r\n  ID INTEGER NOT NULL\r\n)", ((IBMVSScriptDesigner)designer).Code);
+
+					Assert.True(fixture.Ide.ExecCommand(TableCommands, 513));
+					Assert.Equal(1, clicks);
+					Assert.Same(tableView, designer.CurrentActiveView);
+					Assert.True(tableView.Visible && !scriptView.Visible);
+				});
+			}
+			finally
+			{
+				Close(designer);
+			}
+		}
+
+		[Fact]
+		public void SwitchingDesignersTellsTheListenersOfBoth()
+		{
+			Listener first = new Listener(), second = new Listener();
+			FenveRa one = Open("T_ONE");
+			fixture.Ui(() => one.AddDesignerListeners(first));
+			FenveRa two = Open("T_TWO");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					two.AddDesignerListeners(second);
+					Assert.Same(two, FenveRaManager.CurrentActiveDesigner);
+					Assert.Equal(1, first.Deactivated);
+
+					one.WindowFrame.Show();
+					Assert.Same(one, FenveRaManager.CurrentActiveDesigner);
+					Assert.True(one.CurrentActiveView.Visible);
+					Assert.NotEqual(0u, fixture.Ide.QueryCommand(TableCommands, 513) & (uint)OLECMDF.OLECMDF_ENABLED);
+					Assert.Equal(new[] { 1, 1 }, new[] { first.Activated, second.Deactivated });
+				});
+			}
+			finally
+			{
+				Close(one, two);
+			}
+		}
+
+		[Fact]
+		public void SectionsCollapseAndExpandButLockedOnesStay()
+		{
+			FenveRa designer = Open("T_SECTIONS");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					FenveRaView view = designer.CurrentActiveView;
+					Control table = All(view).Single(c => c.Name == "Table");
+					CollapsingControl section = (CollapsingControl)table.Parent;
+					int expanded = section.Height;
+					view.Collapse(table, true);
+					Assert.Equal(22, section.Height);
+					view.Collapse(table, false);
+					Assert.Equal(expanded, section.Height);
+
+					// The toolbar's section has no button and keeps its row.
+					CollapsingControl toolbarSection = All(view).OfType<CollapsingControl>().First();
+					Assert.IsType<ToolBar>(All(toolbarSection).OfType<ToolBar>().Single());
+					Assert.False(toolbarSection.CollapseExpandButton.Visible);
+					Assert.Equal(35, toolbarSection.Height);
+				});
+			}
+			finally
+			{
+				Close(designer);
+			}
+		}
+
+		[Fact]
+		public void ClosingTellsTheListenersAndForgetsTheDesigner()
+		{
+			Listener listener = new Listener();
+			FenveRa designer = Open("T_CLOSE");
+			fixture.Ui(() =>
+			{
+				designer.AddDesignerListeners(listener);
+				IVsHierarchy project = fixture.Ide.Solution.VirtualProjects.Single();
+				string moniker = designer.Moniker;
+				designer.WindowFrame.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
+
+				Assert.Equal(1, listener.Closed);
+				Assert.DoesNotContain(fixture.Ide.Frames, f => f.Moniker == moniker);
+				Assert.Null(FenveRaManager.FindDesigner(ExampleTableDesignerFactory.ID, "DB2INST1.T_CLOSE"));
+				Assert.NotSame(designer, FenveRaManager.CurrentActiveDesigner);
+				uint item;
+				Assert.NotEqual(0, project.ParseCanonicalName(moniker, out item));
+			});
+		}
+
+		[Fact]
+		public void TheVirtualProjectListsReopensAndClosesTheDesignersWithTheSolution()
+		{
+			fixture.Ui(() => { fixture.Ide.Solution.Close(); fixture.Ide.Solution.Open(); });
+			Listener listener = new Listener();
+			FenveRa a = Open("T_LIST_A"), b = Open("T_LIST_B");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					a.AddDesignerListeners(listener);
+					IVsHierarchy project = fixture.Ide.Solution.VirtualProjects.Single();
+					object first, next;
+					project.GetProperty(Microsoft.VisualStudio.VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_FirstChild, out first);
+					project.GetProperty((uint)first, (int)__VSHPROPID.VSHPROPID_NextSibling, out next);
+					string name;
+					project.GetCanonicalName((uint)first, out name);
+					Assert.Equal(a.Moniker, name);
+					project.GetCanonicalName((uint)next, out name);
+					Assert.Equal(b.Moniker, name);
+
+					Guid view = Guid.Empty;
+					IVsWindowFrame frame;
+					Assert.Equal(0, ((IVsProject)project).OpenItem((uint)first, ref view, IntPtr.Zero, out frame));
+					Assert.Same(a, FenveRaManager.CurrentActiveDesigner);
+					Assert.Equal(a.Moniker, fixture.Ide.ActiveDocument.Moniker);
+
+					// The item is dirty while the designer differs from its table.
+					int dirty;
+					TextBox name1 = All(a.CurrentActiveView).OfType<TextBox>().First(t => t.Text == "T_LIST_A");
+					name1.Text = "T_LIST_C";
+					((IVsPersistHierarchyItem)project).IsItemDirty((uint)first, System.Runtime.InteropServices.Marshal.GetIUnknownForObject(fixture.Ide.ActiveDocument.DocData), out dirty);
+					Assert.Equal(1, dirty);
+					name1.Text = "T_LIST_A";
+
+					// Closing the solution closes its designers first; they leave the project.
+					Assert.True(fixture.Ide.Solution.Close());
+					Assert.Equal(1, listener.Closed);
+					Assert.Empty(fixture.Ide.Frames.Where(f => f.IsDocument));
+					fixture.Ide.Solution.Open();
+					project.GetProperty(Microsoft.VisualStudio.VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_FirstChild, out first);
+					Assert.Equal(uint.MaxValue, (uint)first);
+				});
+			}
+			finally
+			{
+				Close(a, b);
+			}
+		}
+
+		[Fact]
+		public void TheDesignersScriptRunsStatementByStatementWithErrorsOffAroundTheDrop()
+		{
+			FenveRa designer = Open("T_SCRIPT");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					designer.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALWAYS_CREATE;
+					string script = designer.GenerateCode();
+					DatabaseObject table = (DatabaseObject)designer.InputObject;
+					Assert.InRange(table.a(script), 1, 2);
+					Assert.Equal(2, table.a(script));
+					Assert.ThrowsAny<Exception>(() => table.a("CREATE TABLE DB2INST1.T_SCRIPT (ID INTEGER)"));
+					table.a("DROP TABLE DB2INST1.T_SCRIPT");
+				});
+			}
+			finally
+			{
+				Close(designer);
+			}
+		}
+	}
+}

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using IBM.Data.Tools.GUI.Designers;
+using Ide;
+using Xunit;
+
+namespace Tests
+{
+	[CollectionDefinition("Package")]
+	public class PackageCollection : ICollectionFixture<PackageFixture>
+	{
+	}
+
+	/// <summary>
+	/// The IDE stand-in started once, as the start does (Ide.Program.Start: package sited, solution
+	/// open), on its own STA thread running its message loop. Tests reach the UI only through
+	/// Ui/Post.
+	/// </summary>
+	public sealed class PackageFixture : IDisposable
+	{
+		private readonly Thread thread;
+		private readonly List<Exception> errors = new List<Exception>();
+
+		public PackageFixture()
+		{
+			SolutionFolder = Path.Combine(Path.GetTempPath(), "ide-tests-" + Process.GetCurrentProcess().Id);
+			if (Directory.Exists(SolutionFolder))
+				Directory.Delete(SolutionFolder, true);
+			Exception startError = null;
+			ManualResetEventSlim ready = new ManualResetEventSlim();
+			thread = new Thread(() =>
+			{
+				Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+				Application.ThreadException += (s, e) => { lock (errors) errors.Add(e.Exception); };
+				try
+				{
+					Ide = Program.Start(SolutionFolder);
+					Package = MireRio.Instance;
+					Ide.Shown += delegate { ready.Set(); };
+				}
+				catch (Exception e)
+				{
+					startError = e;
+					ready.Set();
+					return;
+				}
+				Application.Run(Ide);
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.IsBackground = true;
+			thread.Start();
+			if (!ready.Wait(60000))
+				throw new TimeoutException("The IDE stand-in did not start.");
+			if (startError != null)
+				throw startError;
+		}
+
+		/// <summary>The IDE window and its services: Solution, CommandBars, Frames, Dte, Connections, ...</summary>
+		public IdeWindow Ide { get; private set; }
+
+		public MireRio Package { get; private set; }
+
+		/// <summary>Folder of the solution the IDE opened (Solution1.sln, Project1/Project1.csproj).</summary>
+		public string SolutionFolder { get; private set; }
+
+		/// <summary>Exceptions that reached the UI thread's message loop (from posted actions), taken out.</summary>
+		public Exception[] TakeErrors()
+		{
+			lock (errors)
+			{
+				Exception[] taken = errors.ToArray();
+				errors.Clear();
+				return taken;
+			}
+		}
+
+		/// <summary>Runs the action on the UI thread and waits; its exception is rethrown here.</summary>
+		public void Ui(Action action)
+		{
+			Ui<object>(() => { action(); return null; });
+		}
+
+		public T Ui<T>(Func<T> func)
+		{
+			T result = default(T);
+			Exception error = null;
+			IAsyncResult call = Ide.BeginInvoke((Action)(() =>
+			{
+				try { result = func(); }
+				catch (Exception e) { error = e; }
+			}));
+			// A dialog the action opened would block it; the open forms tell which.
+			if (!call.AsyncWaitHandle.WaitOne(UiTimeoutMs))
+				throw new TimeoutException("The UI action did not end within " + UiTimeoutMs + " ms; open forms: "
+					+ string.Join(", ", ((IEnumerable<string>)Ide.Invoke((Func<IEnumerable<string>>)(() => Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " \"" + f.Text + "\"").ToList())))));
+			if (error != null)
+				throw new InvalidOperationException("On the UI thread: " + error.Message, error);
+			return result;
+		}
+
+		/// <summary>How long Ui waits for its action.</summary>
+		public int UiTimeoutMs { get; set; } = 120000;
+
+		/// <summary>Starts the action on the UI thread without waiting (for what opens a modal dialog).</summary>
+		public void Post(Action action)
+		{
+			Ide.BeginInvoke(action);
+		}
+
+		/// <summary>Runs a command the package registered as a click on its menu item does (only if the IDE finds it enabled), without waiting.</summary>
+		public void Invoke(Guid commandGuid, int id)
+		{
+			Post(() => Ide.ExecCommand(commandGuid, (uint)id));
+		}
+
+		/// <summary>An open, visible form of type T (matching the predicate if given), waiting up to timeoutMs.</summary>
+		public T WaitForForm<T>(int timeoutMs = 20000, Func<T, bool> match = null) where T : Form
+		{
+			T form = null;
+			WaitUntil(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)))) != null, timeoutMs,
+				"No open form of type " + typeof(T).Name);
+			return form;
+		}
+
+		public T WaitForForm<T>(TimeSpan timeout, Func<T, bool> match = null) where T : Form
+		{
+			return WaitForForm<T>((int)timeout.TotalMilliseconds, match);
+		}
+
+		/// <summary>Waits for a message box (MessageBox.Show), returns its text and closes it with the result.</summary>
+		public string CloseMessageBox(DialogResult result = DialogResult.OK, int timeoutMs = 20000)
+		{
+			Form box = WaitForForm<Form>(timeoutMs, f => f.GetType().Name == "MessageBoxForm");
+			return Ui(() =>
+			{
+				string text = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+				box.DialogResult = result;
+				return text;
+			});
+		}
+
+		/// <summary>Waits until the condition, evaluated on the UI thread, holds.</summary>
+		public void WaitUntil(Func<bool> condition, int timeoutMs = 20000, string what = "The condition")
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!Ui(condition))
+			{
+				if (watch.ElapsedMilliseconds > timeoutMs)
+					throw new TimeoutException(what + " did not come within " + timeoutMs + " ms.");
+				Thread.Sleep(50);
+			}
+		}
+
+		// Closes the documents without saving, then the IDE (solution, packages); does not wait on a dialog left open.
+		public void Dispose()
+		{
+			Post(() =>
+			{
+				foreach (IdeWindowFrame frame in Ide.Frames.Where(f => f.IsDocument).ToList())
+					frame.CloseFrame(0);
+				foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != Ide).ToList())
+					form.Dispose();
+				Ide.Close();
+			});
+			thread.Join(15000);
+		}
+	}
+}
