@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using IBM.Data.Tools.Designer.Common;
 using IBM.Data.Tools.GUI.Designers;
+using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.VSCache;
+using IBM.Data.Tools.db2vcnui;
+using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Shell;
 
 namespace Examples
@@ -26,8 +29,14 @@ namespace Examples
 			table.Parent = connection.DataConn;
 			table.Columns.Add("ID INTEGER NOT NULL");
 
-			return FenveRaManager.LaunchDesigner(ExampleTableDesignerFactory.ID, schema + "." + tableName, table, connection.GetXml(), null,
+			FenveRa designer = FenveRaManager.LaunchDesigner(ExampleTableDesignerFactory.ID, schema + "." + tableName, table, connection.GetXml(), null,
 				"Table", IBMVSCodeGenerator.CodeGeneratorMode.CREATE, connectionName + "/" + schema + "." + tableName);
+			// The designer works on the Server Explorer's connection, and its SQL editors complete from its catalog.
+			DataViewHierarchyAccessor hierarchy;
+			MVSDataHelpers.GetViewHierarchyAccessor(((DataExplorerConnectionManager)Package.GetGlobalService(typeof(DataExplorerConnectionManager))).FindConnection(connectionName), out hierarchy);
+			designer.DataViewHierarchy = hierarchy;
+			designer.SQLAnalyzer = new SqlAnalysisEngine();
+			return designer;
 		}
 	}
 

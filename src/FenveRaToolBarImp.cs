@@ -68,6 +68,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 if (bar != null && bar.Name == DesignerToolBarName)
                     MenuBar = bar;
             }
+            if (MenuBar == null)
+                MenuBar = commandBars.Add(DesignerToolBarName, MsoBarPosition.msoBarTop, false, true);
             if (MenuBar != null)
                 MenuBar.Visible = true;
         }

@@ -425,9 +425,11 @@ namespace IBM.Data.Tools.GUI.Designers
 			this.c1.Controls.Add(ctlC);
 			ctlC.Title = SectionCaption;
 
+			// A toolbar keeps the height it sizes itself to at the top of its section; filling
+			// the section would fight that size.
 			if (ctlRef != null)
 			{
-				ctlRef.Dock = System.Windows.Forms.DockStyle.Fill;
+				ctlRef.Dock = ctlRef is System.Windows.Forms.ToolBar ? System.Windows.Forms.DockStyle.Top : System.Windows.Forms.DockStyle.Fill;
 			}
 			
 			if (ctlRef != null)

@@ -258,7 +258,7 @@ namespace Tests
 		[Fact]
 		public void SampleDocumentOfASchemaIsValidAgainstIt()
 		{
-			string xsd = Path.Combine(Path.GetTempPath(), "controls-order.xsd");
+			string xsd = Path.Combine(fixture.SolutionFolder, "controls-order.xsd");
 			File.WriteAllText(xsd,
 				"<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema' targetNamespace='urn:order' xmlns='urn:order' elementFormDefault='qualified'>" +
 				"<xs:element name='order'><xs:complexType><xs:sequence>" +

@@ -76,6 +76,8 @@ namespace Tests
 					Assert.Equal(fixture.Ide.CommandBars["IBM Table Designer"].Items.Select(b => b.TooltipText), toolbar.Buttons.Cast<ToolBarButton>().Select(b => b.ToolTipText));
 					FenveRaToolBarItem item = designer.ListOfToolBarItems.Cast<FenveRaToolBarItem>().Single();
 					Assert.Equal(CNLS.loadString("TABLE_COLUMNS_VIEW_TITLE"), item.ToolBarItemToolTip);
+					// The designers' toolbar the program adds to the IDE holds the show-script and view items.
+					Assert.Equal(new[] { CNLS.loadString("TOOLBAR_SHOW_TOOL_TIP"), item.ToolBarItemToolTip }, fixture.Ide.CommandBars["Designer Toolbar"].Items.Select(b => b.TooltipText));
 				});
 			}
 			finally
@@ -211,11 +213,13 @@ namespace Tests
 					object first, next;
 					project.GetProperty(Microsoft.VisualStudio.VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_FirstChild, out first);
 					project.GetProperty((uint)first, (int)__VSHPROPID.VSHPROPID_NextSibling, out next);
-					string name;
+					// The items come in the project's own order; take a's first.
+					string name, nextName;
 					project.GetCanonicalName((uint)first, out name);
-					Assert.Equal(a.Moniker, name);
-					project.GetCanonicalName((uint)next, out name);
-					Assert.Equal(b.Moniker, name);
+					project.GetCanonicalName((uint)next, out nextName);
+					Assert.Equal(new[] { a.Moniker, b.Moniker }.OrderBy(m => m), new[] { name, nextName }.OrderBy(m => m));
+					if (name != a.Moniker)
+						first = next;
 
 					Guid view = Guid.Empty;
 					IVsWindowFrame frame;
@@ -247,7 +251,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheDesignersScriptRunsStatementByStatementWithErrorsOffAroundTheDrop()
+		public void TheDesignersScriptRunsAgainWithErrorsOffAroundTheDrop()
 		{
 			FenveRa designer = Open("T_SCRIPT");
 			try
@@ -257,8 +261,8 @@ namespace Tests
 					designer.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALWAYS_CREATE;
 					string script = designer.GenerateCode();
 					DatabaseObject table = (DatabaseObject)designer.InputObject;
-					Assert.InRange(table.a(script), 1, 2);
-					Assert.Equal(2, table.a(script));
+					Assert.Equal(1, table.a(script));
+					Assert.Equal(1, table.a(script));
 					Assert.ThrowsAny<Exception>(() => table.a("CREATE TABLE DB2INST1.T_SCRIPT (ID INTEGER)"));
 					table.a("DROP TABLE DB2INST1.T_SCRIPT");
 				});

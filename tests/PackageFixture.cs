@@ -3,17 +3,31 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IBM.Data.Tools.GUI.Designers;
 using Ide;
+using Microsoft.VisualStudio.Shell.Interop;
 using Xunit;
+using Xunit.Sdk;
 
 namespace Tests
 {
 	[CollectionDefinition("Package")]
+	[CloseLeftovers]
 	public class PackageCollection : ICollectionFixture<PackageFixture>
 	{
+	}
+
+	/// <summary>After each test of the collection, what the test left open is closed, so that a failure stays in its test.</summary>
+	public sealed class CloseLeftoversAttribute : BeforeAfterTestAttribute
+	{
+		public override void After(MethodInfo methodUnderTest)
+		{
+			if (PackageFixture.Current != null)
+				PackageFixture.Current.CloseLeftovers();
+		}
 	}
 
 	/// <summary>
@@ -28,9 +42,13 @@ namespace Tests
 
 		public PackageFixture()
 		{
+			Current = this;
 			SolutionFolder = Path.Combine(Path.GetTempPath(), "ide-tests-" + Process.GetCurrentProcess().Id);
 			if (Directory.Exists(SolutionFolder))
 				Directory.Delete(SolutionFolder, true);
+			// The IDE's install folder (xsd, XML schema cache) is the run's own too.
+			Environment.SetEnvironmentVariable("ProgramFiles(x86)", SolutionFolder + "-ide");
+			Environment.SetEnvironmentVariable("ProgramFiles", SolutionFolder + "-ide");
 			Exception startError = null;
 			ManualResetEventSlim ready = new ManualResetEventSlim();
 			thread = new Thread(() =>
@@ -59,6 +77,8 @@ namespace Tests
 			if (startError != null)
 				throw startError;
 		}
+
+		internal static PackageFixture Current { get; private set; }
 
 		/// <summary>The IDE window and its services: Solution, CommandBars, Frames, Dte, Connections, ...</summary>
 		public IdeWindow Ide { get; private set; }
@@ -97,14 +117,47 @@ namespace Tests
 			// A dialog the action opened would block it; the open forms tell which.
 			if (!call.AsyncWaitHandle.WaitOne(UiTimeoutMs))
 				throw new TimeoutException("The UI action did not end within " + UiTimeoutMs + " ms; open forms: "
-					+ string.Join(", ", ((IEnumerable<string>)Ide.Invoke((Func<IEnumerable<string>>)(() => Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " \"" + f.Text + "\"").ToList())))));
+					+ (TryUi(() => string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " \"" + f.Text + "\""))) ?? "(the UI thread does not answer)"));
 			if (error != null)
 				throw new InvalidOperationException("On the UI thread: " + error.Message, error);
 			return result;
 		}
 
 		/// <summary>How long Ui waits for its action.</summary>
-		public int UiTimeoutMs { get; set; } = 120000;
+		public int UiTimeoutMs { get; set; } = 30000;
+
+		// The function's value from the UI thread, or default when the thread does not answer within a few seconds.
+		private T TryUi<T>(Func<T> func) where T : class
+		{
+			T result = null;
+			IAsyncResult call = Ide.BeginInvoke((Action)(() => { try { result = func(); } catch (Exception) { } }));
+			return call.AsyncWaitHandle.WaitOne(5000) ? result : null;
+		}
+
+		// Closes the dialogs left open (the innermost first), then the documents without saving, and opens the solution
+		// again if it was left closed. A dialog that closing a document raises is closed in the next round.
+		internal void CloseLeftovers()
+		{
+			for (int round = 0; round < 10; round++)
+			{
+				string left = TryUi(() =>
+				{
+					Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+					if (dialog != null)
+					{
+						dialog.DialogResult = DialogResult.Cancel;
+						return dialog.GetType().Name;
+					}
+					foreach (IdeWindowFrame frame in Ide.Frames.Where(f => f.IsDocument).ToList())
+						frame.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
+					if (!Ide.Solution.IsOpen)
+						Ide.Solution.Open();
+					return "";
+				});
+				if (left == "")
+					return;
+			}
+		}
 
 		/// <summary>Starts the action on the UI thread without waiting (for what opens a modal dialog).</summary>
 		public void Post(Action action)
@@ -168,6 +221,8 @@ namespace Tests
 				Ide.Close();
 			});
 			thread.Join(15000);
+			foreach (string folder in new[] { SolutionFolder, SolutionFolder + "-ide" })
+				try { Directory.Delete(folder, true); } catch (IOException) { }
 		}
 	}
 }

@@ -135,7 +135,6 @@ namespace Tests
 			IBMVSScriptDesigner designer = Open("T_LIST");
 			SyntaxEditor editor = fixture.Ui(() =>
 			{
-				designer.SQLAnalyzer = new SqlAnalysisEngine();
 				designer.ShowScript();
 				return (SyntaxEditor)Find<IBMIntellisenseEditor>(designer.CurrentActiveView, "ScriptHeaderEditor").db2IntellisenseEditorWidget;
 			});
@@ -224,28 +223,23 @@ namespace Tests
 		private string Save(IBMVSScriptDesigner designer)
 		{
 			fixture.Ui(() => designer.Activate());
-			fixture.Post(() => fixture.Ide.CommandBars.Standard.Items.First(i => i.Caption == "Save").Execute());
+			bool saved = false;
+			fixture.Post(() => { fixture.Ide.CommandBars.Standard.Items.First(i => i.Caption == "Save").Execute(); saved = true; });
 			string message = null;
-			for (int i = 0; i < 3; i++)
+			Form box = null;
+			while (true)
 			{
-				Form box = null;
-				try
-				{
-					box = fixture.WaitForForm<Form>(5000, f => f.GetType().Name == "MessageBoxForm");
-				}
-				catch (TimeoutException)
-				{
-					break;
-				}
+				fixture.WaitUntil(() => saved || (box = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm")) != null, what: "The save");
+				if (box == null)
+					return message;
 				message = fixture.Ui(() =>
 				{
 					string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
 					box.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes" || b.Text == "OK").PerformClick();
 					return text;
 				});
+				box = null;
 			}
-			fixture.Ui(() => { });
-			return message;
 		}
 
 		private static T Find<T>(Control parent, string name) where T : Control

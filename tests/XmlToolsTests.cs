@@ -98,6 +98,11 @@ namespace Tests
 		[Fact]
 		public void GenerateClassesFromARegisteredSchemaAddsThemToTheProject()
 		{
+			// The classes are generated into the temp folder's VSNETTEMPDIR: what an earlier run left there must not count.
+			string generated = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR");
+			if (Directory.Exists(generated))
+				foreach (string stale in Directory.GetFiles(generated, "XT_PO.*"))
+					File.Delete(stale);
 			fixture.Invoke(new Guid("{9b5f5dd4-f4b3-4a55-a652-8bd5d080d62c}"), 377);
 			OpenSourceForm form = fixture.WaitForForm<OpenSourceForm>();
 			fixture.Ui(() =>
@@ -162,7 +167,7 @@ namespace Tests
 		[Fact]
 		public void ValidationVerdictsFollowTheSchema()
 		{
-			string xsd = Path.Combine(Path.GetTempPath(), "xt_po.xsd");
+			string xsd = Path.Combine(fixture.SolutionFolder, "xt_po.xsd");
 			File.WriteAllText(xsd, Xsd);
 			Assert.True(fixture.Ui(() => ValidationClass.validatexml(Order, new ArrayList { xsd })));
 			Assert.True(fixture.Ui(() => ValidationClass.validatexml(BadOrder, new ArrayList())));

@@ -1,8 +1,5 @@
 using System;
-using System.Data;
-using System.Text;
-using System.Text.RegularExpressions;
-using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.db2vtask;
 
 namespace IBM.Data.Tools.IBMObjects
 {
@@ -12,7 +9,6 @@ namespace IBM.Data.Tools.IBMObjects
 	/// </summary>
 	public class DatabaseObject : Core
 	{
-		private static readonly Regex ScriptOption = new Regex("^--\\s*<ScriptOptions\\s+(\\w+)=\"([^\"]*)\"\\s*/>");
 		private string schema;
 
 		public DatabaseObject()
@@ -41,9 +37,9 @@ namespace IBM.Data.Tools.IBMObjects
 		}
 
 		/// <summary>
-		/// Creates the object by running the script on the parent connection; returns the number of
-		/// statements run, so 0 means nothing was done. A failing statement throws, unless the
-		/// script turned errors off around it.
+		/// Creates the object by running the script on the parent connection, in one transaction;
+		/// returns 1 when it ran. A failing statement throws and nothing of the script stays done,
+		/// unless the script turned errors off around it.
 		/// </summary>
 		public int a(string sql)
 		{
@@ -58,66 +54,15 @@ namespace IBM.Data.Tools.IBMObjects
 			return RunScript(obj.Parent as DataConn, sql);
 		}
 
-		/// <summary>
-		/// Splits the script at the statement separator (";" unless a
-		/// -- &lt;ScriptOptions statementSeparator="x"/&gt; line sets it) and runs each statement;
-		/// a statement begun under -- &lt;ScriptOptions errors="off"/&gt; may fail.
-		/// </summary>
 		private static int RunScript(DataConn conn, string script)
 		{
-			if (conn == null || conn.VsConnInst == null || script == null)
+			if (conn == null)
 				return 0;
-			string separator = ";";
-			bool errorsOff = false, statementErrorsOff = false;
-			StringBuilder statement = new StringBuilder();
-			int count = 0;
-			foreach (string rawLine in script.Split('\n'))
-			{
-				string line = rawLine.Trim();
-				Match option = ScriptOption.Match(line);
-				if (option.Success)
-				{
-					if (option.Groups[1].Value == "statementSeparator")
-						separator = option.Groups[2].Value;
-					else if (option.Groups[1].Value == "errors")
-						errorsOff = option.Groups[2].Value == "off";
-					continue;
-				}
-				if (line.StartsWith("--") || (line.Length == 0 && statement.Length == 0))
-					continue;
-				bool ends = line.EndsWith(separator);
-				if (ends)
-					line = line.Substring(0, line.Length - separator.Length).TrimEnd();
-				if (statement.Length == 0)
-					statementErrorsOff = errorsOff;
-				statement.Append(line).Append('\n');
-				if (ends)
-				{
-					count += Execute(conn.VsConnInst, statement.ToString(), statementErrorsOff);
-					statement.Length = 0;
-				}
-			}
-			return count + Execute(conn.VsConnInst, statement.ToString(), statementErrorsOff);
-		}
-
-		private static int Execute(VSConnection conn, string statement, bool ignoreErrors)
-		{
-			if (statement.Trim().Length == 0)
-				return 0;
-			try
-			{
-				VSCommand command = conn.CreateCommand(statement.Trim());
-				if (command.DbCommandInst.Connection.State != ConnectionState.Open)
-					command.DbCommandInst.Connection.Open();
-				command.DbCommandInst.ExecuteNonQuery();
-				return 1;
-			}
-			catch (Exception)
-			{
-				if (ignoreErrors)
-					return 0;
-				throw;
-			}
+			string error;
+			ScriptExecutor.a(conn).a(script, null, null, out error);
+			if (error != null)
+				throw new Exception(error);
+			return 1;
 		}
 	}
 }

@@ -73,6 +73,11 @@ namespace Ide
 			if (method == null)
 				return new ReturnMessage(new NotImplementedException("The IDE stand-in does not serve " + call.MethodBase.DeclaringType.Name + "." + call.MethodName + "."), call);
 			object[] args = call.Args;
+			// An optional parameter the caller left out (Missing) takes the target's default, as a COM server takes it.
+			ParameterInfo[] parameters = method.GetParameters(), declared = call.MethodBase.GetParameters();
+			for (int i = 0; i < args.Length; i++)
+				if (args[i] == Missing.Value && declared[i].IsOptional && !parameters[i].HasDefaultValue)
+					args[i] = parameters[i].ParameterType.IsValueType ? Activator.CreateInstance(parameters[i].ParameterType) : null;
 			try
 			{
 				object result = method.Invoke(Target, args);

@@ -55,9 +55,10 @@ namespace Ide
 			set { item.Text = value; }
 		}
 
+		// Without a tooltip of its own a control shows its caption (without the access key), as in the IDE.
 		public string TooltipText
 		{
-			get { return item.ToolTipText ?? ""; }
+			get { return string.IsNullOrEmpty(item.ToolTipText) ? item.Text.Replace("&", "") : item.ToolTipText; }
 			set { item.ToolTipText = value; }
 		}
 

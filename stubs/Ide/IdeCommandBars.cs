@@ -94,6 +94,15 @@ namespace Ide
 			return bars.Select(b => b.Com).ToList().GetEnumerator();
 		}
 
+		// A new, hidden toolbar of that name at the position (the menu-bar and temporary flags change nothing here).
+		public CommandBar Add(object Name, object Position, object MenuBar, object Temporary)
+		{
+			IdeCommandBar bar = Add((string)Name, new ToolStrip { Visible = false });
+			if (Position is MsoBarPosition)
+				bar.Position = (MsoBarPosition)Position;
+			return bar.Com;
+		}
+
 		public CommandBar get_Item(object index)
 		{
 			IdeCommandBar bar = index is string ? this[(string)index] : bars[Convert.ToInt32(index) - 1];

@@ -32,7 +32,7 @@ namespace Ide
 			string connection = ide.Connections.Connections.Keys.FirstOrDefault() ?? "";
 			ide.AddStartItem("&Example table designer...", delegate
 			{
-				string[] values = IdePrompt.Ask(ide, "Example table designer", new[] { "Connection:", "Schema:", "Table:" }, new[] { connection, "EXAMPLE", "TABLE1" });
+				string[] values = IdePrompt.Ask(ide, "Example table designer", new[] { "Connection:", "Schema:", "Table:" }, new[] { connection, IBM.Data.DB2.DB2Connection.DefaultUserID.ToUpperInvariant(), "TABLE1" });
 				if (values != null)
 					Examples.ExampleRunner.Run(values[0], values[1], values[2]);
 			});
