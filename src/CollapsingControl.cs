@@ -272,7 +272,6 @@ namespace IBM.Data.Tools.GUI.Designers
 				if (value == "")
 				{
 					btn1.Visible = false;
-					xFLocked = true;
 				}
 			}
 					
@@ -408,8 +407,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			set { xFAutoclose = value; }
 		}
 		/// <summary>
-		/// A section whose collapse button is hidden (docked content such as a toolbar, or a
-		/// section added locked) cannot be collapsed or expanded.
+		/// A section whose content is docked in its header (a toolbar) keeps the toolbar's row.
 		/// </summary>
 		internal bool IsLocked
 		{

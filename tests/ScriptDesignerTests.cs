@@ -44,7 +44,10 @@ namespace Tests
 				Control view = designer.CurrentActiveView;
 				Find<IBMIntellisenseEditor>(view, "ScriptHeaderEditor").Text = "SET SCHEMA SDT";
 				Find<IBMIntellisenseEditor>(view, "ScriptTrailerEditor").Text = "COMMENT ON TABLE SDT.T_GEN IS 'generated'";
-				return Find<SQLDisplayerWidget>(view, "sqlDisplayerWidget1").SQLDisplayText;
+				SQLDisplayerWidget widget = Find<SQLDisplayerWidget>(view, "sqlDisplayerWidget1");
+				// The script's section keeps the widget's height, between the header and trailer sections.
+				Assert.True(widget.Parent.Height > 300, "script section " + widget.Parent.Height);
+				return widget.SQLDisplayText;
 			});
 			int header = script.IndexOf("SET SCHEMA SDT"), create = script.IndexOf("CREATE TABLE SDT.T_GEN"), trailer = script.IndexOf("COMMENT ON TABLE");
 			Assert.True(header > 0 && create > header && trailer > create, script);
