@@ -225,6 +225,10 @@ namespace Ide
 		internal void AddToolStrip(ToolStrip strip)
 		{
 			toolStrips.Join(strip, toolStrips.Rows.Length);
+			// Mono's panel places a strip only when it lays itself out: again when a strip is shown or grows.
+			EventHandler layout = delegate { strip.Size = strip.GetPreferredSize(Size.Empty); toolStrips.PerformLayout(); };
+			strip.VisibleChanged += layout;
+			strip.ItemAdded += delegate { layout(strip, EventArgs.Empty); };
 		}
 
 		internal void AddFrame(IdeWindowFrame frame)
