@@ -1,8 +1,6 @@
 using System;
-using System.Data.Common;
 using System.Threading;
 using System.Windows.Forms;
-using IBM.Data.DB2;
 using IBM.Data.Tools.GUI.Designers;
 using Xunit;
 
@@ -30,7 +28,7 @@ namespace Tests
 			}
 			finally
 			{
-				OnServer("DROP DATABASE IF EXISTS \"" + name + "\"");
+				PackageFixture.OnServer("DROP DATABASE IF EXISTS \"" + name + "\"");
 			}
 		}
 
@@ -38,7 +36,7 @@ namespace Tests
 		public void DropDatabaseCommandDropsTheDatabase()
 		{
 			string name = "dt_drop_" + Environment.TickCount;
-			OnServer("CREATE DATABASE \"" + name + "\"");
+			PackageFixture.OnServer("CREATE DATABASE \"" + name + "\"");
 			RunDialog<DropDbDlg>(4144, name, "");
 			Assert.True(WaitFor(() => !DatabaseExists(name)), name + " was not dropped");
 		}
@@ -74,25 +72,7 @@ namespace Tests
 
 		private static bool DatabaseExists(string name)
 		{
-			return (long)OnServer("SELECT count(*) FROM pg_database WHERE datname = @name", name) == 1;
-		}
-
-		private static object OnServer(string sql, string name = null)
-		{
-			using (DbConnection conn = new DB2Connection(""))
-			{
-				conn.Open();
-				DbCommand cmd = conn.CreateCommand();
-				cmd.CommandText = sql;
-				if (name != null)
-				{
-					DbParameter parameter = cmd.CreateParameter();
-					parameter.ParameterName = "name";
-					parameter.Value = name;
-					cmd.Parameters.Add(parameter);
-				}
-				return cmd.ExecuteScalar();
-			}
+			return (long)PackageFixture.OnServer("SELECT count(*) FROM pg_database WHERE datname = @p0", name) == 1;
 		}
 	}
 }

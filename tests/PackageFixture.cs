@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IBM.Data.Tools.GUI.Designers;
+using IBM.Data.DB2;
 using Ide;
 using Microsoft.VisualStudio.Shell.Interop;
 using Xunit;
@@ -121,6 +123,25 @@ namespace Tests
 			if (error != null)
 				throw new InvalidOperationException("On the UI thread: " + error.Message, error);
 			return result;
+		}
+
+		/// <summary>Runs the SQL on the server stand-in's database, with the value as @p0; its first value back.</summary>
+		public static object OnServer(string sql, object value = null)
+		{
+			using (DbConnection conn = new DB2Connection("Database=" + DB2Connection.DefaultDatabase))
+			{
+				conn.Open();
+				DbCommand cmd = conn.CreateCommand();
+				cmd.CommandText = sql;
+				if (value != null)
+				{
+					DbParameter parameter = cmd.CreateParameter();
+					parameter.ParameterName = "p0";
+					parameter.Value = value;
+					cmd.Parameters.Add(parameter);
+				}
+				return cmd.ExecuteScalar();
+			}
 		}
 
 		/// <summary>How long Ui waits for its action.</summary>

@@ -31,7 +31,7 @@ namespace Tests
 		public ScriptDesignerTests(PackageFixture fixture)
 		{
 			this.fixture = fixture;
-			OnServer("CREATE SCHEMA IF NOT EXISTS sdt");
+			PackageFixture.OnServer("CREATE SCHEMA IF NOT EXISTS sdt");
 		}
 
 		[Fact]
@@ -65,18 +65,18 @@ namespace Tests
 		[Fact]
 		public void SaveRunsTheScriptOnTheConnection()
 		{
-			OnServer("DROP TABLE IF EXISTS sdt.t_run");
+			PackageFixture.OnServer("DROP TABLE IF EXISTS sdt.t_run");
 			IBMVSScriptDesigner designer = Open("T_RUN");
 			SetColumns(designer, "ID INTEGER NOT NULL\r\nNAME VARCHAR(20)");
 			Save(designer);
-			Assert.Equal(2L, OnServer("SELECT count(*) FROM syscat.columns WHERE tabschema = 'SDT' AND tabname = 'T_RUN'"));
+			Assert.Equal(2L, PackageFixture.OnServer("SELECT count(*) FROM syscat.columns WHERE tabschema = 'SDT' AND tabname = 'T_RUN'"));
 			Assert.Equal(IBMVSCodeGenerator.CodeGeneratorMode.ALTER, fixture.Ui(() => designer.Mode));
 		}
 
 		[Fact]
 		public void AnInvalidStatementIsReportedAndNothingChanges()
 		{
-			OnServer("DROP TABLE IF EXISTS sdt.t_bad, sdt.t_bad_log");
+			PackageFixture.OnServer("DROP TABLE IF EXISTS sdt.t_bad, sdt.t_bad_log");
 			IBMVSScriptDesigner designer = Open("T_BAD");
 			fixture.Ui(() =>
 			{
@@ -86,14 +86,14 @@ namespace Tests
 			SetColumns(designer, "ID NO_SUCH_TYPE");
 			string message = Save(designer);
 			Assert.Contains(CNLSString("DesignerExecError"), message);
-			Assert.Equal(0L, OnServer("SELECT count(*) FROM syscat.tables WHERE tabschema = 'SDT' AND tabname IN ('T_BAD', 'T_BAD_LOG')"));
+			Assert.Equal(0L, PackageFixture.OnServer("SELECT count(*) FROM syscat.tables WHERE tabschema = 'SDT' AND tabname IN ('T_BAD', 'T_BAD_LOG')"));
 			Assert.Equal(IBMVSCodeGenerator.CodeGeneratorMode.CREATE, fixture.Ui(() => designer.Mode));
 		}
 
 		[Fact]
 		public void TheScriptRunsInOneTransactionAndMayFailOnlyWhereErrorsAreOff()
 		{
-			OnServer("DROP TABLE IF EXISTS sdt.t_exec1, sdt.t_exec2");
+			PackageFixture.OnServer("DROP TABLE IF EXISTS sdt.t_exec1, sdt.t_exec2");
 			string script = "-- <ScriptOptions statementSeparator=\"@\"/>\r\n@\r\n-- <ScriptOptions errors=\"off\"/>\r\n@\r\nDROP TABLE SDT.NO_SUCH\r\n"
 				+ "-- <ScriptOptions errors=\"on\"/>\r\n@\r\nCREATE TABLE SDT.T_EXEC1 (TEXT VARCHAR(9) DEFAULT 'a@b')\r\n@\r\n";
 			string error;
@@ -104,7 +104,7 @@ namespace Tests
 				ScriptExecutor.a(conn).a(script.Replace("T_EXEC1", "T_EXEC2") + "INSERT INTO SDT.NO_SUCH VALUES (1)\r\n@\r\n", null, null, out error);
 			}
 			Assert.Contains("no_such", error);
-			Assert.Equal(1L, OnServer("SELECT count(*) FROM syscat.tables WHERE tabschema = 'SDT' AND tabname IN ('T_EXEC1', 'T_EXEC2')"));
+			Assert.Equal(1L, PackageFixture.OnServer("SELECT count(*) FROM syscat.tables WHERE tabschema = 'SDT' AND tabname IN ('T_EXEC1', 'T_EXEC2')"));
 		}
 
 		[Fact]
@@ -134,7 +134,7 @@ namespace Tests
 		[Fact]
 		public void TheHeaderEditorsMemberListListsTablesAndColumns()
 		{
-			OnServer("CREATE TABLE IF NOT EXISTS sdt.t_members (member_id INTEGER, member_name VARCHAR(10))");
+			PackageFixture.OnServer("CREATE TABLE IF NOT EXISTS sdt.t_members (member_id INTEGER, member_name VARCHAR(10))");
 			IBMVSScriptDesigner designer = Open("T_LIST");
 			SyntaxEditor editor = fixture.Ui(() =>
 			{
@@ -253,17 +253,6 @@ namespace Tests
 		private static string CNLSString(string key)
 		{
 			return IBM.Data.Tools.Utilities.Common.CNLS.loadString(key);
-		}
-
-		private static object OnServer(string sql)
-		{
-			using (DbConnection conn = new DB2Connection("Database=" + DB2Connection.DefaultDatabase))
-			{
-				conn.Open();
-				DbCommand cmd = conn.CreateCommand();
-				cmd.CommandText = sql;
-				return cmd.ExecuteScalar();
-			}
 		}
 	}
 }

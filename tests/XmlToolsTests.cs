@@ -33,15 +33,15 @@ namespace Tests
 		public XmlToolsTests(PackageFixture fixture)
 		{
 			this.fixture = fixture;
-			OnServer("CREATE TABLE IF NOT EXISTS xt_orders (id integer, doc xml)");
-			OnServer("DELETE FROM xt_orders");
-			OnServer("INSERT INTO xt_orders VALUES (1, XMLPARSE(DOCUMENT @p0))", Order);
-			OnServer("DELETE FROM sysibm.sysxsrobjecthierarchies WHERE xsrobjectid = 7001");
-			OnServer("DELETE FROM sysibm.sysxsrobjectcomponents WHERE xsrcomponentid = 7002");
-			OnServer("DELETE FROM sysibm.sysxsrobjects WHERE xsrobjectid = 7001");
-			OnServer("INSERT INTO sysibm.sysxsrobjects (xsrobjectid, xsrobjectschema, xsrobjectname) VALUES (7001, @p0, 'XT_PO')", Schema);
-			OnServer("INSERT INTO sysibm.sysxsrobjectcomponents (xsrcomponentid, component) VALUES (7002, @p0)", Encoding.UTF8.GetBytes(Xsd));
-			OnServer("INSERT INTO sysibm.sysxsrobjecthierarchies (xsrobjectid, xsrcomponentid, htype) VALUES (7001, 7002, 'P')");
+			PackageFixture.OnServer("CREATE TABLE IF NOT EXISTS xt_orders (id integer, doc xml)");
+			PackageFixture.OnServer("DELETE FROM xt_orders");
+			PackageFixture.OnServer("INSERT INTO xt_orders VALUES (1, XMLPARSE(DOCUMENT @p0))", Order);
+			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjecthierarchies WHERE xsrobjectid = 7001");
+			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjectcomponents WHERE xsrcomponentid = 7002");
+			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjects WHERE xsrobjectid = 7001");
+			PackageFixture.OnServer("INSERT INTO sysibm.sysxsrobjects (xsrobjectid, xsrobjectschema, xsrobjectname) VALUES (7001, @p0, 'XT_PO')", Schema);
+			PackageFixture.OnServer("INSERT INTO sysibm.sysxsrobjectcomponents (xsrcomponentid, component) VALUES (7002, @p0)", Encoding.UTF8.GetBytes(Xsd));
+			PackageFixture.OnServer("INSERT INTO sysibm.sysxsrobjecthierarchies (xsrobjectid, xsrcomponentid, htype) VALUES (7001, 7002, 'P')");
 		}
 
 		[Fact]
@@ -248,24 +248,6 @@ namespace Tests
 				using (DbDataReader reader = cmd.ExecuteReader())
 					table.Load(reader);
 				return table;
-			}
-		}
-
-		private static void OnServer(string sql, object value = null)
-		{
-			using (DbConnection conn = new DB2Connection("Database=" + DB2Connection.DefaultDatabase))
-			{
-				conn.Open();
-				DbCommand cmd = conn.CreateCommand();
-				cmd.CommandText = sql;
-				if (value != null)
-				{
-					DbParameter parameter = cmd.CreateParameter();
-					parameter.ParameterName = "p0";
-					parameter.Value = value;
-					cmd.Parameters.Add(parameter);
-				}
-				cmd.ExecuteNonQuery();
 			}
 		}
 	}
