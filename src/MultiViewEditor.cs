@@ -490,7 +490,7 @@ namespace IBM.Data.Tools.GUI.Designers
               codeView.FocusControl();
             // NOTSUPPORTED is returned even after focusing the code view, so the shell goes on to
             // its own handling of this command.
-            return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
+            return VSConstants.OLECMDERR_E_NOTSUPPORTED;
           default:
             break;
         }
@@ -528,7 +528,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
       designViewCommandTarget = this.designView as IOleCommandTarget;
       if (designViewCommandTarget == null)
-        return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
+        return VSConstants.OLECMDERR_E_NOTSUPPORTED;
       return designViewCommandTarget.Exec(ref guidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
     }
     #endregion

@@ -440,7 +440,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
         public int ExecCommand(uint itemid, ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
         {
-            return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
+            return Microsoft.VisualStudio.VSConstants.OLECMDERR_E_NOTSUPPORTED;
         }
 
         public int QueryStatusCommand(uint itemid, ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText)

@@ -13,6 +13,7 @@ namespace Microsoft.VisualStudio
 		public const int E_NOINTERFACE = unchecked((int)0x80004002);
 		public const int E_NOTIMPL = unchecked((int)0x80004001);
 		public const int E_UNEXPECTED = unchecked((int)0x8000FFFF);
+		public const int OLECMDERR_E_NOTSUPPORTED = unchecked((int)0x80040100);
 		public const int DISP_E_MEMBERNOTFOUND = unchecked((int)0x80020003);
 		public const int VS_E_INCOMPATIBLEDOCDATA = unchecked((int)0x80041FEA);
 		public const uint VSITEMID_ROOT = 0xFFFFFFFE;
