@@ -44,7 +44,6 @@ namespace IBM.Data.Tools.GUI.Designers
 		int xIndex=0;
 		bool xFOpened=false;
 		bool xFAutoclose=false;
-		bool xFLocked=false;
 		#endregion
 		#region Metodos
 
@@ -184,7 +183,6 @@ namespace IBM.Data.Tools.GUI.Designers
 			// be toggled from the header.
 			cntChild.Dock = System.Windows.Forms.DockStyle.Fill;			
 			btn1.Visible = false;			
-			xFLocked = true;
 			panelHeader.BorderStyle = System.Windows.Forms.BorderStyle.None;			
 			this.Height = cntChild.Height;
 			// Tells panelHeader_Paint to skip the separator lines, for this control and for the
@@ -411,7 +409,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		/// </summary>
 		internal bool IsLocked
 		{
-			get { return xFLocked; }
+			get { return isControlDocked; }
 		}
 		/// <summary>
 		/// Lays the header and content out again and repaints the section.

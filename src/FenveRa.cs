@@ -100,6 +100,17 @@ namespace IBM.Data.Tools.GUI.Designers
         }
 
         /// <summary>
+        /// The designer's data connection: the data view hierarchy's, else the input object's parent.
+        /// </summary>
+        internal IBM.Data.Tools.IBMObjects.DataConn GetDataConn()
+        {
+            IBM.Data.Tools.IBMObjects.DataConn conn = getDataConnectionFromHierarchy();
+            if (conn == null && InputObject != null)
+                conn = InputObject.Parent as IBM.Data.Tools.IBMObjects.DataConn;
+            return conn;
+        }
+
+        /// <summary>
         /// Gets the data connection of the data view hierarchy, falls back to the parent of the input object.
         /// </summary>
         /// <returns>the data connection object.</returns>

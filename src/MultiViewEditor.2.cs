@@ -33,10 +33,11 @@ namespace IBM.Data.Tools.GUI.Designers
           case (uint)VSConstants.VSStd97CmdID.Copy:
           case (uint)VSConstants.VSStd97CmdID.Cut:
           case (uint)VSConstants.VSStd97CmdID.Paste:
-            focus = Control.FromChildHandle(User32.GetFocus());
+            IntPtr focused = User32.GetFocus();
+            focus = Control.FromChildHandle(focused);
             if (focus is IOleCommandTarget)
               return ((IOleCommandTarget)focus).QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText);
-            return SetState(prgCmds, User32.GetFocus() != IntPtr.Zero, true);
+            return SetState(prgCmds, focused != IntPtr.Zero, true);
           case (uint)VSConstants.VSStd97CmdID.F1Help:
             if (this.m_currentView != null && this.m_currentView.F1HelpKeyword != null && this.m_currentView.F1HelpKeyword != "")
               return SetState(prgCmds, true, true);

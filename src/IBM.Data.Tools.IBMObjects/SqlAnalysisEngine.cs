@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using System.Data.Common;
 using System.Windows.Forms;
 using System.Xml;
 using IBM.Data.Tools.GUI.Designers;
@@ -72,8 +71,8 @@ namespace IBM.Data.Tools.IBMObjects
 		public ArrayList GetCustomIntellisense40(string line)
 		{
 			string[] parts = SplitIdentifier(line);
-			VSConnection connection = GetConnection();
-			if (parts.Length == 0 || parts.Length > 2 || connection == null)
+			VSConnection connection;
+			if (parts.Length == 0 || parts.Length > 2 || (connection = GetConnection()) == null)
 				return new ArrayList();
 			// The editor asks from a worker thread of its own, so a failing query ends in an empty
 			// list instead of escaping.
@@ -121,8 +120,8 @@ namespace IBM.Data.Tools.IBMObjects
 		public ArrayList GetOverloadList(string str)
 		{
 			string[] parts = SplitIdentifier(str);
-			VSConnection connection = GetConnection();
-			if (parts.Length == 0 || parts.Length > 2 || connection == null)
+			VSConnection connection;
+			if (parts.Length == 0 || parts.Length > 2 || (connection = GetConnection()) == null)
 				return new ArrayList();
 			try
 			{
@@ -226,15 +225,8 @@ namespace IBM.Data.Tools.IBMObjects
 		private static DataTable Query(VSConnection connection, string sql, params string[] values)
 		{
 			VSCommand command = connection.CreateCommand(sql);
-			DbCommand dbCommand = command.DbCommandInst;
 			for (int i = 0; i < values.Length; i++)
-			{
-				DbParameter parameter = dbCommand.CreateParameter();
-				parameter.ParameterName = "p" + i;
-				parameter.DbType = DbType.String;
-				parameter.Value = values[i];
-				dbCommand.Parameters.Add(parameter);
-			}
+				command.AddParameter("p" + i, values[i]);
 			return command.GetDataTable();
 		}
 
@@ -251,9 +243,7 @@ namespace IBM.Data.Tools.IBMObjects
 				designer = FenveRaManager.CurrentActiveDesigner;
 			if (designer == null)
 				return null;
-			DataConn dataConn = designer.getDataConnectionFromHierarchy();
-			if (dataConn == null && designer.InputObject != null)
-				dataConn = designer.InputObject.Parent as DataConn;
+			DataConn dataConn = designer.GetDataConn();
 			return dataConn == null ? null : dataConn.VsConnInst;
 		}
 	}

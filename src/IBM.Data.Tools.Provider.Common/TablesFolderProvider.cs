@@ -1,5 +1,4 @@
 using System.Data;
-using System.Data.Common;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -26,7 +25,7 @@ namespace IBM.Data.Tools.Provider.Common
 			for (int i = 0; i < filters.Length; i++)
 			{
 				command.DbCommandInst.CommandText += (i == 0 ? " AND (" : " OR ") + "TABSCHEMA LIKE @schema" + i + (i == filters.Length - 1 ? ")" : "");
-				AddParameter(command, "schema" + i, filters[i] + "%");
+				command.AddParameter("schema" + i, filters[i] + "%");
 			}
 			command.DbCommandInst.CommandText += " ORDER BY TABSCHEMA, TABNAME";
 			return command.GetDataTable();
@@ -39,17 +38,9 @@ namespace IBM.Data.Tools.Provider.Common
 		public DataTable GetDataTableDbObjectDetails(string schema, string name)
 		{
 			VSCommand command = connection.CreateCommand("SELECT TABSCHEMA, TABNAME, COLNAME, COLNO, TYPESCHEMA, TYPENAME, LENGTH, SCALE, NULLS, REMARKS FROM SYSCAT.COLUMNS WHERE TABSCHEMA = @schema AND TABNAME = @name ORDER BY COLNO");
-			AddParameter(command, "schema", schema);
-			AddParameter(command, "name", name);
+			command.AddParameter("schema", schema);
+			command.AddParameter("name", name);
 			return command.GetDataTable();
-		}
-
-		private static void AddParameter(VSCommand command, string name, string value)
-		{
-			DbParameter parameter = command.DbCommandInst.CreateParameter();
-			parameter.ParameterName = name;
-			parameter.Value = value;
-			command.DbCommandInst.Parameters.Add(parameter);
 		}
 	}
 }

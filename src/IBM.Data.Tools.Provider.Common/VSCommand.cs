@@ -22,6 +22,17 @@ namespace IBM.Data.Tools.Provider.Common
 			get { return cmd; }
 		}
 
+		/// <summary>
+		/// Binds the value to the command's parameter @name.
+		/// </summary>
+		public void AddParameter(string name, object value)
+		{
+			DbParameter parameter = cmd.CreateParameter();
+			parameter.ParameterName = name;
+			parameter.Value = value;
+			cmd.Parameters.Add(parameter);
+		}
+
 		public DataTable GetDataTable()
 		{
 			return GetDataTable(VSTransactionOption.None);
@@ -36,7 +47,7 @@ namespace IBM.Data.Tools.Provider.Common
 			DbTransaction transaction = null;
 			try
 			{
-				OpenConnection();
+				VSConnection.EnsureOpen(cmd.Connection);
 				if (option == VSTransactionOption.BeginTransaction)
 					transaction = cmd.Connection.BeginTransaction();
 				cmd.Transaction = transaction;
@@ -63,22 +74,12 @@ namespace IBM.Data.Tools.Provider.Common
 		{
 			try
 			{
-				OpenConnection();
+				VSConnection.EnsureOpen(cmd.Connection);
 				return new VSDataReader(cmd.ExecuteReader());
 			}
 			catch (Exception e)
 			{
 				throw new VSCommandException(e.Message, e);
-			}
-		}
-
-		private void OpenConnection()
-		{
-			if (cmd.Connection.State != ConnectionState.Open)
-			{
-				if (cmd.Connection.State != ConnectionState.Closed)
-					cmd.Connection.Close();
-				cmd.Connection.Open();
 			}
 		}
 	}

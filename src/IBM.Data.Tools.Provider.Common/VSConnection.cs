@@ -63,7 +63,7 @@ namespace IBM.Data.Tools.Provider.Common
 		{
 			get
 			{
-				EnsureOpen();
+				EnsureOpen(conn);
 				return conn.ServerType;
 			}
 		}
@@ -85,7 +85,7 @@ namespace IBM.Data.Tools.Provider.Common
 		{
 			try
 			{
-				EnsureOpen();
+				EnsureOpen(conn);
 			}
 			catch (Exception e)
 			{
@@ -127,7 +127,8 @@ namespace IBM.Data.Tools.Provider.Common
 			return element;
 		}
 
-		private void EnsureOpen()
+		// Opens the connection unless it is open, closing it first from a broken or busy state.
+		internal static void EnsureOpen(DbConnection conn)
 		{
 			if (conn.State != ConnectionState.Open)
 			{

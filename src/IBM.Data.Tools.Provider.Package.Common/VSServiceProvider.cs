@@ -1,7 +1,7 @@
 using System;
-using System.Runtime.InteropServices;
 using IBM.Data.Tools.GUI.Designers;
 using IBM.Data.Tools.Task.Common;
+using IBM.Data.Tools.db2vcmui;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
@@ -14,7 +14,6 @@ namespace IBM.Data.Tools.Provider.Package.Common
 	/// </summary>
 	public static class VSServiceProvider
 	{
-		private static readonly Guid IID_IUnknown = new Guid("00000000-0000-0000-C000-000000000046");
 		private static readonly OutputManager outputManager = new OutputManager();
 		private static readonly TaskManager taskManager = new TaskManager();
 
@@ -51,19 +50,7 @@ namespace IBM.Data.Tools.Provider.Package.Common
 		/// </summary>
 		public static object GetService(Guid guid)
 		{
-			IOleServiceProvider site = Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(IOleServiceProvider)) as IOleServiceProvider;
-			Guid iid = IID_IUnknown;
-			IntPtr unk;
-			if (site == null || site.QueryService(ref guid, ref iid, out unk) < 0 || unk == IntPtr.Zero)
-				return null;
-			try
-			{
-				return Marshal.GetObjectForIUnknown(unk);
-			}
-			finally
-			{
-				Marshal.Release(unk);
-			}
+			return ServiceLocator.GetService(Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(IOleServiceProvider)) as IOleServiceProvider, guid);
 		}
 	}
 }

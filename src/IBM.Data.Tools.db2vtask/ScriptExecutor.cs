@@ -181,9 +181,7 @@ namespace IBM.Data.Tools.db2vtask
 				FenveRa designer = FenveRaManager.CurrentActiveDesigner;
 				if (designer == null)
 					return null;
-				arg = designer.getDataConnectionFromHierarchy();
-				if (arg == null && designer.InputObject != null)
-					arg = designer.InputObject.Parent as DataConn;
+				arg = designer.GetDataConn();
 			}
 			if (arg is DataConn)
 				arg = ((DataConn)arg).VsConnInst;
