@@ -12,8 +12,6 @@ namespace ActiproSoftware.SyntaxEditor
 		private EditorView view;
 		private UndoRedoManager undoRedo;
 		private CharacterCollection characters;
-		private string tokenizedText;
-		private SyntaxLanguage tokenizedLanguage;
 		private ArrayList tokens;
 
 		internal Document(SyntaxEditor editor)
@@ -46,16 +44,16 @@ namespace ActiproSoftware.SyntaxEditor
 		{
 			get
 			{
-				string text = Text;
-				SyntaxLanguage language = editor.LanguageDomain[0];
-				if (tokens == null || !ReferenceEquals(language, tokenizedLanguage) || text != tokenizedText)
-				{
-					tokens = language.Tokenize(text);
-					tokenizedText = text;
-					tokenizedLanguage = language;
-				}
+				if (tokens == null)
+					tokens = editor.LanguageDomain[0].Tokenize(Text);
 				return tokens;
 			}
+		}
+
+		// The text or the language changed: the tokens are lexed again when next asked for.
+		internal void InvalidateTokens()
+		{
+			tokens = null;
 		}
 
 		// Index of the token holding the character at offset; Count when offset is at or past the end.

@@ -137,6 +137,7 @@ namespace ActiproSoftware.SyntaxEditor
 		public void LoadLanguageDomainFromBinary(string path)
 		{
 			languageDomain.Replace(SyntaxLanguage.Load(path));
+			document.InvalidateTokens();
 			Highlight();
 		}
 
@@ -201,6 +202,7 @@ namespace ActiproSoftware.SyntaxEditor
 
 		private void Changed()
 		{
+			document.InvalidateTokens();
 			lastText = Box.Text;
 			Highlight();
 			intelliPrompt.MemberList.Follow();

@@ -152,7 +152,7 @@ namespace C1.Win.C1FlexGrid
 			set { MoveTo(row, value); }
 		}
 
-		// The value shown in a cell: the caption in row 0, the text typed in other fixed rows, the data below.
+		// The value shown in a cell: the caption in row 0, the text typed in other fixed rows, the data below (none in a column bound to nothing).
 		public object this[int row, int col]
 		{
 			get
@@ -161,7 +161,7 @@ namespace C1.Win.C1FlexGrid
 					return cols[col].Caption;
 				if (row < rows.Fixed)
 					return fixedValues[row + "," + col];
-				if (col < cols.Fixed)
+				if (col < cols.Fixed || cols[col].Property == null)
 					return null;
 				return cols[col].Property.GetValue(manager.List[row - rows.Fixed]);
 			}
@@ -234,7 +234,7 @@ namespace C1.Win.C1FlexGrid
 					object[] values = new object[View.Columns.Count];
 					for (int c = cols.Fixed; c < cols.Count; c++)
 					{
-						object v = r < rows.Fixed ? fixedValues[r + "," + c] : (cols[c].Property == null ? null : cols[c].Property.GetValue(manager.List[r - rows.Fixed]));
+						object v = this[r, c];
 						values[cols[c].Inner.Index] = v is DBNull ? null : (v is bool || v == null ? v : v.ToString());
 					}
 					int index = View.Rows.Add(values);

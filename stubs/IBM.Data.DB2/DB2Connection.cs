@@ -123,7 +123,7 @@ namespace IBM.Data.DB2
 
 		public string UserID
 		{
-			get { return new NpgsqlConnectionStringBuilder(inner.ConnectionString).Username; }
+			get { return inner.UserName; }
 		}
 
 		public override string ServerVersion

@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): a code window (VsCodeWindow: IVsCodeWindow, IVsCodeWindowEx, IVsWindowPane, IOleCommandTarget) holding one text view on its buffer.
 using System;
+using Microsoft.VisualStudio;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -33,7 +34,7 @@ namespace Ide
 		{
 			IdeTextBuffer buffer = ComObject.TargetOf<IdeTextBuffer>(pBuffer);
 			if (buffer == null)
-				return unchecked((int)0x80070057);
+				return VSConstants.E_INVALIDARG;
 			if (view == null)
 				view = new IdeTextView(buffer);
 			else

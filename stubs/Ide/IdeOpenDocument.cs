@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): opening documents (SVsUIShellOpenDocument) with a registered editor factory into a document window frame, registered in the running document table.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -10,7 +11,6 @@ namespace Ide
 {
 	internal sealed class IdeOpenDocument
 	{
-		private const uint CEF_OPENFILE = 2;
 		private readonly IdeWindow ide;
 
 		internal IdeOpenDocument(IdeWindow ide)
@@ -29,12 +29,12 @@ namespace Ide
 			}
 			IVsEditorFactory factory = ide.Editors.Find(rguidEditorType);
 			if (factory == null)
-				return unchecked((int)0x80070057);
+				return VSConstants.E_INVALIDARG;
 			IntPtr viewUnknown, dataUnknown;
 			string editorCaption;
 			Guid cmdUI;
 			int flags;
-			int hr = factory.CreateEditorInstance(CEF_OPENFILE, pszMkDocument, pszPhysicalView, pHier, itemid, punkDocDataExisting,
+			int hr = factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, pszMkDocument, pszPhysicalView, pHier, itemid, punkDocDataExisting,
 				out viewUnknown, out dataUnknown, out editorCaption, out cmdUI, out flags);
 			if (hr < 0)
 				return hr;

@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): the Output window (SVsOutputWindow): named panes of text, shown one at a time in a tool window.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -81,7 +82,7 @@ namespace Ide
 		{
 			IdeOutputPane pane;
 			ppPane = panes.TryGetValue(rguidPane, out pane) ? ComObject.Of<IVsOutputWindowPane>(pane) : null;
-			return ppPane == null ? unchecked((int)0x80070057) : 0;
+			return ppPane == null ? VSConstants.E_INVALIDARG : 0;
 		}
 	}
 }

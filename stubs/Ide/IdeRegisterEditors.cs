@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): the editor registry (SVsRegisterEditors): editor factories by GUID, sited on the IDE when registered.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -31,7 +32,7 @@ namespace Ide
 
 		public int UnregisterEditor(uint dwCookie)
 		{
-			return editors.Remove(dwCookie) ? 0 : unchecked((int)0x80070057);
+			return editors.Remove(dwCookie) ? 0 : VSConstants.E_INVALIDARG;
 		}
 	}
 }

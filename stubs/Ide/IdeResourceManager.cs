@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): the resource manager (SVsResourceManager): strings from a loaded package's resources.
 using System;
+using Microsoft.VisualStudio;
 using System.Globalization;
 using System.Resources;
 
@@ -19,7 +20,7 @@ namespace Ide
 		{
 			Microsoft.VisualStudio.Shell.Package package = ide.FindPackage(guidPackage);
 			pbstrValue = package == null ? null : new ResourceManager(package.GetType()).GetString(pszResourceName, culture == -1 ? CultureInfo.CurrentUICulture : new CultureInfo(culture));
-			return pbstrValue == null ? unchecked((int)0x80070057) : 0;
+			return pbstrValue == null ? VSConstants.E_INVALIDARG : 0;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): the running document table (SVsRunningDocumentTable): the open documents by moniker and cookie.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -9,7 +10,6 @@ namespace Ide
 {
 	public sealed class IdeRunningDocumentTable
 	{
-		private const int E_INVALIDARG = unchecked((int)0x80070057);
 		private readonly IdeWindow ide;
 		private readonly Dictionary<uint, Entry> documents = new Dictionary<uint, Entry>();
 		private uint lastCookie;
@@ -56,7 +56,7 @@ namespace Ide
 		{
 			Entry entry = documents.Values.FirstOrDefault(d => string.Equals(d.Moniker, pszMkDocumentOld, StringComparison.OrdinalIgnoreCase));
 			if (entry == null)
-				return E_INVALIDARG;
+				return VSConstants.E_INVALIDARG;
 			entry.Moniker = pszMkDocumentNew;
 			// -1 keeps the hierarchy (HIERARCHY_DONTCHANGE).
 			if (pHier != new IntPtr(-1) && pHier != IntPtr.Zero)

@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): its global service provider (OLE IServiceProvider), serving by the GUID of a service type, plus services other packages proffer.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -9,7 +10,6 @@ namespace Ide
 {
 	public sealed class IdeServices : IOleServiceProvider, IProfferService
 	{
-		private const int E_NOINTERFACE = unchecked((int)0x80004002);
 		private readonly Dictionary<Guid, object> services = new Dictionary<Guid, object>();
 		private readonly Dictionary<uint, KeyValuePair<Guid, IOleServiceProvider>> proffered = new Dictionary<uint, KeyValuePair<Guid, IOleServiceProvider>>();
 		private uint lastCookie;
@@ -57,7 +57,7 @@ namespace Ide
 		{
 			object service = GetService(guidService);
 			ppvObject = service == null ? IntPtr.Zero : Marshal.GetIUnknownForObject(service);
-			return service == null ? E_NOINTERFACE : 0;
+			return service == null ? VSConstants.E_NOINTERFACE : 0;
 		}
 
 		public int ProfferService(ref Guid rguidService, IOleServiceProvider psp, out uint pdwCookie)
@@ -69,7 +69,7 @@ namespace Ide
 
 		public int RevokeService(uint dwCookie)
 		{
-			return proffered.Remove(dwCookie) ? 0 : E_NOINTERFACE;
+			return proffered.Remove(dwCookie) ? 0 : VSConstants.E_NOINTERFACE;
 		}
 	}
 }

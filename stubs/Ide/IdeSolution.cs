@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): the solution (SVsSolution, and EnvDTE Solution): a .sln on disk with its projects, virtual projects added by packages, and the solution events it raises on open and close.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,8 +13,6 @@ namespace Ide
 	public sealed class IdeSolution
 	{
 		public const string CSharpProjectKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
-		private const uint VSITEMID_ROOT = 0xFFFFFFFE;
-		private const int E_INVALIDARG = unchecked((int)0x80070057);
 		private readonly IdeWindow ide;
 		private readonly Dictionary<uint, IVsSolutionEvents> sinks = new Dictionary<uint, IVsSolutionEvents>();
 		private readonly List<IdeProject> projects = new List<IdeProject>();
@@ -117,13 +116,13 @@ namespace Ide
 
 		public int UnadviseSolutionEvents(uint dwCookie)
 		{
-			return sinks.Remove(dwCookie) ? 0 : E_INVALIDARG;
+			return sinks.Remove(dwCookie) ? 0 : VSConstants.E_INVALIDARG;
 		}
 
 		public int AddVirtualProject(IVsHierarchy pHierarchy, uint grfAddVPFlags)
 		{
 			if (virtualProjects.Contains(pHierarchy))
-				return E_INVALIDARG;
+				return VSConstants.E_INVALIDARG;
 			virtualProjects.Add(pHierarchy);
 			foreach (IVsSolutionEvents sink in sinks.Values.ToList())
 				sink.OnAfterOpenProject(pHierarchy, 1);
@@ -146,7 +145,7 @@ namespace Ide
 		public int GetProperty(int propid, out object pvar)
 		{
 			pvar = propid == (int)__VSPROPID.VSPROPID_IsSolutionOpen ? (object)IsOpen : null;
-			return pvar == null ? E_INVALIDARG : 0;
+			return pvar == null ? VSConstants.E_INVALIDARG : 0;
 		}
 
 		// A solution at location\name.sln, or (no location) the solution of this IDE's folder, opened.
@@ -165,14 +164,14 @@ namespace Ide
 		public int GetProjectOfGuid(ref Guid rguidProjectID, out IVsHierarchy ppHierarchy)
 		{
 			ppHierarchy = rguidProjectID == Guid.Empty && IsOpen ? (IVsHierarchy)Com : null;
-			return ppHierarchy == null ? E_INVALIDARG : 0;
+			return ppHierarchy == null ? VSConstants.E_INVALIDARG : 0;
 		}
 
 		// Members of IVsHierarchy (the solution node) the code calls.
 		public int GetProperty(uint itemid, int propid, out object pvar)
 		{
-			pvar = itemid == VSITEMID_ROOT && propid == (int)__VSHPROPID.VSHPROPID_ExtObject ? Com : null;
-			return pvar == null ? E_INVALIDARG : 0;
+			pvar = itemid == VSConstants.VSITEMID_ROOT && propid == (int)__VSHPROPID.VSHPROPID_ExtObject ? Com : null;
+			return pvar == null ? VSConstants.E_INVALIDARG : 0;
 		}
 
 		// Members of EnvDTE Solution the code calls.

@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): a text buffer (VsTextBuffer: IVsTextLines, IVsTextBufferEx, IVsUserData, IObjectWithSite) holding text by lines, shown and edited in the text boxes of its views.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.OLE.Interop;
@@ -9,7 +10,6 @@ namespace Ide
 {
 	public sealed class IdeTextBuffer
 	{
-		private const int E_INVALIDARG = unchecked((int)0x80070057);
 		private readonly Dictionary<Guid, object> userData = new Dictionary<Guid, object>();
 		private string text = "";
 		private object site;
@@ -132,7 +132,7 @@ namespace Ide
 		public int GetLineIndexOfPosition(int iPosition, out int piLine, out int piColumn)
 		{
 			LineOf(iPosition, out piLine, out piColumn);
-			return iPosition < 0 || iPosition > text.Length ? E_INVALIDARG : 0;
+			return iPosition < 0 || iPosition > text.Length ? VSConstants.E_INVALIDARG : 0;
 		}
 
 		public int GetLineText(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, out string pbstrBuf)

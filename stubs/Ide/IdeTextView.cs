@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): a text view (IVsTextView) on a WinForms text box: caret and selection, a command chain that filters may join, and IVsTextViewEvents to advised sinks.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -11,18 +12,17 @@ namespace Ide
 {
 	public sealed class IdeTextView
 	{
-		private const int OLECMDERR_E_NOTSUPPORTED = unchecked((int)0x80040100);
-		private static readonly Guid StandardCommandSet97 = new Guid("5efc7975-14bc-11cf-9b2b-00aa00573819");
-		private static readonly Guid StandardCommandSet2K = new Guid("1496A755-94DE-11D0-8C3F-00C04FC2AAE2");
 		private const uint ECMD_SHOWCONTEXTMENU = 102;
 		private readonly List<IVsTextViewEvents> sinks = new List<IVsTextViewEvents>();
 		private readonly List<IOleCommandTarget> filters = new List<IOleCommandTarget>();
+		private readonly IOleCommandTarget tail;
 		private readonly TextBox box = new TextBox { Multiline = true, AcceptsTab = true, AcceptsReturn = true, WordWrap = false, ScrollBars = ScrollBars.Both, Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericMonospace, 9f) };
 		private bool updating;
 		private int caretLine;
 
 		internal IdeTextView(IdeTextBuffer buffer)
 		{
+			tail = new IdeTextViewCommands(this);
 			SetBuffer(buffer);
 			box.TextChanged += delegate
 			{
@@ -40,7 +40,7 @@ namespace Ide
 				CaretMoved();
 				if (e.Button == MouseButtons.Right)
 				{
-					Guid group = StandardCommandSet2K;
+					Guid group = VSConstants.VSStd2K;
 					Exec(ref group, ECMD_SHOWCONTEXTMENU, 0, IntPtr.Zero, IntPtr.Zero);
 				}
 			};
@@ -138,10 +138,16 @@ namespace Ide
 			return 0;
 		}
 
+		// The head of the command chain: the last filter added, else the view's own commands.
+		private IOleCommandTarget Head
+		{
+			get { return filters.Count == 0 ? tail : filters[filters.Count - 1]; }
+		}
+
 		// A filter joins at the head of the chain and is given the target that was there.
 		public int AddCommandFilter(IOleCommandTarget pNewCmdTarg, out IOleCommandTarget ppNextCmdTarg)
 		{
-			ppNextCmdTarg = filters.Count == 0 ? new IdeTextViewCommands(this) : filters[filters.Count - 1];
+			ppNextCmdTarg = Head;
 			filters.Add(pNewCmdTarg);
 			return 0;
 		}
@@ -155,14 +161,12 @@ namespace Ide
 		// IOleCommandTarget: commands enter at the head of the chain.
 		public int QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText)
 		{
-			IOleCommandTarget head = filters.Count == 0 ? new IdeTextViewCommands(this) : filters[filters.Count - 1];
-			return head.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText);
+			return Head.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText);
 		}
 
 		public int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
 		{
-			IOleCommandTarget head = filters.Count == 0 ? new IdeTextViewCommands(this) : filters[filters.Count - 1];
-			return head.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
+			return Head.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
 		}
 
 		// IVsWindowPane: keys are handled by the text box itself.
@@ -188,15 +192,15 @@ namespace Ide
 		// The view's own command handling, the tail of its chain: Cut, Copy and Paste on the text box.
 		internal int StandardQueryStatus(Guid group, OLECMD[] prgCmds)
 		{
-			if (group != StandardCommandSet97)
-				return OLECMDERR_E_NOTSUPPORTED;
+			if (group != VSConstants.GUID_VSStandardCommandSet97)
+				return VSConstants.OLECMDERR_E_NOTSUPPORTED;
 			bool enabled;
 			switch (prgCmds[0].cmdID)
 			{
-				case 15: enabled = box.SelectionLength > 0; break;
-				case 16: enabled = box.SelectionLength > 0 && !box.ReadOnly; break;
-				case 26: enabled = !box.ReadOnly && Clipboard.ContainsText(); break;
-				default: return OLECMDERR_E_NOTSUPPORTED;
+				case (uint)VSConstants.VSStd97CmdID.Copy: enabled = box.SelectionLength > 0; break;
+				case (uint)VSConstants.VSStd97CmdID.Cut: enabled = box.SelectionLength > 0 && !box.ReadOnly; break;
+				case (uint)VSConstants.VSStd97CmdID.Paste: enabled = !box.ReadOnly && Clipboard.ContainsText(); break;
+				default: return VSConstants.OLECMDERR_E_NOTSUPPORTED;
 			}
 			prgCmds[0].cmdf = (uint)OLECMDF.OLECMDF_SUPPORTED | (enabled ? (uint)OLECMDF.OLECMDF_ENABLED : 0);
 			return 0;
@@ -204,14 +208,14 @@ namespace Ide
 
 		internal int StandardExec(Guid group, uint id)
 		{
-			if (group != StandardCommandSet97)
-				return OLECMDERR_E_NOTSUPPORTED;
+			if (group != VSConstants.GUID_VSStandardCommandSet97)
+				return VSConstants.OLECMDERR_E_NOTSUPPORTED;
 			switch (id)
 			{
-				case 15: box.Copy(); return 0;
-				case 16: box.Cut(); return 0;
-				case 26: box.Paste(); return 0;
-				default: return OLECMDERR_E_NOTSUPPORTED;
+				case (uint)VSConstants.VSStd97CmdID.Copy: box.Copy(); return 0;
+				case (uint)VSConstants.VSStd97CmdID.Cut: box.Cut(); return 0;
+				case (uint)VSConstants.VSStd97CmdID.Paste: box.Paste(); return 0;
+				default: return VSConstants.OLECMDERR_E_NOTSUPPORTED;
 			}
 		}
 	}

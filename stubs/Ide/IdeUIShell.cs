@@ -1,5 +1,7 @@
 // Stand-in for the IDE (Visual Studio): the UI shell (SVsUIShell): tool window frames, the code window's context menu, message boxes, command UI refresh.
 using System;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -11,8 +13,6 @@ namespace Ide
 {
 	public sealed class IdeUIShell
 	{
-		private static readonly Guid StandardCommandSet97 = new Guid("5efc7975-14bc-11cf-9b2b-00aa00573819");
-		private static readonly Guid ShellMainMenu = new Guid("d309f791-903f-11d0-9efc-00a0c911004f");
 		private const int IDM_VS_CTXT_CODEWIN = 1037;
 		private readonly IdeWindow ide;
 
@@ -26,7 +26,7 @@ namespace Ide
 			ppWindowFrame = null;
 			IVsWindowPane pane = punkTool as IVsWindowPane;
 			if (pane == null)
-				return unchecked((int)0x80004002);
+				return VSConstants.E_NOINTERFACE;
 			IdeWindowFrame frame = new IdeWindowFrame(ide, false, pane, pszCaption);
 			frame.SetProperties(new System.Collections.Generic.Dictionary<__VSFPROPID, object>
 			{
@@ -41,18 +41,18 @@ namespace Ide
 		// The IDE's context menus; the code window's one holds Cut, Copy and Paste, run on the given command target.
 		public int ShowContextMenu(uint dwCompRole, ref Guid rclsidActive, int nMenuId, POINTS[] pos, IOleCommandTarget pCmdTrgtActive)
 		{
-			if (rclsidActive != ShellMainMenu || nMenuId != IDM_VS_CTXT_CODEWIN)
-				return unchecked((int)0x80070057);
+			if (rclsidActive != VsMenus.guidSHLMainMenu || nMenuId != IDM_VS_CTXT_CODEWIN)
+				return VSConstants.E_INVALIDARG;
 			ContextMenuStrip menu = new ContextMenuStrip();
-			foreach (Tuple<string, uint> entry in new[] { Tuple.Create("Cu&t", 16u), Tuple.Create("&Copy", 15u), Tuple.Create("&Paste", 26u) })
+			foreach (Tuple<string, uint> entry in new[] { Tuple.Create("Cu&t", (uint)VSConstants.VSStd97CmdID.Cut), Tuple.Create("&Copy", (uint)VSConstants.VSStd97CmdID.Copy), Tuple.Create("&Paste", (uint)VSConstants.VSStd97CmdID.Paste) })
 			{
 				uint id = entry.Item2;
-				Guid group = StandardCommandSet97;
+				Guid group = VSConstants.GUID_VSStandardCommandSet97;
 				OLECMD[] state = { new OLECMD { cmdID = id } };
 				pCmdTrgtActive.QueryStatus(ref group, 1, state, IntPtr.Zero);
 				ToolStripItem item = menu.Items.Add(entry.Item1);
 				item.Enabled = (state[0].cmdf & (uint)OLECMDF.OLECMDF_ENABLED) != 0;
-				item.Click += delegate { Guid g = StandardCommandSet97; pCmdTrgtActive.Exec(ref g, id, 0, IntPtr.Zero, IntPtr.Zero); };
+				item.Click += delegate { Guid g = VSConstants.GUID_VSStandardCommandSet97; pCmdTrgtActive.Exec(ref g, id, 0, IntPtr.Zero, IntPtr.Zero); };
 			}
 			menu.Closed += delegate { ide.BeginInvoke((Action)menu.Dispose); };
 			menu.Show(pos != null && pos.Length > 0 ? new Point(pos[0].x, pos[0].y) : Cursor.Position);

@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): its main window and services. Menus and tool strips show the command bars, a list shows the commands the loaded packages registered (double-click runs one), documents open as tabs, tool windows in a panel below them.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Drawing;
@@ -15,7 +16,6 @@ namespace Ide
 {
 	public sealed class IdeWindow : Form
 	{
-		private const int OLECMDERR_E_NOTSUPPORTED = unchecked((int)0x80040100);
 		private readonly ToolStripPanel toolStrips = new ToolStripPanel { Dock = DockStyle.Top };
 		private readonly ListView commandList = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false };
 		private readonly TabControl documents = new TabControl { Dock = DockStyle.Fill };
@@ -196,7 +196,7 @@ namespace Ide
 			{
 				OLECMD[] commands = { new OLECMD { cmdID = id } };
 				int hr = candidate.QueryStatus(ref group, 1, commands, IntPtr.Zero);
-				if (hr == OLECMDERR_E_NOTSUPPORTED || hr < 0 || (commands[0].cmdf & (uint)OLECMDF.OLECMDF_SUPPORTED) == 0)
+				if (hr < 0 || (commands[0].cmdf & (uint)OLECMDF.OLECMDF_SUPPORTED) == 0)
 					continue;
 				target = candidate;
 				return commands[0].cmdf;

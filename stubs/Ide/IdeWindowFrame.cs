@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Visual Studio): a window frame (IVsWindowFrame) holding a document view (a tab) or a tool window pane (a docked tab, or a form of its own when floating); also the service provider it sites its pane on.
 using System;
+using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.InteropServices;
@@ -263,7 +264,7 @@ namespace Ide
 				pvar = ide.Dte.WindowOf(this);
 				return 0;
 			}
-			return properties.TryGetValue(propid, out pvar) ? 0 : unchecked((int)0x80070057);
+			return properties.TryGetValue(propid, out pvar) ? 0 : VSConstants.E_INVALIDARG;
 		}
 
 		public int SetProperty(int propid, object var)
@@ -275,7 +276,7 @@ namespace Ide
 
 		public int GetGuidProperty(int propid, out Guid pguid)
 		{
-			return guidProperties.TryGetValue(propid, out pguid) ? 0 : unchecked((int)0x80070057);
+			return guidProperties.TryGetValue(propid, out pguid) ? 0 : VSConstants.E_INVALIDARG;
 		}
 
 		public int SetGuidProperty(int propid, ref Guid rguid)
