@@ -29,11 +29,6 @@ namespace Ide
 
 		public IdeCommandBar Standard { get; private set; }
 
-		public IList<IdeCommandBar> Bars
-		{
-			get { return bars.AsReadOnly(); }
-		}
-
 		// The COM face the code gets from DTE.CommandBars.
 		public object Com
 		{

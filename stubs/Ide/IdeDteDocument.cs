@@ -29,7 +29,7 @@ namespace Ide
 				{ __VSFPROPID.VSFPROPID_DocData, buffer.Com },
 				{ __VSFPROPID.VSFPROPID_EditorCaption, Path.GetFileName(path) }
 			});
-			ide.RunningDocuments.Register(Frame, path, null, 0xFFFFFFFF, buffer.Com);
+			ide.RunningDocuments.Register(Frame, path);
 			IdeWindow.ErrorCheck(Frame.Pane.SetSite((IOleServiceProvider)Frame.COM));
 			Frame.CreatePaneWindow();
 		}

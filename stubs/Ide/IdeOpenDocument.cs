@@ -56,7 +56,7 @@ namespace Ide
 			});
 			frame.SetGuidProperty((int)__VSFPROPID.VSFPROPID_guidEditorType, ref rguidEditorType);
 			frame.SetGuidProperty((int)__VSFPROPID.VSFPROPID_CmdUIGuid, ref cmdUI);
-			uint cookie = ide.RunningDocuments.Register(frame, pszMkDocument, pHier, itemid, data);
+			uint cookie = ide.RunningDocuments.Register(frame, pszMkDocument);
 			frame.SetProperties(new Dictionary<__VSFPROPID, object> { { __VSFPROPID.VSFPROPID_DocCookie, cookie } });
 
 			// As the IDE does: site the view on its frame, load the document data, make the pane's window, then show the logical view asked for.

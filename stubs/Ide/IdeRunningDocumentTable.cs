@@ -3,7 +3,6 @@ using System;
 using Microsoft.VisualStudio;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Ide
@@ -18,9 +17,6 @@ namespace Ide
 		{
 			internal IdeWindowFrame Frame;
 			internal string Moniker;
-			internal IVsHierarchy Hierarchy;
-			internal uint ItemId;
-			internal object DocData;
 		}
 
 		internal IdeRunningDocumentTable(IdeWindow ide)
@@ -33,15 +29,9 @@ namespace Ide
 			get { return ComObject.Of<IVsRunningDocumentTable>(this); }
 		}
 
-		// Monikers of the open documents.
-		public IList<string> Monikers
+		internal uint Register(IdeWindowFrame frame, string moniker)
 		{
-			get { return documents.Values.Select(d => d.Moniker).ToList(); }
-		}
-
-		internal uint Register(IdeWindowFrame frame, string moniker, IVsHierarchy hierarchy, uint itemId, object docData)
-		{
-			documents[++lastCookie] = new Entry { Frame = frame, Moniker = moniker, Hierarchy = hierarchy, ItemId = itemId, DocData = docData };
+			documents[++lastCookie] = new Entry { Frame = frame, Moniker = moniker };
 			return lastCookie;
 		}
 
@@ -58,12 +48,6 @@ namespace Ide
 			if (entry == null)
 				return VSConstants.E_INVALIDARG;
 			entry.Moniker = pszMkDocumentNew;
-			// -1 keeps the hierarchy (HIERARCHY_DONTCHANGE).
-			if (pHier != new IntPtr(-1) && pHier != IntPtr.Zero)
-			{
-				entry.Hierarchy = (IVsHierarchy)Marshal.GetObjectForIUnknown(pHier);
-				entry.ItemId = itemidNew;
-			}
 			if (entry.Frame != null)
 				entry.Frame.SetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, pszMkDocumentNew);
 			return 0;

@@ -116,11 +116,6 @@ namespace Ide
 			get { return frames.FirstOrDefault(f => f.IsDocument && f.Page == documents.SelectedTab); }
 		}
 
-		public IEnumerable<Package> Packages
-		{
-			get { return packages.Values; }
-		}
-
 		public Package FindPackage(Guid guid)
 		{
 			Package package;
