@@ -346,7 +346,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			try
 			{
-				CurrencyManager cm = (CurrencyManager) this.BindingContext[dB2XSRControl1.c1FlexGrid1.DataSource, dB2XSRControl1.c1FlexGrid1.DataMember];
+				CurrencyManager cm = (CurrencyManager) dB2XSRControl1.c1FlexGrid1.BindingContext[dB2XSRControl1.c1FlexGrid1.DataSource, dB2XSRControl1.c1FlexGrid1.DataMember];
 				object oo= dB2XSRControl1.c1FlexGrid1.DataSource;
 				DataRowView drv = cm.Current as DataRowView;
 
@@ -409,7 +409,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				{
 					XmlNode tmp=dom.DocumentElement;
 				}
-                CurrencyManager cm = (CurrencyManager)this.BindingContext[dB2XSRControl1.c1FlexGrid1.DataSource, dB2XSRControl1.c1FlexGrid1.DataMember];
+                CurrencyManager cm = (CurrencyManager)dB2XSRControl1.c1FlexGrid1.BindingContext[dB2XSRControl1.c1FlexGrid1.DataSource, dB2XSRControl1.c1FlexGrid1.DataMember];
 				DataRowView drv = cm.Current as DataRowView;
 				if (drv != null)
 				{

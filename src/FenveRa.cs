@@ -797,8 +797,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			if (OnActivateHandler != null)
 			{
-				// Either handler returning false blocks activation; with no handlers subscribed,
-				// activation always proceeds.
+				// Either handler returning false blocks activation.
 				if (OnActivateHandler(this, info) == false)
 					return false;
 			}

@@ -399,7 +399,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			ctlC.Collapsed += new CollapsingControl.CollapsedHandler(this.CollapsingControl_Collapsed);
 			ctlC.Expanded += new CollapsingControl.ExpandedHandler(this.CollapsingControl_Expanded);
 
-			// Toolbars go through AddControl; any other content is added straight to the section's
+			// Toolbars go through AddContent; any other content is added straight to the section's
 			// Controls.
 			if (ctlRef != null && ctlRef.GetType().Name.ToUpper() == "TOOLBAR")
 			{

@@ -36,14 +36,6 @@ namespace Tests
 			return form;
 		}
 
-		// Characters typed on the keyboard, as the window receives them.
-		private static void Type(Control target, string text)
-		{
-			MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
-			foreach (char c in text)
-				wndProc.Invoke(target, new object[] { Message.Create(target.Handle, 0x102, (IntPtr)c, IntPtr.Zero) });
-		}
-
 		private static void Click(Control editor, string key)
 		{
 			foreach (MenuItem item in editor.ContextMenu.MenuItems)
@@ -73,7 +65,7 @@ namespace Tests
 					editor.OnDB2EditorTextChanged += (s, text) => reported = text;
 					editor.Text = "SELECT 1";
 					box.Select(8, 0);
-					Type(box, " FROM T");
+					PackageFixture.Type(box, " FROM T");
 					Assert.Equal("SELECT 1 FROM T", editor.Text);
 					Assert.Equal("SELECT 1 FROM T", reported);
 
@@ -121,7 +113,7 @@ namespace Tests
 					editor.db2IntellisenseEditorWidget.Trigger += (s, e) => trigger = e.Trigger.Key;
 					editor.Text = text;
 					box.Select(text.Length, 0);
-					Type(box, ".");
+					PackageFixture.Type(box, ".");
 					Assert.Equal("MemberListTrigger", trigger);
 					int offset;
 					Assert.Equal(name, editor.GetTheSQLIdentifier(out offset));
@@ -130,7 +122,7 @@ namespace Tests
 					trigger = null;
 					editor.Text = "SELECT 'x";
 					box.Select(9, 0);
-					Type(box, ".");
+					PackageFixture.Type(box, ".");
 					Assert.Null(trigger);
 				}
 			});
@@ -149,7 +141,7 @@ namespace Tests
 					RichTextBox box = (RichTextBox)editor.db2IntellisenseEditorWidget.Controls[0];
 					editor.Text = "SELECT * FROM SYSCAT";
 					box.Select(20, 0);
-					Type(box, ".");
+					PackageFixture.Type(box, ".");
 					int changes = 0;
 					editor.db2IntellisenseEditorWidget.IntelliPromptMemberListSelectedItemChanged += delegate { changes++; };
 					Raise(editor, "SetTextAlert");
@@ -168,7 +160,7 @@ namespace Tests
 					Assert.True(list.Visible);
 					Assert.Equal(3, list.Items.Count);
 
-					Type(box, "TA");
+					PackageFixture.Type(box, "TA");
 					Assert.Equal("TABLES", list.SelectedItem.ToString());
 					Assert.True(changes >= 2);
 					Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);

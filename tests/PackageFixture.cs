@@ -22,13 +22,25 @@ namespace Tests
 	{
 	}
 
-	/// <summary>After each test of the collection, what the test left open is closed, so that a failure stays in its test.</summary>
+	/// <summary>After each test of the collection, what the test left open is closed, so that a failure stays in its test, and an exception
+	/// that reached the UI thread during it fails it.</summary>
 	public sealed class CloseLeftoversAttribute : BeforeAfterTestAttribute
 	{
-		public override void After(MethodInfo methodUnderTest)
+		public override void Before(MethodInfo methodUnderTest)
 		{
 			if (PackageFixture.Current != null)
-				PackageFixture.Current.CloseLeftovers();
+				PackageFixture.Current.TakeErrors();
+		}
+
+		// An exception that reached the UI thread during the test fails it.
+		public override void After(MethodInfo methodUnderTest)
+		{
+			if (PackageFixture.Current == null)
+				return;
+			PackageFixture.Current.CloseLeftovers();
+			Exception[] errors = PackageFixture.Current.TakeErrors();
+			if (errors.Length > 0)
+				throw new AggregateException("On the UI thread: " + errors[0].Message, errors);
 		}
 	}
 
@@ -90,7 +102,7 @@ namespace Tests
 		/// <summary>Folder of the solution the IDE opened (Solution1.sln, Project1/Project1.csproj).</summary>
 		public string SolutionFolder { get; private set; }
 
-		/// <summary>Exceptions that reached the UI thread's message loop (from posted actions), taken out.</summary>
+		/// <summary>Exceptions that reached the UI thread's message loop or came from posted actions, taken out.</summary>
 		public Exception[] TakeErrors()
 		{
 			lock (errors)
@@ -180,10 +192,15 @@ namespace Tests
 			}
 		}
 
-		/// <summary>Starts the action on the UI thread without waiting (for what opens a modal dialog).</summary>
+		/// <summary>Starts the action on the UI thread without waiting (for what opens a modal dialog); its exception is kept as
+		/// one that reached the UI thread (Mono's BeginInvoke drops it).</summary>
 		public void Post(Action action)
 		{
-			Ide.BeginInvoke(action);
+			Ide.BeginInvoke((Action)(() =>
+			{
+				try { action(); }
+				catch (Exception e) { lock (errors) errors.Add(e); }
+			}));
 		}
 
 		/// <summary>Runs a command the package registered as a click on its menu item does (only if the IDE finds it enabled), without waiting.</summary>
@@ -216,6 +233,14 @@ namespace Tests
 				box.DialogResult = result;
 				return text;
 			});
+		}
+
+		/// <summary>Characters typed on the keyboard, as the window receives them (on the UI thread).</summary>
+		public static void Type(Control target, string text)
+		{
+			MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+			foreach (char c in text)
+				wndProc.Invoke(target, new object[] { Message.Create(target.Handle, 0x102, (IntPtr)c, IntPtr.Zero) });
 		}
 
 		/// <summary>Waits until the condition, evaluated on the UI thread, holds.</summary>

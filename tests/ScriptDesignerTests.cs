@@ -186,9 +186,7 @@ namespace Tests
 				editor.IntelliPrompt.MemberList.Clear();
 				TextBoxBase box = editor.Controls.OfType<TextBoxBase>().Single();
 				box.Select(box.TextLength, 0);
-				MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
-				foreach (char c in text)
-					wndProc.Invoke(box, new object[] { Message.Create(box.Handle, 0x102, (IntPtr)c, IntPtr.Zero) });
+				PackageFixture.Type(box, text);
 			});
 			ListBox list = null;
 			fixture.WaitUntil(() => (list = editor.FindForm().Controls.OfType<ListBox>().FirstOrDefault(l => l.Visible && l.Items.Count > 0 && l.Items[0] is IntelliPromptMemberListItem)) != null,

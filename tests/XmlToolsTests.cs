@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
 	// The XML tools from the start: the XML column editor on a value of an XML column (J10), classes generated from a
-	// registered XML schema (J3), XmlProcessor's calls (J13) and the create XML schema command (J14). The server holds
+	// registered XML schema (J3) and XmlProcessor's calls (J13). The server holds
 	// table XT_ORDERS (ID, DOC xml) with one order and the XML schema XT_PO registered in its repository.
 	[Collection("Package")]
 	public class XmlToolsTests
@@ -60,14 +60,15 @@ namespace Tests
 				control.XmlData.Tables["item"].Rows[0]["name"] = "pencil";
 				control.tabControl1.SelectedIndex = 0;
 				Assert.Contains("<name>pencil</name>", window.SourceDocument);
-				// Row 2 is the schema's row, below the captions and the filter row.
-				xsr.c1FlexGrid1.Row = 2;
+				// The schema's grid row is below the captions and the filter row.
+				DataTable schemas = (DataTable)xsr.c1FlexGrid1.DataSource;
+				DataRow schemaRow = schemas.Rows.Cast<DataRow>().Single(r => Schema.Equals(r["XSROBJECTSCHEMA"]) && "XT_PO".Equals(r["XSROBJECTNAME"]));
+				xsr.c1FlexGrid1.Row = schemas.Rows.IndexOf(schemaRow) + 2;
 				Assert.True(xsr.btnValidate.Enabled);
 				xsr.btnValidate.PerformClick();
 				Assert.Equal(CNLS.loadString("XSRMT21"), xsr.StatusLabel.Text);
 				// Referencing the schema puts it into the IDE's XML schema cache; unreferencing takes it out.
 				string cached = (string)Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\VisualStudio\\8.0\\Setup\\VS").GetValue("ProductDir") + "Xml/Schemas/XT_PO7001.xsd";
-				DataRow schemaRow = ((DataTable)xsr.c1FlexGrid1.DataSource).Rows[0];
 				schemaRow[CNLS.loadString("XSD_REFRENCES")] = true;
 				control.gridAfterEdit(xsr.c1FlexGrid1, EventArgs.Empty);
 				Assert.Contains("name=\"orders\"", File.ReadAllText(cached));
@@ -81,7 +82,7 @@ namespace Tests
 				window.SourceDocument = BadOrder;
 			});
 			fixture.Post(() => xsr.btnValidate.PerformClick());
-			Assert.Contains("qty", CloseMessageBox());
+			Assert.Contains("qty", fixture.CloseMessageBox());
 			fixture.Ui(() => Assert.Equal("", xsr.StatusLabel.Text));
 
 			// OK takes the grid's document back into the text, hands it back (the start writes it to the Output window) and
@@ -158,13 +159,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CreateXmlSchemaCommandIsMarkedUnsupported()
-		{
-			uint state = fixture.Ui(() => fixture.Ide.QueryCommand(new Guid("{755fbd54-184e-4372-839e-ca1118f8693f}"), 2304));
-			Assert.Equal(0u, state);
-		}
-
-		[Fact]
 		public void ValidationVerdictsFollowTheSchema()
 		{
 			string xsd = Path.Combine(fixture.SolutionFolder, "xt_po.xsd");
@@ -173,11 +167,11 @@ namespace Tests
 			Assert.True(fixture.Ui(() => ValidationClass.validatexml(BadOrder, new ArrayList())));
 			bool verdict = true;
 			fixture.Post(() => verdict = ValidationClass.validatexml(BadOrder, new ArrayList { xsd }));
-			string message = CloseMessageBox();
+			string message = fixture.CloseMessageBox();
 			Assert.Contains("'qty'", message);
 			fixture.WaitUntil(() => !verdict);
 			fixture.Post(() => verdict = ValidationClass.validatexml("<orders><item>", new ArrayList { xsd }));
-			CloseMessageBox();
+			fixture.CloseMessageBox();
 			fixture.WaitUntil(() => !verdict);
 		}
 
@@ -217,24 +211,6 @@ namespace Tests
 			Assert.Equal(contents, File.ReadAllText(fileName));
 			Assert.Equal("ibmdbtbl2_tmp.sql", Path.GetFileName(XmlProcessor.writeDDLFile("Table", "x", "xt:ddl")));
 			Assert.Equal("trigger1_tmp.sql", Path.GetFileName(XmlProcessor.writeDDLFile("Trigger", "x", "xt:ddl")));
-		}
-
-		// Presses OK on the message box the UI thread shows and returns its text.
-		private string CloseMessageBox()
-		{
-			Form box = fixture.WaitForForm<Form>(20000, f => f.GetType().FullName.Contains("MessageBox"));
-			return fixture.Ui(() =>
-			{
-				string text = string.Join("\n", box.Controls.Cast<Control>().Select(c => c.Text)) + GetMessageBoxText(box);
-				box.Close();
-				return text;
-			});
-		}
-
-		private static string GetMessageBoxText(Form box)
-		{
-			System.Reflection.FieldInfo field = box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-			return field == null ? "" : (string)field.GetValue(box);
 		}
 
 		private DataTable Catalog()

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using IBM.Data.Tools.GUI.Designers;
+using IBM.Data.Tools.Utilities.Common;
 
 namespace Ide
 {
@@ -54,7 +55,7 @@ namespace Ide
 		{
 			IBM.Data.Tools.Provider.Common.VSConnection conn = new IBM.Data.Tools.Provider.Common.VSProviderFactory().CreateConnectionFromConnStr(
 				IBM.Data.Tools.VSCache.Model.createMaster().GetVSConnStrFromConnName(connectionName), "IBM.Data.DB2");
-			string text = conn.CreateCommand("SELECT " + SqlName(column) + " FROM " + SqlName(schema) + "." + SqlName(table)).GetDataTable().Rows[row - 1][0] as string;
+			string text = conn.CreateCommand("SELECT " + SQLIdentifierFormatter.FormatModelIdentifier(column) + " FROM " + SQLIdentifierFormatter.FormatModelIdentifier(schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(table)).GetDataTable().Rows[row - 1][0] as string;
 			System.Data.DataTable xsrObjects = conn.CreateCommand("SELECT O.XSROBJECTSCHEMA AS \"XSROBJECTSCHEMA\", O.XSROBJECTNAME AS \"XSROBJECTNAME\", O.XSROBJECTID AS \"XSROBJECTID\", C.COMPONENT AS \"COMPONENT\""
 				+ " FROM SYSIBM.SYSXSROBJECTS O, SYSIBM.SYSXSROBJECTHIERARCHIES H, SYSIBM.SYSXSROBJECTCOMPONENTS C WHERE H.XSROBJECTID = O.XSROBJECTID"
 				+ " AND C.XSRCOMPONENTID = H.XSRCOMPONENTID AND H.HTYPE = 'P' AND O.OBJECTTYPE = 'S' AND O.STATUS = 'C' ORDER BY 1, 2").GetDataTable();
@@ -103,12 +104,6 @@ namespace Ide
 				key.SetValue("ProductDir", productDir);
 			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root + "\\XmlEditor"))
 				key.SetValue("SchemaCacheLocation", "%VsInstallDir%\\Xml\\Schemas");
-		}
-
-		// An ordinary (upper-case) name as it is, any other quoted.
-		private static string SqlName(string name)
-		{
-			return name == name.ToUpperInvariant() ? name : "\"" + name.Replace("\"", "\"\"") + "\"";
 		}
 	}
 }

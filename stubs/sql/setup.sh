@@ -22,6 +22,6 @@ for d in template1 "$db"; do
 	psql -d postgres -v db="$d" -v user="$user" <<'SQL'
 SELECT format('CREATE DATABASE %I OWNER %I', :'db', :'user') WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = :'db') \gexec
 SQL
-	psql -d "$d" -f "$here/catalog.sql"
+	psql -d "$d" < "$here/catalog.sql"
 done
 psql -d "$db" -v user="$user" <<<'CREATE SCHEMA IF NOT EXISTS :"user" AUTHORIZATION :"user";'
