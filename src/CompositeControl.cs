@@ -694,9 +694,11 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				if(_windowClosed!=null) 
 				{
-					// Switching back to the text tab and calling the Selecting handler by hand
-					// copies any grid edits back into the editor before the OK tag is set and
-					// listeners read the result.
+					// When the grid tab is showing, switching back to the text tab and calling the
+					// Selecting handler by hand copies the grid edits back into the editor before
+					// the OK tag is set and listeners read the result; text edits made on the text
+					// tab stay as they are.
+					bool gridShowing = tabControl1.SelectedIndex == 1;
 					tabControl1.SelectedIndex = 0;
 					tabControl1.SelectedIndex = 0;
 						
@@ -704,7 +706,8 @@ namespace IBM.Data.Tools.GUI.Designers
 
 					// The Selecting event is raised only by the control on a user change, so it is
 					// called here directly.
-					dataTabControlSelecting(tabControl1, s);
+					if (gridShowing)
+						dataTabControlSelecting(tabControl1, s);
 
 					this.Tag = "OK";
 

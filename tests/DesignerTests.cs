@@ -49,13 +49,6 @@ namespace Tests
 			});
 		}
 
-		private static IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control child in parent.Controls)
-				foreach (Control control in new[] { child }.Concat(All(child)))
-					yield return control;
-		}
-
 		[Fact]
 		public void TheExampleOpensAsADocumentWithItsSectionsCodeViewAndToolbar()
 		{
@@ -68,7 +61,7 @@ namespace Tests
 					Assert.Same(designer, FenveRaManager.CurrentActiveDesigner);
 					ExampleTableView view = Assert.IsType<ExampleTableView>(designer.CurrentActiveView);
 					Assert.True(view.Visible && view.Parent is DesignView);
-					Assert.Equal(new[] { "Table", "Columns" }, All(view).OfType<CollapsingControl>().Where(c => c.CollapseExpandButton.Visible).Select(c => ((Control)c).Text));
+					Assert.Equal(new[] { "Table", "Columns" }, PackageFixture.All(view).OfType<CollapsingControl>().Where(c => c.CollapseExpandButton.Visible).Select(c => ((Control)c).Text));
 					Assert.Equal("ID INTEGER NOT NULL", view.GetCodeEditor(ExampleTableView.ColumnsEditorName).GetText());
 
 					// The view's toolbar mirrors the IDE's table designer bar; the designer's item activates the view.
@@ -156,7 +149,7 @@ namespace Tests
 				fixture.Ui(() =>
 				{
 					FenveRaView view = designer.CurrentActiveView;
-					Control table = All(view).Single(c => c.Name == "Table");
+					Control table = PackageFixture.All(view).Single(c => c.Name == "Table");
 					CollapsingControl section = (CollapsingControl)table.Parent;
 					int expanded = section.Height;
 					view.Collapse(table, true);
@@ -165,8 +158,8 @@ namespace Tests
 					Assert.Equal(expanded, section.Height);
 
 					// The toolbar's section has no button and keeps its row.
-					CollapsingControl toolbarSection = All(view).OfType<CollapsingControl>().First();
-					Assert.IsType<ToolBar>(All(toolbarSection).OfType<ToolBar>().Single());
+					CollapsingControl toolbarSection = PackageFixture.All(view).OfType<CollapsingControl>().First();
+					Assert.IsType<ToolBar>(PackageFixture.All(toolbarSection).OfType<ToolBar>().Single());
 					Assert.False(toolbarSection.CollapseExpandButton.Visible);
 					Assert.Equal(35, toolbarSection.Height);
 				});
@@ -229,7 +222,7 @@ namespace Tests
 
 					// The item is dirty while the designer differs from its table.
 					int dirty;
-					TextBox name1 = All(a.CurrentActiveView).OfType<TextBox>().First(t => t.Text == "T_LIST_A");
+					TextBox name1 = PackageFixture.All(a.CurrentActiveView).OfType<TextBox>().First(t => t.Text == "T_LIST_A");
 					name1.Text = "T_LIST_C";
 					((IVsPersistHierarchyItem)project).IsItemDirty((uint)first, System.Runtime.InteropServices.Marshal.GetIUnknownForObject(fixture.Ide.ActiveDocument.DocData), out dirty);
 					Assert.Equal(1, dirty);

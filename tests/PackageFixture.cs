@@ -235,12 +235,25 @@ namespace Tests
 			});
 		}
 
+		/// <summary>The control's descendants, depth first.</summary>
+		public static IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+				foreach (Control control in new[] { child }.Concat(All(child)))
+					yield return control;
+		}
+
+		/// <summary>A window message, as the control receives it from the system (on the UI thread).</summary>
+		public static void Send(Control target, int message, IntPtr wParam, IntPtr lParam)
+		{
+			typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { Message.Create(target.Handle, message, wParam, lParam) });
+		}
+
 		/// <summary>Characters typed on the keyboard, as the window receives them (on the UI thread).</summary>
 		public static void Type(Control target, string text)
 		{
-			MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
 			foreach (char c in text)
-				wndProc.Invoke(target, new object[] { Message.Create(target.Handle, 0x102, (IntPtr)c, IntPtr.Zero) });
+				Send(target, 0x102, (IntPtr)c, IntPtr.Zero);
 		}
 
 		/// <summary>Waits until the condition, evaluated on the UI thread, holds.</summary>

@@ -67,7 +67,19 @@ namespace Tests
 		{
 			PackageFixture.OnServer("DROP TABLE IF EXISTS sdt.t_run");
 			IBMVSScriptDesigner designer = Open("T_RUN");
-			SetColumns(designer, "ID INTEGER NOT NULL\r\nNAME VARCHAR(20)");
+			// As the user adds a column: a click behind the first line of the Columns code window, Enter and the second line typed.
+			fixture.Ui(() =>
+			{
+				TextBox box = PackageFixture.All(((ScriptCodeEditorView)designer.ListOfDesignerViews[0]).GetCodeEditor(ExampleTableView.ColumnsEditorName)).OfType<TextBox>().Single();
+				System.Drawing.Point end = box.GetPositionFromCharIndex(box.TextLength - 1);
+				IntPtr at = (IntPtr)((end.Y + 3) << 16 | (end.X + 40));
+				PackageFixture.Send(box, 0x201, (IntPtr)1, at);
+				PackageFixture.Send(box, 0x202, IntPtr.Zero, at);
+				PackageFixture.Type(box, "\rNAME VARCHAR(20)");
+				PackageFixture.Send(box, 0x101, (IntPtr)Keys.R, IntPtr.Zero);
+				designer.ShowScript();
+				Assert.Contains("NAME VARCHAR(20)", Find<SQLDisplayerWidget>(designer.CurrentActiveView, "sqlDisplayerWidget1").SQLDisplayText);
+			});
 			Save(designer);
 			Assert.Equal(2L, PackageFixture.OnServer("SELECT count(*) FROM syscat.columns WHERE tabschema = 'SDT' AND tabname = 'T_RUN'"));
 			Assert.Equal(IBMVSCodeGenerator.CodeGeneratorMode.ALTER, fixture.Ui(() => designer.Mode));
@@ -86,6 +98,8 @@ namespace Tests
 			SetColumns(designer, "ID NO_SUCH_TYPE");
 			string message = Save(designer);
 			Assert.Contains(CNLSString("DesignerExecError"), message);
+			// The statement that failed and the server's message are in the Output window.
+			Assert.Contains(fixture.Ide.Dte.Output.Text.Values, t => t.Contains("CREATE TABLE SDT.T_BAD (") && t.Contains("\"no_such_type\" does not exist"));
 			Assert.Equal(0L, PackageFixture.OnServer("SELECT count(*) FROM syscat.tables WHERE tabschema = 'SDT' AND tabname IN ('T_BAD', 'T_BAD_LOG')"));
 			Assert.Equal(IBMVSCodeGenerator.CodeGeneratorMode.CREATE, fixture.Ui(() => designer.Mode));
 		}

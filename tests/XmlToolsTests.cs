@@ -85,15 +85,15 @@ namespace Tests
 			Assert.Contains("qty", fixture.CloseMessageBox());
 			fixture.Ui(() => Assert.Equal("", xsr.StatusLabel.Text));
 
-			// OK takes the grid's document back into the text, hands it back (the start writes it to the Output window) and
-			// hides the window.
+			// OK hands back the text as edited on the text tab, not the document of the earlier grid visit (the start writes it
+			// to the Output window), and hides the window.
 			fixture.Ui(() =>
 			{
 				xsr.btnOK.PerformClick();
 				Assert.Equal("OK", control.Tag);
 				Assert.Equal(1, ((Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame)window.Frame).IsVisible());
 			});
-			fixture.WaitUntil(() => fixture.Ide.Dte.Output.Text.Values.Any(t => t.Contains("XT_ORDERS.DOC row 1:") && t.Contains("<name>pencil</name>")));
+			fixture.WaitUntil(() => fixture.Ide.Dte.Output.Text.Values.Any(t => t.Contains("XT_ORDERS.DOC row 1:") && t.Contains("<qty>two</qty>")));
 		}
 
 		[Fact]

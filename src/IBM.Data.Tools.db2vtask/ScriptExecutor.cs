@@ -6,6 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Provider.Package.Common;
 using IBM.Data.Tools.GUI.Designers;
 
 namespace IBM.Data.Tools.db2vtask
@@ -15,7 +16,8 @@ namespace IBM.Data.Tools.db2vtask
 	/// separator that the script's "-- &lt;ScriptOptions statementSeparator=.../&gt;" line names
 	/// (a script without it runs as one command), and statements inside
 	/// "-- &lt;ScriptOptions errors="off"/&gt;" ... errors="on" may fail without ending the run.
-	/// The first other failure rolls everything back and is returned as the error.
+	/// The first other failure rolls everything back and is returned as the error; the statement
+	/// and the server's message go to the output pane.
 	/// </summary>
 	public class ScriptExecutor
 	{
@@ -56,6 +58,7 @@ namespace IBM.Data.Tools.db2vtask
 				conn.Open();
 
 			bool errorsOff = false;
+			string running = null;
 			DbTransaction transaction = conn.BeginTransaction();
 			try
 			{
@@ -79,8 +82,9 @@ namespace IBM.Data.Tools.db2vtask
 						else
 							optionsAfter.Add(option);
 					}
-					if (statement.ToString().Trim().Length > 0)
-						Execute(conn, transaction, statement.ToString(), errorsOff);
+					running = statement.ToString();
+					if (running.Trim().Length > 0)
+						Execute(conn, transaction, running, errorsOff);
 					foreach (Match option in optionsAfter)
 						errorsOff = IsErrorsOff(option, errorsOff);
 				}
@@ -90,6 +94,7 @@ namespace IBM.Data.Tools.db2vtask
 			{
 				transaction.Rollback();
 				errorString = ex.Message;
+				VSServiceProvider.OutputManagerInst.AddMessage(running + errorString);
 			}
 		}
 

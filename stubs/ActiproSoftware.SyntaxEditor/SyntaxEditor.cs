@@ -339,7 +339,8 @@ namespace ActiproSoftware.SyntaxEditor
 				return;
 			int left = indicatorMarginVisible ? indicatorMarginWidth : 0;
 			Rectangle area = new Rectangle(left, 0, lineNumberMarginWidth, ClientSize.Height);
-			int first = Box.GetLineFromCharIndex(Box.GetCharIndexFromPosition(new Point(1, 1)));
+			// The first visible line, counted in the text (Mono's GetLineFromCharIndex counts from 1).
+			int first = Box.Text.Substring(0, Box.GetCharIndexFromPosition(new Point(1, 1))).Split('\n').Length - 1;
 			int count = Box.Lines.Length;
 			using (Brush brush = new SolidBrush(SystemColors.GrayText))
 			using (StringFormat format = new StringFormat())

@@ -81,12 +81,12 @@ namespace Ide
 			finally { updating = false; }
 		}
 
-		// The text box shows line breaks as "\r\n"; positions in the buffer count "\n" only where the buffer has no "\r".
+		// The text box shows line breaks as "\r\n" (typed ones as "\n"); line and index come from its text, as Mono's TextBox
+		// counts lines from 1. Positions in the buffer count "\n" only where the buffer has no "\r".
 		private int BufferPosition(int boxPosition)
 		{
-			int line = box.GetLineFromCharIndex(boxPosition);
-			int index = boxPosition - box.GetFirstCharIndexFromLine(line);
-			return Buffer.PositionOf(line, index);
+			string before = box.Text.Substring(0, Math.Min(boxPosition, box.TextLength));
+			return Buffer.PositionOf(before.Count(c => c == '\n'), before.Length - before.LastIndexOf('\n') - 1);
 		}
 
 		private void CaretMoved()

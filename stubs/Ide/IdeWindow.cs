@@ -28,7 +28,9 @@ namespace Ide
 		public IdeWindow(string solutionDirectory)
 		{
 			Text = "Visual Studio (stand-in)";
-			Size = new Size(1200, 800);
+			// Far enough from the screen's left edge for the XML column editor, which the package places 250 pixels left of this window.
+			StartPosition = FormStartPosition.Manual;
+			Bounds = new Rectangle(260, 0, 1000, 800);
 			MainMenuStrip = new MenuStrip { Dock = DockStyle.Top };
 
 			SplitContainer main = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1 };

@@ -180,7 +180,10 @@ namespace Ide
 			if (closed)
 				return unchecked((int)0x8000FFFF);
 			if (floating != null)
+			{
 				floating.Show(ide);
+				ide.Dte.ActiveFrame = this;
+			}
 			else
 				ide.ShowFrame(this);
 			if (!IsDocument)

@@ -19,6 +19,8 @@ namespace Ide
 			if (string.IsNullOrEmpty(folder))
 				folder = Path.Combine(Path.GetTempPath(), "DatabaseTools", "Solution1");
 			IdeWindow ide = Start(folder);
+			// As the IDE does, an exception from the package's code in a UI event is reported and the IDE goes on.
+			Application.ThreadException += (s, e) => MessageBox.Show(ide, e.Exception.Message, e.Exception.GetType().Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			Application.Run(ide);
 		}
 
