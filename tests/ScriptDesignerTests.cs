@@ -215,10 +215,12 @@ namespace Tests
 			return (IBMVSScriptDesigner)designer;
 		}
 
-		// The designers a test opened are closed unsaved, so that nothing asks about them later.
+		// The designers a test opened are closed unsaved, so that nothing asks about them later, and the server is left as the
+		// test found it.
 		public void Dispose()
 		{
 			fixture.Ui(() => opened.ForEach(d => d.WindowFrame.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave)));
+			PackageFixture.OnServer("DROP SCHEMA sdt CASCADE");
 		}
 
 		// Edits the column definitions in the design view's code editor.

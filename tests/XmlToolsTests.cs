@@ -19,7 +19,7 @@ namespace Tests
 	// registered XML schema (J3) and XmlProcessor's calls (J13). The server holds
 	// table XT_ORDERS (ID, DOC xml) with one order and the XML schema XT_PO registered in its repository.
 	[Collection("Package")]
-	public class XmlToolsTests
+	public class XmlToolsTests : IDisposable
 	{
 		private const string Xsd = "<?xml version=\"1.0\" encoding=\"utf-8\"?><xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\">"
 			+ "<xs:element name=\"orders\"><xs:complexType><xs:sequence><xs:element name=\"item\" maxOccurs=\"unbounded\"><xs:complexType><xs:sequence>"
@@ -36,12 +36,24 @@ namespace Tests
 			PackageFixture.OnServer("CREATE TABLE IF NOT EXISTS xt_orders (id integer, doc xml)");
 			PackageFixture.OnServer("DELETE FROM xt_orders");
 			PackageFixture.OnServer("INSERT INTO xt_orders VALUES (1, XMLPARSE(DOCUMENT @p0))", Order);
-			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjecthierarchies WHERE xsrobjectid = 7001");
-			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjectcomponents WHERE xsrcomponentid = 7002");
-			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjects WHERE xsrobjectid = 7001");
+			RemoveSchema();
 			PackageFixture.OnServer("INSERT INTO sysibm.sysxsrobjects (xsrobjectid, xsrobjectschema, xsrobjectname) VALUES (7001, @p0, 'XT_PO')", Schema);
 			PackageFixture.OnServer("INSERT INTO sysibm.sysxsrobjectcomponents (xsrcomponentid, component) VALUES (7002, @p0)", Encoding.UTF8.GetBytes(Xsd));
 			PackageFixture.OnServer("INSERT INTO sysibm.sysxsrobjecthierarchies (xsrobjectid, xsrcomponentid, htype) VALUES (7001, 7002, 'P')");
+		}
+
+		// The server is left as the test found it.
+		public void Dispose()
+		{
+			RemoveSchema();
+			PackageFixture.OnServer("DROP TABLE xt_orders");
+		}
+
+		private static void RemoveSchema()
+		{
+			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjecthierarchies WHERE xsrobjectid = 7001");
+			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjectcomponents WHERE xsrcomponentid = 7002");
+			PackageFixture.OnServer("DELETE FROM sysibm.sysxsrobjects WHERE xsrobjectid = 7001");
 		}
 
 		[Fact]
