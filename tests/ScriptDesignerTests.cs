@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ActiproSoftware.SyntaxEditor;
@@ -243,19 +242,13 @@ namespace Tests
 			bool saved = false;
 			fixture.Post(() => { fixture.Ide.CommandBars.Standard.Items.First(i => i.Caption == "Save").Execute(); saved = true; });
 			string message = null;
-			Form box = null;
+			bool boxShown = false;
 			while (true)
 			{
-				fixture.WaitUntil(() => saved || (box = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm")) != null, what: "The save");
-				if (box == null)
+				fixture.WaitUntil(() => (boxShown = Application.OpenForms.OfType<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm")) || saved, what: "The save");
+				if (!boxShown)
 					return message;
-				message = fixture.Ui(() =>
-				{
-					string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-					box.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes" || b.Text == "OK").PerformClick();
-					return text;
-				});
-				box = null;
+				message = fixture.CloseMessageBox(DialogResult.Yes);
 			}
 		}
 
