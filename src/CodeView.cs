@@ -562,7 +562,9 @@ namespace IBM.Data.Tools.GUI.Designers
 
         public void OnChangeScrollInfo( IVsTextView pView, int iBar, int iMinUnit, int iMaxUnits, int iVisibleUnits, int iFirstVisibleUnit )
         {
-            m_firstVisibleLine = iFirstVisibleUnit;
+            // Only the vertical bar (SB_VERT) gives the first visible line.
+            if( iBar == 1 )
+                m_firstVisibleLine = iFirstVisibleUnit;
         }
 
         public void OnKillFocus( IVsTextView pView )

@@ -749,10 +749,12 @@ namespace IBM.Data.Tools.GUI.Designers
 						mainCommandBarControl = (CommandBarControl) commM.Current;
 						// Matches the English view name, the exact localized caption, or a caption
 						// that contains it. The caption is then set to the localized text, so
-						// later lookups match on that.
-						if (mainCommandBarControl.Caption.Replace("&","").Equals(viewName)
+						// later lookups match on that. A GUID with no case leaves both names
+						// empty and matches no menu.
+						if (fullCaption.Length > 0
+							&& (mainCommandBarControl.Caption.Replace("&","").Equals(viewName)
 							|| mainCommandBarControl.Caption.Equals(fullCaption)
-							|| mainCommandBarControl.Caption.IndexOf(fullCaption) > -1) {
+							|| mainCommandBarControl.Caption.IndexOf(fullCaption) > -1)) {
 							Microsoft.VisualStudio.CommandBars.CommandBar tempBar = (Microsoft.VisualStudio.CommandBars.CommandBar) mainCommandBarControl.GetType().InvokeMember("CommandBar", System.Reflection.BindingFlags.GetProperty|System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.Public, null, mainCommandBarControl, null);
 							mainCommandBarControl.Caption = fullCaption;
 							// Add throws if another designer cached the same GUID first, and that
@@ -1143,8 +1145,9 @@ namespace IBM.Data.Tools.GUI.Designers
 					{
 						CommandBarButton refMainButton = ToolbarMenuBar.Controls[buttonIndex] as CommandBarButton;
 						// Both bars are indexed in step. A menu bar with fewer controls throws
-						// here, and the outer catch stops the build.
-						CommandBarButton refSecondButton = DesignerMenuBar.Controls[buttonIndex] as CommandBarButton;
+						// here, and the outer catch stops the build; without a designer menu the
+						// second button is null.
+						CommandBarButton refSecondButton = DesignerMenuBar == null ? null : DesignerMenuBar.Controls[buttonIndex] as CommandBarButton;
 
 						ToolBarButton toolButton = new ToolBarButton();
 						toolButton.ToolTipText = refMainButton.TooltipText;

@@ -419,12 +419,15 @@ namespace IBM.Data.Tools.GUI.Designers
 			string moduleName, interfaceName;
 			factory.GetDesignerInfo(out moduleName, out interfaceName);			
 			designer = HelpTopicLauncher.LoadInstance(interfaceName, moduleName) as FenveRa;
+
+			// If LoadInstance yields nothing or an object that is not an FenveRa, the cast
+			// gives null, which is handed back without being cached.
+			if (designer == null)
+				return null;
 			
 			// add the designer to our list of designers
 			DesignerCache.Add(designerKey, designer);
 
-			// If LoadInstance yields nothing or an object that is not an FenveRa, the cast
-			// gives null, that null is still stored in the cache, and this line throws.
 			designer.inTestMode = TestMode;
 
 			// hand back the designer		

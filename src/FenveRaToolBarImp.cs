@@ -262,8 +262,8 @@ namespace IBM.Data.Tools.GUI.Designers
                         }
 
                         // Starts at index 1 because Office command bar Controls collections are
-                        // 1-based. The bound is "<", so the last control is never checked.
-                        for (int idxBar = 1; idxBar < commandBars["Standard"].Controls.Count; idxBar++)
+                        // 1-based, so the last control is at Count.
+                        for (int idxBar = 1; idxBar <= commandBars["Standard"].Controls.Count; idxBar++)
                         {
                             if (commandBars["Standard"].Controls[idxBar].Caption.Equals(IBM.Data.Tools.Utilities.Common.CNLS.loadString("IDE_SAVE_BAR")))
                             {
@@ -512,7 +512,9 @@ namespace IBM.Data.Tools.GUI.Designers
                     {
                         tbb.Enabled = enabled;
                         cb.Enabled = enabled;
-                        cb1.Enabled = enabled;
+                        // A designer without a designer menu has no second button.
+                        if (cb1 != null)
+                            cb1.Enabled = enabled;
                         return;
                     }
 

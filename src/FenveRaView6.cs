@@ -100,8 +100,8 @@ namespace IBM.Data.Tools.GUI.Designers
             designer.ScriptHeaderText = text;
             string tmp = "";
             // If generation fails, the script still gets shown. A VSCreateDDLException that
-            // carries DDL is shown as partial code. Any other exception falls back to the script
-            // with no generated code. A VSCreateDDLException whose DDL is null leaves tmp empty.
+            // carries DDL is shown as partial code. Any other exception, or one without DDL,
+            // falls back to the script with no generated code.
             try
             {
                 tmp = designer.GenerateCode();
@@ -109,7 +109,7 @@ namespace IBM.Data.Tools.GUI.Designers
             catch (Exception ex)
             {
                 IBM.Data.Tools.Provider.Common.VSCreateDDLException exCreateDDL = ex as IBM.Data.Tools.Provider.Common.VSCreateDDLException;
-                if (null == exCreateDDL)
+                if (null == exCreateDDL || null == exCreateDDL.DDL)
                 {
                     tmp = designer.GenCodeWithnoCode();
                 }
@@ -139,7 +139,7 @@ namespace IBM.Data.Tools.GUI.Designers
             catch (Exception ex)
             {
                 IBM.Data.Tools.Provider.Common.VSCreateDDLException exCreateDDL = ex as IBM.Data.Tools.Provider.Common.VSCreateDDLException;
-                if (null == exCreateDDL)
+                if (null == exCreateDDL || null == exCreateDDL.DDL)
                 {
                     tmp = designer.GenCodeWithnoCode();
                 }
@@ -247,7 +247,7 @@ namespace IBM.Data.Tools.GUI.Designers
         private void DrawMenu(object pSender, System.Windows.Forms.DrawItemEventArgs pEventArgs, string strText, Image pImage)
         {
             Rectangle rtBody = new Rectangle(pEventArgs.Bounds.X, pEventArgs.Bounds.Y, pEventArgs.Bounds.Width, pEventArgs.Bounds.Height);
-            pEventArgs.Graphics.FillRectangle(new SolidBrush(Color.White),rtBody);
+            pEventArgs.Graphics.FillRectangle(Brushes.White,rtBody);
 
             MenuItem oMenuItem = (MenuItem)pSender;
             oMenuItem.ShowShortcut = true;
@@ -260,18 +260,21 @@ namespace IBM.Data.Tools.GUI.Designers
 			// right border.
 			Rectangle r = rtBody;
 			r.Width -= 5;
-            pEventArgs.Graphics.DrawString(strText, new Font("Microsoft Sans Serif", 8), new SolidBrush(Color.Black), r, sFormat);
-            pEventArgs.Graphics.DrawRectangle(new Pen(new SolidBrush(Color.Black)), rtBody);
+            using (Font font = new Font("Microsoft Sans Serif", 8))
+                pEventArgs.Graphics.DrawString(strText, font, Brushes.Black, r, sFormat);
+            pEventArgs.Graphics.DrawRectangle(Pens.Black, rtBody);
 
             // The selected look is drawn only when the state is exactly Selected plus
             // NoAccelerator. Any other flag combination keeps the plain white item.
             if (pEventArgs.State == (DrawItemState.Selected | DrawItemState.NoAccelerator))
             {
-                pEventArgs.Graphics.FillRectangle(new SolidBrush(Color.LightGray), rtBody);
-                pEventArgs.Graphics.DrawString(strText, new Font("Veranda", 8, FontStyle.Regular), new SolidBrush(Color.Black), r, sFormat);
-                pEventArgs.Graphics.DrawRectangle(new Pen(new SolidBrush(Color.Black)), rtBody);
+                pEventArgs.Graphics.FillRectangle(Brushes.LightGray, rtBody);
+                using (Font font = new Font("Veranda", 8, FontStyle.Regular))
+                    pEventArgs.Graphics.DrawString(strText, font, Brushes.Black, r, sFormat);
+                pEventArgs.Graphics.DrawRectangle(Pens.Black, rtBody);
                 pEventArgs.DrawFocusRectangle();
             }
+            sFormat.Dispose();
 
             SizeF imageSizeF = pImage.PhysicalDimension;
             // Centers the image vertically. For bounds from Y=10 to Y=35 and a 16-pixel image, it

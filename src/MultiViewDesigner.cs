@@ -340,6 +340,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			ArrayList parentToolBarItems = this.GetParentToolBarItems();
 			if (parentToolBarItems != null)
 			{
+				// With no view loaded, CollectToolBarItems has not created the list.
+				if (this.toolBarItems == null)
+					this.toolBarItems = new ArrayList();
 				foreach (FenveRaToolBarItem item in parentToolBarItems)
 				{
 					this.toolBarItems.Add(item);

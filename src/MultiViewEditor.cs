@@ -224,11 +224,11 @@ namespace IBM.Data.Tools.GUI.Designers
       catch (Exception)
       { }
       // The save-as menu is re-enabled before any view check, and failures to toggle the menu are
-      // ignored. If no view was current, the designer's active view is taken here. m_currentView
-      // is then dereferenced without a null check.
+      // ignored. If no view was current, the designer's active view is taken here; with none,
+      // nothing is shown.
       if (this.m_currentView == null)
         this.m_currentView = this.designer.CurrentActiveView;
-      if (this.designer.isClosed == false)
+      if (this.designer.isClosed == false && this.m_currentView != null)
       {
         if (this.m_currentView.Visible == true)
           return this.m_currentView.ShowMyView(null, this.m_currentView);
@@ -583,7 +583,8 @@ namespace IBM.Data.Tools.GUI.Designers
           Control target = Control.FromChildHandle(msg.HWnd);        
           if (target == null)
             return hr;
-          if (target is IVsWindowPane)
+          // This editor is itself a pane; its own window goes straight to PreProcessMessage.
+          if (target is IVsWindowPane && target != this)
             hr = ((IVsWindowPane)target).TranslateAccelerator(lpmsg);
           if (hr == 1 && target.PreProcessMessage(ref msg))
             hr = 0;
@@ -625,7 +626,7 @@ namespace IBM.Data.Tools.GUI.Designers
       // pane window.
       User32.SetParent(this.Handle, hwndParent);
       hwnd = this.Handle;
-      this.Size = new System.Drawing.Size(cx - x, cy - y);
+      this.Size = new System.Drawing.Size(cx, cy);
       ServiceProvider sp = new ServiceProvider(this.m_vsServiceProvider);
       // A user context is created and advised here, so it can be pushed as the selection's user
       // context. ClosePane unadvises it with the cookie stored here.
@@ -1037,12 +1038,12 @@ namespace IBM.Data.Tools.GUI.Designers
     public int UpdateUserContext(IVsUserContext pCtx, uint unused)
     {
       // A null context returns 1 and leaves the stored context unchanged. Otherwise all attributes
-      // are cleared and only the F1 keyword of the current view is set. m_currentView is used
-      // without a null check.
+      // are cleared and only the F1 keyword of the current view, if there is one, is set.
       if (pCtx == null) return 1;
       m_userContext = pCtx;
       pCtx.RemoveAttribute(null, null);
-      pCtx.AddAttribute(VSUSERCONTEXTATTRIBUTEUSAGE.VSUC_Usage_LookupF1, "KEYWORD", m_currentView.F1HelpKeyword);
+      if (m_currentView != null)
+        pCtx.AddAttribute(VSUSERCONTEXTATTRIBUTEUSAGE.VSUC_Usage_LookupF1, "KEYWORD", m_currentView.F1HelpKeyword);
       return VSConstants.S_OK;
     }
     #endregion
@@ -1074,8 +1075,11 @@ namespace IBM.Data.Tools.GUI.Designers
       if (vws != null)
       {
         // Locking does nothing when there is no code view. The lock is then never applied to the
-        // pane's own buffer.
-        vws.TextLines.LockBufferEx((uint)fLock);
+        // pane's own buffer. A zero flag releases the lock.
+        if (fLock != 0)
+          vws.TextLines.LockBuffer();
+        else
+          vws.TextLines.UnlockBuffer();
       }
       return VSConstants.S_OK;
     }

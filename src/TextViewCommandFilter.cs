@@ -38,9 +38,9 @@ namespace IBM.Data.Tools.GUI.Designers
     
     public int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
     {
-        // Command 102 is the right click in the SQL editor. The SQL context menu is shown at the
-        // cursor, and the command is not forwarded.
-        if (nCmdID == 102) //mouse right click on SQL Editor
+        // Command 102 of the editor command set is the right click in the SQL editor. The SQL
+        // context menu is shown at the cursor, and the command is not forwarded.
+        if (pguidCmdGroup == VSConstants.VSStd2K && nCmdID == 102) //mouse right click on SQL Editor
         {
             IVsUIShell vsUIShell = (IVsUIShell)MireRio.Instance.GetService(typeof(SVsUIShell));
             Point cp = System.Windows.Forms.Cursor.Position;

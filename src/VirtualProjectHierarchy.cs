@@ -450,11 +450,10 @@ namespace IBM.Data.Tools.GUI.Designers
 
         public int IsItemDirty(uint itemid, IntPtr punkDocData, out int pfDirty)
         {
-            // Takes the document data from the caller's pointer and releases it once the call is
-            // done.
+            // Takes the document data from the caller's pointer. The reference stays the
+            // caller's: GetObjectForIUnknown takes its own, so none is released here.
             var docData = (IVsPersistDocData)Marshal.GetObjectForIUnknown(punkDocData);
             var functionReturnValue = docData.IsDocDataDirty(out pfDirty);
-            Marshal.Release(punkDocData);
             return functionReturnValue;
         }
 
@@ -465,7 +464,6 @@ namespace IBM.Data.Tools.GUI.Designers
             // The new name written back by SaveDocData is not used. Only the result and the cancel
             // flag go back to the caller.
             var result = docData.SaveDocData(dwSave, out settingslist, out pfCanceled);
-            Marshal.Release(punkDocData);
             return result;
         }
 

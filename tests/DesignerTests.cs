@@ -1,13 +1,20 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Examples;
+using IBM.Data.DB2;
 using IBM.Data.Tools.GUI.Designers;
 using IBM.Data.Tools.IBMObjects;
+using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
+using IBM.Data.Tools.VSCache;
+using Microsoft.VisualStudio.CommandBars;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.VisualStudio.TextManager.Interop;
 using Xunit;
 
 namespace Tests
@@ -34,10 +41,64 @@ namespace Tests
 			public override void CloseDesigner(object sender, FenveRaCloseEventArgs args) { Closed++; }
 		}
 
+		// A designer author's factory for a designer class given by name.
+		public class Factory : FenveRaFactory
+		{
+			private readonly string id, assembly, type;
+
+			public Factory(string id, string assembly, string type)
+			{
+				this.id = id;
+				this.assembly = assembly;
+				this.type = type;
+			}
+
+			public override string FactoryID
+			{
+				get { return id; }
+			}
+
+			public override void GetDesignerInfo(out string designerAssemblyName, out string designerFullyQualifiedClassName)
+			{
+				designerAssemblyName = assembly;
+				designerFullyQualifiedClassName = type;
+			}
+		}
+
+		// A designer with no view of its own, only a toolbar item.
+		public class ItemOnlyDesigner : ExampleTableDesigner
+		{
+			protected override ArrayList GetDesignerViews()
+			{
+				return new ArrayList();
+			}
+
+			protected override ArrayList GetDesignerToolBarItems()
+			{
+				return new ArrayList { new FenveRaToolBarItem(null, "Refresh", "Refresh", this) };
+			}
+		}
+
 		// The start's example designer on a table of the IDE's connection.
 		private FenveRa Open(string table)
 		{
 			return fixture.Ui(() => ExampleRunner.Run(fixture.Ide.Connections.Connections.Keys.First(), "DB2INST1", table));
+		}
+
+		// The factory registered and its designer launched on a table, as the example does.
+		private FenveRa Launch(FenveRaFactory factory, string table)
+		{
+			return fixture.Ui(() =>
+			{
+				FenveRaManager.RegisterFactory(factory);
+				string connectionName = fixture.Ide.Connections.Connections.Keys.First();
+				VSConnection connection = new VSProviderFactory().CreateConnectionFromConnStr(Model.createMaster().GetVSConnStrFromConnName(connectionName), "IBM.Data.DB2");
+				ExampleTable target = new ExampleTable("DB2INST1", table);
+				target.Parent = connection.DataConn;
+				target.Columns.Add("ID INTEGER NOT NULL");
+				return FenveRaManager.LaunchDesigner(factory.FactoryID, "DB2INST1." + table, target, connection.GetXml(), null, "Table",
+					IBMVSCodeGenerator.CodeGeneratorMode.CREATE, connectionName + "/DB2INST1." + table);
+			});
 		}
 
 		private void Close(params FenveRa[] designers)
@@ -76,6 +137,98 @@ namespace Tests
 			finally
 			{
 				Close(designer);
+			}
+		}
+
+		[Fact]
+		public void ADesignerWithoutADesignerMenuLeavesTheMenusAndGetsItsToolbarAndSections()
+		{
+			// The XML schema repository's GUID has a toolbar, here with a button added, and no designer menu.
+			CommandBarControl added = fixture.Ui(() => fixture.Ide.CommandBars["IBM XML Schema Repository"].Com.Controls.Add(MsoControlType.msoControlButton));
+			FenveRa designer = Launch(new Factory("{B555C92E-3889-4182-AFA3-C41821E8E356}", "Examples", typeof(ExampleTableDesigner).FullName), "T_NO_MENU");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					Assert.Equal("&File", fixture.Ide.CommandBars.MenuBar.Items[0].Caption);
+					Assert.Single(((ToolBar)designer.ListOfTemporaryToolBars[0]).Buttons);
+					Assert.Equal(new[] { "Table", "Columns" }, PackageFixture.All(designer.CurrentActiveView).OfType<CollapsingControl>().Where(c => c.CollapseExpandButton.Visible).Select(c => ((Control)c).Text));
+				});
+			}
+			finally
+			{
+				Close(designer);
+				fixture.Ui(() => added.Delete());
+			}
+		}
+
+		[Fact]
+		public void ADesignerThatCannotBeLoadedIsReportedAtEachLaunch()
+		{
+			string id = "{8C1F0E55-2D6A-4E0B-9A57-3B1E6C0D4F21}";
+			fixture.Ui(() => FenveRaManager.RegisterFactory(new Factory(id, "Examples", "Examples.NoSuchDesigner")));
+			for (int launch = 0; launch < 2; launch++)
+			{
+				fixture.Post(() => Assert.Null(FenveRaManager.LaunchDesigner(id, "DB2INST1.T_NONE", null, null, null, "Table")));
+				Assert.Contains(id, fixture.CloseMessageBox());
+			}
+		}
+
+		[Fact]
+		public void ADesignerWithoutViewsOpensWithItsOwnToolbarItem()
+		{
+			FenveRa designer = Launch(new Factory("{4E2B7C10-9F3A-4D66-B0C5-7A1D2E8F9B34}", "Tests", typeof(ItemOnlyDesigner).FullName), "T_ITEMS");
+			try
+			{
+				fixture.Ui(() => Assert.Equal(new[] { "Refresh" }, designer.ListOfToolBarItems.Cast<FenveRaToolBarItem>().Select(i => i.ToolBarItemToolTip)));
+			}
+			finally
+			{
+				Close(designer);
+			}
+		}
+
+		[Fact]
+		public void TheDesignersPaneLeavesAKeyForItsOwnWindowToTheShell()
+		{
+			FenveRa designer = Open("T_KEYS");
+			try
+			{
+				fixture.Ui(() =>
+				{
+					IVsWindowPane pane = fixture.Ide.ActiveDocument.Pane;
+					MSG[] key = { new MSG { hwnd = ((Control)pane).Handle, message = 0x100, wParam = (IntPtr)Keys.A } };
+					Assert.Equal(1, pane.TranslateAccelerator(key));
+				});
+			}
+			finally
+			{
+				Close(designer);
+			}
+		}
+
+		[Fact]
+		public void TheXmlEditorsTextViewPassesOnACommandOfAnotherGroupWithTheRightClicksNumber()
+		{
+			string schema = DB2Connection.DefaultUserID.ToUpperInvariant();
+			PackageFixture.OnServer("CREATE TABLE IF NOT EXISTS dt_docs (doc xml)");
+			PackageFixture.OnServer("DELETE FROM dt_docs");
+			PackageFixture.OnServer("INSERT INTO dt_docs VALUES (XMLPARSE(DOCUMENT '<a/>'))");
+			try
+			{
+				ComplexToolWindow window = fixture.Ui(() => Ide.Program.ShowXmlColumnEditor(fixture.Package, DB2Connection.DefaultDatabase, schema, "DT_DOCS", "DOC", 1));
+				fixture.Ui(() =>
+				{
+					IVsTextView view;
+					window.CompositeControl.coreEditorControl.VsCodeWindow.GetPrimaryView(out view);
+					Guid group = Microsoft.VisualStudio.VSConstants.GUID_VSStandardCommandSet97;
+					Assert.Equal(Microsoft.VisualStudio.VSConstants.OLECMDERR_E_NOTSUPPORTED, ((IOleCommandTarget)view).Exec(ref group, 102, 0, IntPtr.Zero, IntPtr.Zero));
+					window.CompositeControl.dB2XSRControl1.btnCancel.PerformClick();
+				});
+			}
+			finally
+			{
+				PackageFixture.OnServer("DROP TABLE dt_docs");
 			}
 		}
 
@@ -221,12 +374,18 @@ namespace Tests
 					Assert.Equal(a.Moniker, fixture.Ide.ActiveDocument.Moniker);
 
 					// The item is dirty while the designer differs from its table.
-					int dirty;
+					// The caller's reference to the document data stays its own.
+					int dirty, canceled;
 					TextBox name1 = PackageFixture.All(a.CurrentActiveView).OfType<TextBox>().First(t => t.Text == "T_LIST_A");
 					name1.Text = "T_LIST_C";
-					((IVsPersistHierarchyItem)project).IsItemDirty((uint)first, System.Runtime.InteropServices.Marshal.GetIUnknownForObject(fixture.Ide.ActiveDocument.DocData), out dirty);
+					IntPtr docData = Marshal.GetIUnknownForObject(fixture.Ide.ActiveDocument.DocData);
+					((IVsPersistHierarchyItem)project).IsItemDirty((uint)first, docData, out dirty);
 					Assert.Equal(1, dirty);
+					Assert.Equal(2, Marshal.AddRef(docData));
 					name1.Text = "T_LIST_A";
+					Assert.Equal(0, ((IVsPersistHierarchyItem)project).SaveItem(VSSAVEFLAGS.VSSAVE_Save, null, (uint)first, docData, out canceled));
+					Assert.Equal(1, Marshal.Release(docData));
+					Marshal.Release(docData);
 
 					// Closing the solution closes its designers first; they leave the project.
 					Assert.True(fixture.Ide.Solution.Close());
