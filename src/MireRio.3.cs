@@ -65,19 +65,19 @@ namespace IBM.Data.Tools.GUI.Designers {
           return;
         }
 
+        // The show-script button does not depend on the designer's items, so it is tested before
+        // them and fires also for a designer without toolbar items.
+        if (barButton.Tag == "showscript" || barButton.Caption.Replace("&", "") == IBM.Data.Tools.Utilities.Common.CNLS.loadString("TOOLBAR_SHOW_TOOL_TIP"))
+        {
+            FenveRaToolBarImp.m_showScript.toolBarItem_Click();
+            return;
+        }
+
         bridgeEnumerator = FenveRaManager.CurrentActiveDesigner.ListOfToolBarItems.GetEnumerator();
 
 
         while (bridgeEnumerator.MoveNext()) {
           FenveRaToolBarItem tmpToolBarItem = (FenveRaToolBarItem)bridgeEnumerator.Current;
-          // This test does not depend on the current item, but it sits inside the loop, so it only
-          // runs when the designer has at least one toolbar item. With an empty list the
-          // show-script action never fires.
-          if (barButton.Tag == "showscript" || barButton.Caption.Replace("&", "") == IBM.Data.Tools.Utilities.Common.CNLS.loadString("TOOLBAR_SHOW_TOOL_TIP"))
-          {
-              FenveRaToolBarImp.m_showScript.toolBarItem_Click();
-              return;
-          }
           // Matching goes by tooltip first, then by label. The first item that matches wins.
           if (tmpToolBarItem.ToolBarItemToolTip.Replace("&", "") == barButton.TooltipText.Replace("&", ""))
           {
@@ -107,7 +107,7 @@ namespace IBM.Data.Tools.GUI.Designers {
     internal void ValidateSqlCommand(string queryText)
     {
       VSConnection dataConn = null ;
-      VSCommand m_dataCmd;
+      VSCommand m_dataCmd = null;
 
       DB2ConnSelectionForm dataConnForm = new DB2ConnSelectionForm();
       DialogResult dataConnResult = dataConnForm.ShowDialog();
@@ -174,6 +174,14 @@ namespace IBM.Data.Tools.GUI.Designers {
           FenveRa.WriteOutput(IBM.Data.Tools.Utilities.Common.CNLS.loadString("MSG_PASS_SYNTAX2") + "\r\n" + ex.Message);   
           System.Windows.Forms.MessageBox.Show(IBM.Data.Tools.Utilities.Common.CNLS.loadString("MSG_PASS_SYNTAX"), IBM.Data.Tools.Utilities.Common.CNLS.loadString("DATA_VIEW_ERROR"));
       }
+      finally
+      {
+          // The connection was made for this check alone, so it is closed on success and on error.
+          if (m_dataCmd != null)
+              m_dataCmd.DbCommandInst.Dispose();
+          if (dataConn != null)
+              dataConn.DbConnectionInst.Dispose();
+      }
     }
     #endregion
 
@@ -199,8 +207,8 @@ namespace IBM.Data.Tools.GUI.Designers {
 
                 if (m_dte != null)
                 {
-                    // If there is no active document this throws. The empty catch below then ends
-                    // the command with no message.
+                    // If there is no active document this throws. The catch below then shows the
+                    // error.
                     Window win = m_dte.ActiveDocument.ActiveWindow;
                     activeDocument = m_dte.ActiveDocument;
                     System.Diagnostics.Process currentProc = System.Diagnostics.Process.GetCurrentProcess();
@@ -223,8 +231,9 @@ namespace IBM.Data.Tools.GUI.Designers {
                 }
             }
 
-            catch
+            catch (Exception e)
             {
+                System.Windows.Forms.MessageBox.Show(e.Message);
             }
         }
 

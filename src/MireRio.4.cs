@@ -146,11 +146,11 @@ namespace IBM.Data.Tools.GUI.Designers
                                 // A control matches on its ampersand-stripped caption equal to the
                                 // designer name, or on a caption equal to or containing the
                                 // localized menu string; when the GUID matched no branch,
-                                // menuString stays empty and IndexOf("") is 0, so the first
-                                // control on the menu bar matches.
-                                if (thisControl.Caption.Replace("&", "").Equals(designerName) ||
+                                // menuString stays empty and no control matches.
+                                if (menuString.Length > 0 &&
+                                    (thisControl.Caption.Replace("&", "").Equals(designerName) ||
                                     thisControl.Caption.Equals(menuString) ||
-                                    thisControl.Caption.IndexOf(menuString) > -1)
+                                    thisControl.Caption.IndexOf(menuString) > -1))
                                 {
                                     // The popup's CommandBar is read by late-bound reflection on
                                     // the control's runtime type; a control without that property
@@ -228,7 +228,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
                                 // Matching is on the popup's name in upper case, so "Query
                                 // Designer" in any casing is found.
-                                if (menuPopup.Name.ToUpper() == "QUERY DESIGNER")
+                                if (menuPopup.Name.ToUpperInvariant() == "QUERY DESIGNER")
                                 {
                                     return menuPopup;
                                 }
@@ -444,7 +444,7 @@ namespace IBM.Data.Tools.GUI.Designers
         /// <summary>
         /// Adds the hidden virtual project, kept out of deployment and source control, and advises
         /// solution events with the cookie stored in cookieValue. Runs at most once while
-        /// ProcessNodeHelper is set.
+        /// ProcessNodeHelper is set, which a failure clears.
         /// </summary>
         internal void RegisterSolutionServices()
         {
@@ -473,6 +473,8 @@ namespace IBM.Data.Tools.GUI.Designers
             }
             catch (Exception e)
             {
+                // A failed registration is tried again on the next request.
+                ProcessNodeHelper = null;
                 // Rethrowing with "throw e" resets the stack trace to this method.
                 throw e;
             }

@@ -84,12 +84,10 @@ namespace IBM.Data.Tools.GUI.Designers
                 {
                     IVsSolution solution = GetService<IVsSolution>();
                     // The project is removed before it is added again, so reopening a solution
-                    // does not register it twice. It is re-added only when the removal succeeds.
+                    // does not register it twice. The removal fails when closing the previous
+                    // solution already removed it, and the project is re-added either way.
                     int hr = solution.RemoveVirtualProject(ProcessNodeHelper, 1);
-                    if (ErrorHandler.Succeeded(hr))
-                    {
-                        hr = solution.AddVirtualProject(ProcessNodeHelper, 1);
-                    }
+                    hr = solution.AddVirtualProject(ProcessNodeHelper, 1);
                 }
             }
             catch (Exception)
@@ -250,6 +248,7 @@ namespace IBM.Data.Tools.GUI.Designers
             sourceForm.StartPosition = FormStartPosition.CenterScreen;
             // The dialog is modal and blocks until it is closed.
             sourceForm.ShowDialog();
+            sourceForm.Dispose();
         }
 
         private void OnPlaceholderClick(object sender, EventArgs e)
@@ -321,14 +320,14 @@ namespace IBM.Data.Tools.GUI.Designers
                             {
                                 sysxml.XmlNode childNode = root.ChildNodes[childIndex];
 
-                                if (childNode.Attributes["key"] == null)
+                                if (childNode.Attributes == null || childNode.Attributes["key"] == null)
                                     continue;
                                 if (!childNode.Attributes["key"].Value.ToString().ToUpper().Equals(connectionNames[connIndex].ToUpper()))
                                     continue;
                                 // Only entries whose provider is IBM.Data.DB2 (any case) are
                                 // parsed. Other providers leave the row unmatched, and it is
                                 // copied unchanged below.
-                                if (!providerNames[connIndex].ToUpper().Equals("IBM.Data.DB2".ToUpper()))
+                                if (providerNames[connIndex] == null || !providerNames[connIndex].ToUpper().Equals("IBM.Data.DB2".ToUpper()))
                                     continue;
 
                                 DataRow drconnSetting = _connSetting.NewRow();
@@ -414,9 +413,8 @@ namespace IBM.Data.Tools.GUI.Designers
                                 else
                                 {
                                     // With no collection key, the part of the connection name
-                                    // before '@' is used. If the name has no '@', IndexOf returns
-                                    // -1 and Substring throws.
-                                    drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER8")] = connname.Substring(0, connname.IndexOf("@"));
+                                    // before '@' is used, or the whole name if it has no '@'.
+                                    drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER8")] = connname.Split('@')[0];
                                 }
 
                                 _connSetting.Rows.Add(drconnSetting);

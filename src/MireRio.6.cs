@@ -35,7 +35,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				return;
 			}
-			tempPath = "c:\\temp\\Settings.settings.cs";
+			tempPath = Path.Combine(Path.GetTempPath(), "Settings.settings.cs");
 			try
 			{
 				File.Delete(tempPath);
@@ -51,8 +51,10 @@ namespace IBM.Data.Tools.GUI.Designers
 			reader.Close();		
 			// The design-time value is an XML document stored as escaped text inside the settings
 			// XML, so its angle brackets are written as &lt; and &gt;. The connection string is
-			// inserted unescaped in both places.
-			settingXml = "<Settings>\n<Setting Name=\"" + settingName + "\" Type=\"(Connection string)\" Scope=\"Application\">\n<DesignTimeValue Profile=\"(Default)\">&lt;?xml version=\"1.0\" encoding=\"utf-16\"?&gt;\n&lt;SerializableConnectionString xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"&gt;\n&lt;ConnectionString&gt;" + connectionString + "&lt;/ConnectionString&gt;\n&lt;ProviderName&gt;IBM.Data.DB2&lt;/ProviderName&gt;\n&lt;/SerializableConnectionString&gt;</DesignTimeValue>\n<Value Profile=\"(Default)\">" + connectionString + "</Value>\n</Setting>\n</Settings>";
+			// escaped once as the value's text and twice as text inside the design-time document.
+			string valueXml = System.Security.SecurityElement.Escape(connectionString);
+			string designTimeXml = System.Security.SecurityElement.Escape(valueXml);
+			settingXml = "<Settings>\n<Setting Name=\"" + settingName + "\" Type=\"(Connection string)\" Scope=\"Application\">\n<DesignTimeValue Profile=\"(Default)\">&lt;?xml version=\"1.0\" encoding=\"utf-16\"?&gt;\n&lt;SerializableConnectionString xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"&gt;\n&lt;ConnectionString&gt;" + designTimeXml + "&lt;/ConnectionString&gt;\n&lt;ProviderName&gt;IBM.Data.DB2&lt;/ProviderName&gt;\n&lt;/SerializableConnectionString&gt;</DesignTimeValue>\n<Value Profile=\"(Default)\">" + valueXml + "</Value>\n</Setting>\n</Settings>";
 			// An empty settings list is written as a self-closing element, which has to be
 			// replaced by a full element before a setting can go inside it. Both the spaced and
 			// unspaced forms are checked.
@@ -76,7 +78,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					// When the list already has settings, only the Setting element is built,
 					// without the outer Settings wrapper, and it goes in just before the closing
 					// tag.
-					settingXml = "<Setting Name=\"" + settingName + "\" Type=\"(Connection string)\" Scope=\"Application\">\n<DesignTimeValue Profile=\"(Default)\">&lt;?xml version=\"1.0\" encoding=\"utf-16\"?&gt;\n&lt;SerializableConnectionString xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"&gt;\n&lt;ConnectionString&gt;" + connectionString + "&lt;/ConnectionString&gt;\n&lt;ProviderName&gt;IBM.Data.DB2&lt;/ProviderName&gt;\n&lt;/SerializableConnectionString&gt;</DesignTimeValue>\n<Value Profile=\"(Default)\">" + connectionString + "</Value>\n</Setting>\n";
+					settingXml = "<Setting Name=\"" + settingName + "\" Type=\"(Connection string)\" Scope=\"Application\">\n<DesignTimeValue Profile=\"(Default)\">&lt;?xml version=\"1.0\" encoding=\"utf-16\"?&gt;\n&lt;SerializableConnectionString xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"&gt;\n&lt;ConnectionString&gt;" + designTimeXml + "&lt;/ConnectionString&gt;\n&lt;ProviderName&gt;IBM.Data.DB2&lt;/ProviderName&gt;\n&lt;/SerializableConnectionString&gt;</DesignTimeValue>\n<Value Profile=\"(Default)\">" + valueXml + "</Value>\n</Setting>\n";
 					position = content.IndexOf("</Settings>");
 					// If no closing tag is found, position is -1 and Insert throws.
 					content = content.Insert(position, settingXml);
@@ -87,11 +89,11 @@ namespace IBM.Data.Tools.GUI.Designers
 				writer.Close();
 			}
 
-			// Copy-back failures are swallowed, so a locked settings file leaves the original
-			// unchanged with no error reported.
+			// A failed copy-back, for example to a locked settings file, reaches the caller; only
+			// the removal of the temp copy may fail unreported.
+			File.Copy(tempPath, settingsPath, true);
 			try
 			{
-				File.Copy(tempPath, settingsPath, true);
 				File.Delete(tempPath);
 			}
 			catch 
@@ -116,7 +118,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				return;
 			}
-			tempPath = "c:\\temp\\Settings.Designer.cs";
+			tempPath = Path.Combine(Path.GetTempPath(), "Settings.Designer.cs");
 			try
 			{
 				File.Delete(tempPath);
@@ -132,7 +134,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// The getter reads the value through AppSettings under the key
 			// "<project>.Properties.Settings.<property>". ConvertToIndexedSetting and
 			// ConvertToAppSettingsAccess later match this exact text.
-			string propertyCode = "\n\t\t[global::System.Configuration.ApplicationScopedSettingAttribute()]\n [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]\n [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]\n [global::System.Configuration.DefaultSettingValueAttribute(\"" + connectionString + "\")]\npublic string " + propertyName + "  {\n\tget {\nreturn global::System.Configuration.ConfigurationSettings.AppSettings[\"" + currentProject.Name + ".Properties.Settings." + propertyName + "\"];\n\t}\n\t}\n";
+			string propertyCode = "\n\t\t[global::System.Configuration.ApplicationScopedSettingAttribute()]\n [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]\n [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]\n [global::System.Configuration.DefaultSettingValueAttribute(\"" + connectionString.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\")]\npublic string " + propertyName + "  {\n\tget {\nreturn global::System.Configuration.ConfigurationSettings.AppSettings[\"" + currentProject.Name + ".Properties.Settings." + propertyName + "\"];\n\t}\n\t}\n";
 			position = content.LastIndexOf("}");
 			// Substring runs before the -1 check, so a file with no closing brace throws here
 			// rather than returning.
@@ -152,9 +154,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			writer.Write(content);
 			writer.Close();
 
+			File.Copy(tempPath, designerPath, true);
 			try
 			{
-				File.Copy(tempPath, designerPath, true);
 				File.Delete(tempPath);
 			}
 			catch 
@@ -185,7 +187,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				return;
 			}
-			tempPath = "c:\\temp\\Settings.Designer.cs";
+			tempPath = Path.Combine(Path.GetTempPath(), "Settings.Designer.cs");
 			try
 			{
 				File.Delete(tempPath);
@@ -217,9 +219,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			writer.Write(content);
 			writer.Close();
 			
+			File.Copy(tempPath, designerPath, true);
 			try
 			{
-				File.Copy(tempPath, designerPath, true);
 				File.Delete(tempPath);
 			}
 			catch 
@@ -249,7 +251,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				return;
 			}
-			tempPath = "c:\\temp\\Settings.Designer.cs";
+			tempPath = Path.Combine(Path.GetTempPath(), "Settings.Designer.cs");
 			try
 			{
 				File.Delete(tempPath);
@@ -277,9 +279,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			writer.Write(content);
 			writer.Close();
 			
+			File.Copy(tempPath, designerPath, true);
 			try
 			{
-				File.Copy(tempPath, designerPath, true);
 				File.Delete(tempPath);
 			}
 			catch 
@@ -341,7 +343,8 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		/// <summary>
 		/// Fills the name, string and provider arrays in parallel, one slot per child node. A
-		/// missing attribute leaves that slot null. Comment nodes are also counted and take a slot.
+		/// missing attribute leaves that slot null. Comment nodes are also counted and take a slot,
+		/// which stays null.
 		/// </summary>
 		private void LoadConnectionStrings(System.Xml.XmlDocument config)
 		{
@@ -358,11 +361,11 @@ namespace IBM.Data.Tools.GUI.Designers
 			providerNames = new string[objNode.ChildNodes.Count];
 			foreach (XmlNode subnode in objNode.ChildNodes)
 			{			
-				if(subnode.Attributes["providerName"] != null)
+				if(subnode.Attributes != null && subnode.Attributes["providerName"] != null)
 					providerNames[x] = subnode.Attributes["providerName"].Value;	
-				if (subnode.Attributes["connectionString"] != null)
+				if (subnode.Attributes != null && subnode.Attributes["connectionString"] != null)
 					connectionStrings[x] = subnode.Attributes["connectionString"].Value;
-				if(subnode.Attributes["name"] != null)
+				if(subnode.Attributes != null && subnode.Attributes["name"] != null)
 					connectionNames[x] = subnode.Attributes["name"].Value;
 				x++;
 			}
@@ -392,8 +395,12 @@ namespace IBM.Data.Tools.GUI.Designers
 				// location is not blank. Otherwise the option is removed.
 				if(!mode.ToUpper().Equals(expectedMode.ToUpper()) || fileLocation.Trim().Length <= 0)
 				{
-					// remove the setting together with the semicolon in front of it
-					posOfLoc--;
+					// remove the setting together with the semicolon in front of it, or the one after
+					// it when the setting comes first
+					if(posOfLoc > 0)
+						posOfLoc--;
+					else if(posOfEndOfLoc < config.Attributes.GetNamedItem("value").InnerText.Length)
+						posOfEndOfLoc++;
 					config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Remove(posOfLoc, posOfEndOfLoc-posOfLoc);
 					return;
 				}
@@ -455,9 +462,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				int finalText2;
 
-				// When the option is absent, it is added only if previousName differs from the
-				// default. The new packageName itself is not compared with the default.
-				if(previousName.ToUpper().Equals(defaultName.ToUpper()))
+				// When the option is absent, it is added only if the new packageName differs from
+				// the default, which the absent option already means.
+				if(packageName.ToUpper().Equals(defaultName.ToUpper()))
 					return;
 				
 				finalText2 = config.Attributes.GetNamedItem("value").InnerText.Length;
@@ -496,7 +503,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				int finalText2;
 
-				if(previousName.ToUpper().Equals(defaultName.ToUpper()))
+				if(collectionName.ToUpper().Equals(defaultName.ToUpper()))
 					return;
 				
 				finalText2 = config.Attributes.GetNamedItem("value").InnerText.Length;

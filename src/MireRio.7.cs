@@ -181,13 +181,30 @@ namespace IBM.Data.Tools.GUI.Designers
 		
 		private void RemoveCollectionSetting(System.Xml.XmlNode varNode,int startpos,int endpos)
 		{
-			// Removes the captureMode option plus the one character after it. The following
-			// IndexOf calls assume "collection=" and "rootPkgName=" are present, and that
-			// "collection=" is followed by ';'.
-			varNode.Attributes.GetNamedItem("value").InnerText = varNode.Attributes.GetNamedItem("value").InnerText.Remove(startpos,endpos+1-startpos);
+			// Removes the captureMode option with the ';' after it, or the one before it when the
+			// option is the last, then the collection and rootPkgName options the same way. The
+			// IndexOf calls below assume "collection=" and "rootPkgName=" are present.
+			if (endpos >= varNode.Attributes.GetNamedItem("value").InnerText.Length)
+			{
+				startpos--;
+			}
+			else
+			{
+				endpos++;
+			}
+			varNode.Attributes.GetNamedItem("value").InnerText = varNode.Attributes.GetNamedItem("value").InnerText.Remove(startpos,endpos-startpos);
 			startpos = varNode.Attributes.GetNamedItem("value").InnerText.IndexOf("collection=");
 			endpos =  varNode.Attributes.GetNamedItem("value").InnerText.IndexOf(";",startpos);
-			varNode.Attributes.GetNamedItem("value").InnerText = varNode.Attributes.GetNamedItem("value").InnerText.Remove(startpos,endpos+1-startpos);
+			if (endpos == -1)
+			{
+				endpos = varNode.Attributes.GetNamedItem("value").InnerText.Length;
+				startpos--;
+			}
+			else
+			{
+				endpos ++;
+			}
+			varNode.Attributes.GetNamedItem("value").InnerText = varNode.Attributes.GetNamedItem("value").InnerText.Remove(startpos,endpos-startpos);
 			startpos = varNode.Attributes.GetNamedItem("value").InnerText.IndexOf("rootPkgName=");
 			endpos =  varNode.Attributes.GetNamedItem("value").InnerText.IndexOf(";",startpos);
 			if (endpos == -1)
@@ -260,12 +277,13 @@ namespace IBM.Data.Tools.GUI.Designers
 				}
 
 				FileInfo info = new FileInfo(val1);
-				if (System.IO.File.Exists(projectpath + "Captured SQL Files\\" + info.Name)) System.IO.File.Delete(projectpath + "Captured SQL Files\\" + info.Name);
+				// An existing copy is overwritten only by a copy that succeeds; a failed copy adds
+				// nothing to the project.
 				try
 				{
-					System.IO.File.Copy(val1, projectpath + "Captured SQL Files\\" + info.Name);
+					System.IO.File.Copy(val1, projectpath + "Captured SQL Files\\" + info.Name, true);
 				}
-				catch{}
+				catch{continue;}
 				try
 				{
 					captureProjectItems.AddFromFile(projectpath + "Captured SQL Files\\" + info.Name);					

@@ -61,6 +61,8 @@ namespace Tests
 
 				// The table designer's menu on the IDE's menu bar was found and took its localized caption.
 				Assert.Equal("IBM Table Designer", MireRio.getDesignerMenus("{660CCF19-FB6B-41ab-8EE3-65F76B3F31BF}").Name);
+				// A designer the package does not know has no menu.
+				Assert.Null(MireRio.getDesignerMenus(Guid.NewGuid().ToString()));
 			});
 		}
 
