@@ -262,11 +262,11 @@ namespace IBM.Data.Tools.GUI.Designers
 					}
 				}
 			return (string)btn1.Tag;}	
-			// An empty value also hides the button, so the section can no longer be toggled from
-			// the header.
+			// The button shows the symbol of the state ("-" expanded, else collapsed). An empty
+			// value also hides the button, so the section can no longer be toggled from the header.
 			set{
 				btn1.Tag=value;			
-				btn1.Image = imageSymbolList.Images[1];
+				btn1.Image = imageSymbolList.Images[value == "-" ? 0 : 1];
 				if (value == "")
 				{
 					btn1.Visible = false;
@@ -447,56 +447,62 @@ namespace IBM.Data.Tools.GUI.Designers
 			int xi;				//Iterator
 			CollapsingControl x2server;	//Object Container
 			Graphics g=e.Graphics;
-			Pen blue = new Pen(panelHeader.BackColor,1);
-			Pen white = new Pen(Color.WhiteSmoke,1);
-			Pen gray = new Pen(Color.Gray,1);
-			
-			// Index 0 never gets separator lines.
-			if (Index==0)
+			// The pens are released when the painting ends, also on the early returns.
+			using (Pen blue = new Pen(panelHeader.BackColor,1), white = new Pen(Color.WhiteSmoke,1), gray = new Pen(Color.Gray,1))
 			{
-				return;
-			}
-			if (isControlDocked)
-			{
-				return;
-			}
-			// When expanded, the lines are skipped if the sibling just before the one with the
-			// same Index holds docked content.
-			if (string.Compare(this.btn1.Tag.ToString(), "-") == 0)
-			{
-				xserver=null;
-				for (xi=0; xi < this.Parent.Controls.Count; xi++)
+				// Index 0 never gets separator lines.
+				if (Index==0)
 				{
-					x2server=this.Parent.Controls[xi] as CollapsingControl;
-					if(x2server.Index!=Index)
+					return;
+				}
+				if (isControlDocked)
+				{
+					return;
+				}
+				// A section removed from its sizer has no siblings and is not shown.
+				if (this.Parent == null)
+				{
+					return;
+				}
+				// When expanded, the lines are skipped if the sibling just before the one with the
+				// same Index holds docked content. CheckState counts a section never read or toggled
+				// as expanded.
+				if (string.Compare(CheckState, "-") == 0)
+				{
+					xserver=null;
+					for (xi=0; xi < this.Parent.Controls.Count; xi++)
 					{
-						continue;
-					}
-					//Obtenemos el control anterior
-					try
-					{
-						// For the first child, index -1 throws; the catch leaves xserver at its
-						// previous value.
-						xserver=this.Parent.Controls[xi-1] as CollapsingControl;
-					}
-					catch
-					{
-					}
-					if(xserver==null)
-					{
-						continue;
-					}
-					if(xserver.isControlDocked)
-					{
-						return;
+						x2server=this.Parent.Controls[xi] as CollapsingControl;
+						if(x2server.Index!=Index)
+						{
+							continue;
+						}
+						//Obtenemos el control anterior
+						try
+						{
+							// For the first child, index -1 throws; the catch leaves xserver at its
+							// previous value.
+							xserver=this.Parent.Controls[xi-1] as CollapsingControl;
+						}
+						catch
+						{
+						}
+						if(xserver==null)
+						{
+							continue;
+						}
+						if(xserver.isControlDocked)
+						{
+							return;
+						}
 					}
 				}
-			}
 			
-			// All three lines cover the same row, so the last pen drawn is the color that shows.
-			g.DrawLine(blue,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
-			g.DrawLine(gray,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
-			g.DrawLine(white,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
+				// All three lines cover the same row, so the last pen drawn is the color that shows.
+				g.DrawLine(blue,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
+				g.DrawLine(gray,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
+				g.DrawLine(white,panelHeader.Left,panelHeader.Top,panelHeader.Width,panelHeader.Top);
+			}
 		}
 	}
 }

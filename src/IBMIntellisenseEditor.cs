@@ -57,6 +57,8 @@ namespace IBM.Data.Tools.GUI.Designers
 		public bool DirtyFlag = false;
 		bool intellEditorThread = false;
         int intellEditorStart = 0;
+		// Taken by the lookup threads, one lookup at a time: a lookup's changes to the lists are not mixed with another's.
+		object intellLookupLock = new object();
 		public int validHandle = 0;
 		private EnvDTE.Document parentDocument;
         public bool ShowQueryBuilder = false;
@@ -109,7 +111,7 @@ namespace IBM.Data.Tools.GUI.Designers
             this.menuItemQBPage.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("NMP_DB2CMD_QB_BTN_PAGE_LBL").Replace("&", "");
             this.menuItemQBPage.Click += new System.EventHandler(this.OnQueryBuilderClick);
 
-            _contextMenu.MenuItems.Add(menuItem7);
+            _contextMenu.MenuItems.Add(new MenuItem("-"));
             _contextMenu.MenuItems.Add(menuItemQBPage);
 
             if (this.db2IntellisenseEditorWidget.ReadOnly)
@@ -411,7 +413,8 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		/// <summary>
 		/// The menu order is Undo, Redo, separator, Cut, Copy, Paste, separator, Load, Save.
-		/// menuItem7 is one separator instance added several times.
+		/// menuItem7 is the first separator; each later one is an item of its own, since a menu
+		/// holds an item once.
 		/// </summary>
 		private void CreateMenu(ContextMenu contextMenu, System.EventHandler openHandler, System.EventHandler saveHandler)
 		{
@@ -480,10 +483,10 @@ namespace IBM.Data.Tools.GUI.Designers
                 this.menuItemQBPage.Click += new System.EventHandler(this.OnQueryBuilderClick);
 				// When ShowQueryBuilder is set, menuCheckSyntax has not been created at this point
 				// and is still null.
-				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7, menuItem3, menuItem4, menuItem6, menuItem7, menuItem8, menuSaveToFile, menuItem7, menuCheckSyntax, menuItem7, menuItemQBPage});
+				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7, menuItem3, menuItem4, menuItem6, new MenuItem("-"), menuItem8, menuSaveToFile, new MenuItem("-"), menuCheckSyntax, new MenuItem("-"), menuItemQBPage});
 			}
 			else
-				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7,menuItem3, menuItem4, menuItem6, menuItem7, menuItem8, menuSaveToFile});
+				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7,menuItem3, menuItem4, menuItem6, new MenuItem("-"), menuItem8, menuSaveToFile});
 		}
 
 
@@ -558,6 +561,9 @@ namespace IBM.Data.Tools.GUI.Designers
             // +1 gives 9.
             offset = db2IntellisenseEditorWidget.Document.CurrentView.Selection.EndOffset - 2;
             offset = offset + addToInitializeOffset;
+            // The typed character is the document's first: there is nothing before it.
+            if (offset < 0)
+                return null;
 
             TextStream enumerator = db2IntellisenseEditorWidget.Document.GetTextStream(offset);
             line = null;
@@ -640,30 +646,37 @@ namespace IBM.Data.Tools.GUI.Designers
 		#region Listing
         private void db2IntellisenseEditorWidget_Trigger(object sender, TriggerEventArgs e)
         {
-                // Only the member-list trigger is handled. The lookup runs on a worker thread
-                // because GetCustomIntellisense40 can query the database. Every change to the
-                // member list goes back to the UI thread through Invoke.
+                // Only the member-list trigger is handled. The identifier is read here, on the UI
+                // thread; the lookup runs on a worker thread because GetCustomIntellisense40 can
+                // query the database. Every change to the member list goes back to the UI thread
+                // through Invoke, which throws (InvalidOperationException, ObjectDisposedException)
+                // once the editor is closed: the lookup then ends.
                 if (!e.Trigger.Key.Equals("MemberListTrigger"))
                     return;
-                new System.Threading.Thread(new ThreadStart(GetMemberList)).Start();
+                int offset;
+                string line = GetTheSQLIdentifier(out offset);
+                new System.Threading.Thread(delegate()
+                {
+                    lock (intellLookupLock)
+                        try { GetMemberList(line); }
+                        catch (InvalidOperationException) { }
+                }).Start();
         }
 
         /// <summary>
-        /// Runs off the UI thread. Each list change is marshalled through Invoke in order: clear,
-        /// then one add per item, then show. If the order changes, stale entries can appear.
+        /// Runs off the UI thread, under intellLookupLock. Each list change is marshalled through
+        /// Invoke in order: clear, then one add per item, then show.
         /// </summary>
-        private void GetMemberList()
+        private void GetMemberList(string line)
         {
             #region variable_declarations
 
-            int offset;
             ArrayList overloadList   = null;
             FenveRaView desView = null;
             FormatFlags formatFlags  = 0;
 
             #endregion
 
-            string line = GetTheSQLIdentifier(out offset);
             if (line == null)
                 return;
             if ((object)this.IBMSQLAnalyzer == null)
@@ -851,9 +864,8 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			try 
 			{
-				// The flag stays set if an exception is thrown before line 803, because the
-				// exception is swallowed. After that, the Text setter ignores every later
-				// assignment.
+				// An exception, from a subscriber too, is swallowed; the catch clears the flag, so
+				// that the Text setter takes later assignments again.
 				textSetInternally = true;
 				Text = this.db2IntellisenseEditorWidget.Text;
 				if(OnDB2EditorTextChanged != null)
@@ -869,16 +881,25 @@ namespace IBM.Data.Tools.GUI.Designers
             }
 			catch(Exception) 
 			{
+				textSetInternally = false;
 			}
 		}
 
 		private void db2IntellisenseEditorWidget_KeyPress(Object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			// '(' starts a parameter-tip lookup on a worker thread. ')' hides the tip and ','
-			// shows it again, but only while intellEditorThread says a tip is active.
+			// '(' starts a parameter-tip lookup on a worker thread, for the routine name read here,
+			// on the UI thread, before the '(' is in the text. ')' hides the tip and ',' shows it
+			// again, but only while intellEditorThread says a tip is active.
 			if (e.KeyChar == '(')
 			{
-				new System.Threading.Thread(new ThreadStart(DoIntellisense)).Start();
+				int start;
+				string name = GetTheSQLIdentifier(out start, 1);
+				new System.Threading.Thread(delegate()
+				{
+					lock (intellLookupLock)
+						try { DoIntellisense(name, start); }
+						catch (InvalidOperationException) { }
+				}).Start();
 			}
 			else if(e.KeyChar == ')') 
 			{
@@ -913,19 +934,20 @@ namespace IBM.Data.Tools.GUI.Designers
 		}
 
 		/// <summary>
-		/// Runs on a worker thread. intellEditorStart is shared with the key handler and the UI
-		/// callbacks, so every write after the first one is made under lock(this).
+		/// Runs on a worker thread, under intellLookupLock, for the name before the '(' and its left
+		/// edge. intellEditorStart is shared with the key handler and the UI callbacks, so every
+		/// write after the first one is made under lock(this).
 		/// </summary>
-		private void DoIntellisense()
+		private void DoIntellisense(string str, int start)
 		{
             if ((object)IBMSQLAnalyzer == null)
             {
                 return;
             }
             this.Invoke(new EditorCallback(ClearInfoTipList));
-            // The +1 offset takes in the '(' just typed. The trailing '(' is then removed so only
-            // the routine name is looked up.
-            string str = GetTheSQLIdentifier(out intellEditorStart, 1);
+            // The tip is anchored at the name's left edge. A trailing '(' is removed so only the
+            // routine name is looked up.
+            intellEditorStart = start;
             if (str == null)
                 return;
             str = str.Trim();
@@ -933,13 +955,6 @@ namespace IBM.Data.Tools.GUI.Designers
                 str = str.Substring(0, str.Length - 1).TrimEnd();
             if (str.Length == 0)
                 return;
-
-            lock (this)
-            {
-                // Moves the tip anchor back by the name's length. For example, an anchor of 20
-                // with the name "MYFUNC" becomes 14.
-                intellEditorStart -= str.Length;
-            }
 
             #region variable_declarations
 
@@ -977,12 +992,6 @@ namespace IBM.Data.Tools.GUI.Designers
                     maxUDFParamSize = tip.Length;
             }
 
-            // The anchor is moved left by the length of the longest tip markup, counting tags. For
-            // example, anchor 14 and a longest tip of 30 characters gives -16.
-            lock (this)
-            {
-                intellEditorStart -= maxUDFParamSize;
-            }
             this.Invoke(new EditorCallback(ShowInfoTip));
 		}
 

@@ -22,6 +22,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		int				ctlCollapsedHeightToReduce = 22;
 		bool			m_bForDialog = false;
+		int				sectionsAdded = 0;
 
 		public SortedList CollapsedExpandedButton;
 		#endregion
@@ -379,10 +380,10 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			
 			ctlC = new CollapsingControl();
-			// The key is the control's default name plus the section count at the time it is
-			// added. Keys are sorted as strings, so "_10" sorts before "_2" and row order then
-			// differs from the order sections were added.
-			ctlC.Name += ctlC.Name + "_" + ExpandedControlList.Count;
+			// The key is the control's default name plus the number of sections added before it,
+			// in ten digits: no key repeats after a removal, and keys sorted as strings keep the
+			// order sections were added ("_0000000010" after "_0000000002").
+			ctlC.Name += ctlC.Name + "_" + (sectionsAdded++).ToString("D10");
 
 			if (ctlRef != null)
 			{
@@ -511,7 +512,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				this.c1.Grid.Rows[this.c1.Grid.Rows.Count - 1].Size = 2;
 
 				//Set the height of each row...
-				for (i = 0; i < ctlCollapsedHeight.Count; i++)
+				for (i = 0; i < ExpandedControlList.Count; i++)
 				{
 					ctlC = null;
 					try
@@ -530,7 +531,10 @@ namespace IBM.Data.Tools.GUI.Designers
 					}
 					else
 					{
-						this.c1.Grid.Rows[i].Size = (int)ctlCollapsedHeight.GetByIndex(i) + 30;
+						// The height is looked up by the section's key; a section added without
+						// content has none and gets the caption strip alone.
+						object height = ctlCollapsedHeight[ExpandedControlList.GetKey(i)];
+						this.c1.Grid.Rows[i].Size = (height == null ? 0 : (int)height) + 30;
 					}
 					this.c1.Grid.Rows[i].IsFixedSize = true;
 				}
@@ -647,10 +651,10 @@ namespace IBM.Data.Tools.GUI.Designers
 					CC3.Controls.Add(ctl);
 					CC3.Title = S;
 					CC3.HeightExpanded = ctl.Height;
-					// The stored height and width are updated so the next layout uses the new
-					// content size for its row and scroll size.
-					ctlCollapsedHeight.SetByIndex(j, ctl.Height);
-					this.ExpandedControlWidth.SetByIndex(j, ctl.Width);
+					// The stored height and width, under the section's key, are updated so the next
+					// layout uses the new content size for its row and scroll size.
+					ctlCollapsedHeight[i] = ctl.Height;
+					this.ExpandedControlWidth[i] = ctl.Width;
 
 					if (ctl == null)
 					{
@@ -712,10 +716,12 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			this.c1.Grid.Rows.Count = 1;
 
-			// Only the section and height lists are reset here; the collapsed, width and indention
-			// lists keep their entries.
+			// Every list keyed by section is reset, so no entry of a removed section is left.
 			ExpandedControlList = new SortedList();
 			ctlCollapsedHeight = new SortedList();
+			CollapsedControlList = new SortedList();
+			ctlCollapsedIndention = new SortedList();
+			ExpandedControlWidth = new SortedList();
 
 			this.Refresh();
 		}

@@ -290,15 +290,14 @@ namespace IBM.Data.Tools.GUI.Designers
 			// make Output window visible
 			try
 			{
-				// ActiveWindow is read before the null check on dte, so a null dte throws here and
-				// is swallowed by the catch, and the fallback package instance is never reached on
-				// that path.
+				// Without the controller's instance the package's is used; the window active before
+				// the Output window is shown is kept to be activated again.
 				dte = DesignerWindowController.Dte;
-				win = dte.ActiveWindow;
 				if (dte == null)
 					dte = MireRio.Instance.Dte;
 				if (dte != null)
 				{
+					win = dte.ActiveWindow;
 					dte.Windows.Item(EnvDTE.Constants.vsWindowKindOutput).Visible = true;
 
 					// Display the DB2 Output tool window

@@ -60,8 +60,8 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			get { return GetDB2ProjectName(); }
 			// The getter never reads this field; it always reads the current radio button and its
-			// input.
-			set { _projName = value;}
+			// input, so the name is also handed to the input of the checked option.
+			set { _projName = value; SetDB2ProjectName(value); }
 		}
 		public UserSelection UserProjectSelection
 		{
@@ -556,10 +556,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				if ( this.existingProjSelection.Items.Count  > 1 ) 
 				{
-					// When no options were saved, item 1 is selected. With a single solution
-					// project, item 1 is the browse entry, so this runs the browse branch of the
-					// SelectedIndexChanged handler.
-					this.existingProjSelection.SelectedIndex = 1;
+					// When no options were saved, the first solution project is selected; the
+					// browse entry, the last item, is not, so no file dialog opens.
+					this.existingProjSelection.SelectedIndex = 0;
 				}
 				return ;
 			}
@@ -661,9 +660,9 @@ namespace IBM.Data.Tools.GUI.Designers
 						CNLS.loadString("DB2_PROJ_SEL_INVALIDFILENAME_TITLE"));
 					return false;
 				}
-				// A path with no extension passes if the file exists. The extension test is
-				// case-sensitive, so ".IBMDBP" is rejected.
-				if (Path.HasExtension(path) && !Path.GetExtension(path).Equals(".ibmdbp"))  // file extension not equal to expected extension
+				// A path with no extension passes if the file exists. The extension test ignores
+				// case, as the dialog's filter does, so ".IBMDBP" passes.
+				if (Path.HasExtension(path) && !Path.GetExtension(path).Equals(".ibmdbp", StringComparison.OrdinalIgnoreCase))  // file extension not equal to expected extension
 				{
 					System.Windows.Forms.MessageBox.Show(CNLS.loadString("DB2_PROJ_SEL_INVALID_EXTENSION_CAPTION"), 
 						CNLS.loadString("DB2_PROJ_SEL_INVALID_EXTENSION_TITLE"));
@@ -713,7 +712,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					// "C:\p\db.ibmdbp".
 					path += ".ibmdbp";
 				}
-				else if ( !Path.GetExtension(path).Equals(".ibmdbp") )
+				else if ( !Path.GetExtension(path).Equals(".ibmdbp", StringComparison.OrdinalIgnoreCase) )
 				{
 					System.Windows.Forms.MessageBox.Show(CNLS.loadString("DB2_PROJ_SEL_INVALID_EXTENSION_CAPTION"), 
 						CNLS.loadString("DB2_PROJ_SEL_INVALID_EXTENSION_TITLE"));
@@ -856,15 +855,17 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		public string SaveAFileDlg(string filter, string title, IWin32Window ctrl)
 		{
-			System.Windows.Forms.SaveFileDialog _sfd = new SaveFileDialog();
-			_sfd.Filter = filter;
-			_sfd.Title = title;
-			// The overwrite prompt is off because ValidateNewDB2ProjectName asks about overwriting
-			// itself.
-			_sfd.OverwritePrompt = false;
-			_sfd.ShowDialog(ctrl);
-			// When the dialog is cancelled, FileName is empty, and the caller keeps the old text.
-			return _sfd.FileName;			
+			using (System.Windows.Forms.SaveFileDialog _sfd = new SaveFileDialog())
+			{
+				_sfd.Filter = filter;
+				_sfd.Title = title;
+				// The overwrite prompt is off because ValidateNewDB2ProjectName asks about overwriting
+				// itself.
+				_sfd.OverwritePrompt = false;
+				_sfd.ShowDialog(ctrl);
+				// When the dialog is cancelled, FileName is empty, and the caller keeps the old text.
+				return _sfd.FileName;			
+			}
 		}
 
 		#region Class Data Members

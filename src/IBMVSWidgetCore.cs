@@ -297,6 +297,8 @@ namespace IBM.Data.Tools.GUI.Designers
 			XmlTextWriter xmlTextWriter = new XmlTextWriter(stringWriter);
 			xmlTextWriter.Formatting = Formatting.Indented;
 			this.WriteXML(xmlTextWriter);
+			// Closing the writer ends the elements WriteXML left open, so the text is read after it.
+			xmlTextWriter.Close();
 			string stringXML = stringBuilder.ToString();
 			stringXML = stringXML.Trim();
 			// An output without an XML declaration gets a leading end-of-line so fragments from
@@ -306,10 +308,6 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				stringXML = ControlStyler.GetEndOfLine() + stringXML;
 			}
-			// The writer is closed only after the text has been read from the builder, so what is
-			// returned is whatever WriteXML flushed itself; an exception from WriteXML leaves the
-			// writer unclosed.
-			xmlTextWriter.Close();
 			return stringXML;
 		}
 
@@ -457,25 +455,25 @@ namespace IBM.Data.Tools.GUI.Designers
 			tempDoc.LoadXml(xml);
 
 			if (parentNode == null)
-				parentNode = this.MasterModelDOM.FirstChild; // Either be a Document or the DocumentElement
+				parentNode = this.MasterModelDOM.DocumentElement; // After an XML declaration, if the document has one
 
 			XmlDocument doc = parentNode.OwnerDocument;
 
 			if (doc != null)
 			{
-				// Only the first child of the parsed document element is imported, deep; the
-				// wrapping element itself is dropped. For "<a><b/><c/></a>" only b is appended,
-				// and a wrapper with no children makes the import throw.
-				insertedNode = doc.ImportNode(tempDoc.DocumentElement.FirstChild, true);
+				// The parsed document element is imported whole, deep: for "<a><b/><c/></a>" a is
+				// appended with b and c.
+				insertedNode = doc.ImportNode(tempDoc.DocumentElement, true);
 				parentNode.AppendChild(insertedNode);
 
 				return insertedNode;
 			}
 
-			// The parent node is the document itself
+			// The parent node is the document itself; its element is returned, also after an XML
+			// declaration.
 			doc = parentNode as XmlDocument;
 			doc.LoadXml(xml);
-			return doc.FirstChild;
+			return doc.DocumentElement;
 		}
 	}
 }

@@ -102,15 +102,14 @@ namespace IBM.Data.Tools.GUI.Designers
         public void AssignTheHotKey(string NLSMessageID, Control ctl, string NLSToolTip)
         {
             int index = NLSMessageID.IndexOf("&");
-            if (index == -1)
+            if (index != -1)
             {
-                return;
-            }
-            string wasHotKey = NLSMessageID.Substring(index + 1, 1);
-            string hotKey = wasHotKey.ToUpper().Trim();
-            if (!HotKeyList.Contains(hotKey))
-            {
-                HotKeyList.Add(hotKey, ctl);
+                string wasHotKey = NLSMessageID.Substring(index + 1, 1);
+                string hotKey = wasHotKey.ToUpper().Trim();
+                if (!HotKeyList.Contains(hotKey))
+                {
+                    HotKeyList.Add(hotKey, ctl);
+                }
             }
             ToolTip toolTip = new ToolTip();
             // Mnemonic markers are stripped for display, so "Save &As" shows as "Save As".
@@ -125,9 +124,10 @@ namespace IBM.Data.Tools.GUI.Designers
         public virtual void Initialize(string topLevelRootXmlTagName, string dataConnectionXML, string managerID)
         {
             // PostInitialize runs only after the model, children, localisation and styling are
-            // fully set up.
+            // fully set up: first for the child managers, which deferred theirs while this one
+            // was initializing, then for this one.
             intializeTheManagerUsingConnectionString(topLevelRootXmlTagName, dataConnectionXML, managerID);
-            PostInitialize();
+            MeInitializeMySelfAndTheChildren(this);
         }
 
         private void intializeTheManagerUsingConnectionString(string topLevelRootXmlTagName, string dataConnectionXML, string managerID)
@@ -306,7 +306,7 @@ namespace IBM.Data.Tools.GUI.Designers
             // children happens here; the recursion below covers the children instead.
             if (FenveRaUtilities.Are2StringsTheSame(manager.thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo, tmpManager.DataConnectionXML) == false)
             {
-                if (OnDataConnectionXMLChanged(manager.thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo, tmpManager.DataConnectionXML))
+                if (manager.OnDataConnectionXMLChanged(manager.thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo, tmpManager.DataConnectionXML))
                 {
                     manager.thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo = tmpManager.DataConnectionXML;
                 }

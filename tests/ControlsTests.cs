@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
@@ -63,7 +64,12 @@ namespace Tests
 					RichTextBox box = (RichTextBox)editor.db2IntellisenseEditorWidget.Controls[0];
 					string reported = null;
 					editor.OnDB2EditorTextChanged += (s, text) => reported = text;
+					// A subscriber that fails leaves the editor taking text.
+					bool failed = false;
+					editor.OnDB2EditorTextChanged += (s, text) => { if (!failed) { failed = true; throw new InvalidOperationException("subscriber failed"); } };
+					editor.Text = "SELECT 0";
 					editor.Text = "SELECT 1";
+					Assert.Equal("SELECT 1", editor.Text);
 					box.Select(8, 0);
 					PackageFixture.Type(box, " FROM T");
 					Assert.Equal("SELECT 1 FROM T", editor.Text);
@@ -205,6 +211,46 @@ namespace Tests
 					Raise(sizer, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 10, y - 200, 0));
 					Assert.Equal(25, two.Height);
 					Assert.Equal(two.Bottom + 4, three.Top);
+				}
+			});
+		}
+
+		// Each section keeps its own grid row: among twelve, after the first is removed, after all are cleared.
+		[Fact]
+		public void SectionsKeepTheirOwnRowsWhenManyRemovedOrCleared()
+		{
+			fixture.Ui(() =>
+			{
+				IBMVSCollapsingControlUIManager manager = new IBMVSCollapsingControlUIManager();
+				using (Form form = Show(manager, 400, 900))
+				{
+					Control sizer = manager.Controls[0];
+					string[] keys = new string[12];
+					for (int i = 0; i < keys.Length; i++)
+						manager.AddSection("S" + i, new Panel { Height = 20, Width = 200 }, out keys[i]);
+					CollapsingControl eleventh = (CollapsingControl)sizer.Controls.Find(keys[10], false)[0];
+					eleventh.CollapseExpandButton.PerformClick();
+					Assert.Equal(22, eleventh.Height);
+
+					// A section removed from the middle is no longer painted as one in the sizer; a section added after it comes last.
+					string key;
+					manager.RemoveSection(keys[5]);
+					Application.DoEvents();
+					manager.AddSection("New", new Panel { Height = 20, Width = 200 }, out key);
+					Control added = sizer.Controls.Find(key, false)[0];
+					Assert.All(sizer.Controls.Cast<Control>(), c => Assert.True(c == added || c.Top < added.Top));
+
+					// After clearing, the scroll width is that of the one section added.
+					Raise(manager, "ClearSections");
+					manager.AddSection("Only", new Panel { Height = 20, Width = 100 }, out key);
+					Assert.Equal(100, manager.AutoScrollMinSize.Width);
+					Application.DoEvents();
+
+					// A section that was never read or toggled paints its header as an expanded one.
+					CollapsingControl fresh = new CollapsingControl();
+					typeof(CollapsingControl).GetProperty("Index", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fresh, 1);
+					sizer.Controls.Add(fresh);
+					Application.DoEvents();
 				}
 			});
 		}

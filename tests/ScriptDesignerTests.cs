@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using ActiproSoftware.SyntaxEditor;
 using Examples;
 using IBM.Data.DB2;
@@ -134,6 +135,9 @@ namespace Tests
 			fixture.Ui(() =>
 			{
 				IBMVSSelectProjWidget widget = form.Controls.OfType<IBMVSSelectProjWidget>().Single();
+				// Settings without project options select the solution's project, and no file dialog opens.
+				widget.ReadXML(new XmlDocument().CreateElement("SETTINGS"));
+				Assert.Equal(projectFile, widget.existingProjSelection.Text);
 				widget.existingProjRadioBtn.Checked = true;
 				widget.existingProjSelection.SelectedItem = projectFile;
 				((Button)form.AcceptButton).PerformClick();
@@ -145,9 +149,10 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheHeaderEditorsMemberListListsTablesAndColumns()
+		public void TheHeaderEditorListsMembersAndShowsParameterTips()
 		{
 			PackageFixture.OnServer("CREATE TABLE IF NOT EXISTS sdt.t_members (member_id INTEGER, member_name VARCHAR(10))");
+			PackageFixture.OnServer("CREATE OR REPLACE FUNCTION sdt.f_tip(a INTEGER) RETURNS INTEGER AS 'SELECT a' LANGUAGE sql");
 			IBMVSScriptDesigner designer = Open("T_LIST");
 			SyntaxEditor editor = fixture.Ui(() =>
 			{
@@ -158,6 +163,20 @@ namespace Tests
 			string[] columns = Type(editor, "T_MEMBERS WHERE T_MEMBERS.");
 			Assert.Contains("MEMBER_ID", columns);
 			Assert.Contains("MEMBER_NAME", columns);
+
+			// '(' after a routine name shows its parameters below the name.
+			TextBoxBase box = fixture.Ui(() => editor.Controls.OfType<TextBoxBase>().Single());
+			fixture.Ui(() =>
+			{
+				editor.IntelliPrompt.MemberList.Clear();
+				editor.Text = "VALUES 1 + ";
+				box.Select(box.TextLength, 0);
+				PackageFixture.Type(box, "SDT.F_TIP(");
+			});
+			Label tip = null;
+			fixture.WaitUntil(() => (tip = editor.FindForm().Controls.OfType<Label>().FirstOrDefault(l => l.Visible && l.Text == "F_TIP(A INTEGER)")) != null,
+				what: "The parameter tip");
+			Assert.Equal(fixture.Ui(() => editor.FindForm().PointToClient(box.PointToScreen(box.GetPositionFromCharIndex(11))).X), fixture.Ui(() => tip.Left));
 		}
 
 		[Fact]
