@@ -101,8 +101,11 @@ using IBM.Data.Tools.Provider.Common;
 
 
             control1.textBox1.Text = schemaName + "." + tableName + "." + xmlcolName;
-            // These handlers are added on each call without being removed, so calling Init again
-            // on the same window makes a button raise its click handler once more.
+            // The handlers an earlier Init added to the same window are removed first, so each
+            // button raises its click handler once.
+            control1.dB2XSRControl1.btnOK.Click -= new EventHandler(control1.button2_Click);
+            control1.dB2XSRControl1.btnCancel.Click -= new EventHandler(control1.btnCancel_Click);
+            control1.dB2XSRControl1.HelpButton.Click -= new EventHandler(control1.btnhelp_Click);
             control1.dB2XSRControl1.btnOK.Click += new EventHandler(control1.button2_Click);
             control1.dB2XSRControl1.btnCancel.Click += new EventHandler(control1.btnCancel_Click);
             control1.dB2XSRControl1.HelpButton.Click += new EventHandler(control1.btnhelp_Click);
@@ -195,9 +198,8 @@ using IBM.Data.Tools.Provider.Common;
                     control1.dB2XSRControl1.c1FlexGrid1.Cols["Namespaces"].Visible = false;
                     control1.dB2XSRControl1.c1FlexGrid1.Cols[8].Visible = false;
 
-                    // Row 2 is selected when Rows.Count is 2 or more. With exactly two rows that
-                    // index is past the end, and the exception is swallowed.
-                    if (control1.dB2XSRControl1.c1FlexGrid1.Rows.Count > 1)
+                    // Row 2, the first data row, is selected when the grid has one.
+                    if (control1.dB2XSRControl1.c1FlexGrid1.Rows.Count > 2)
                     {
                         control1.dB2XSRControl1.c1FlexGrid1.Row = 2;
                     }
@@ -210,10 +212,10 @@ using IBM.Data.Tools.Provider.Common;
                 {
                     control1.dB2XSRControl1.c1FlexGrid1.Cols.Add();
                     control1.dB2XSRControl1.c1FlexGrid1.Cols.Add();
-                    // In this fallback the name caption goes on column 1 and the schema caption on
-                    // column 2. That is the reverse of the populated case above.
-                    control1.dB2XSRControl1.c1FlexGrid1.Cols[1].Caption = Utilities.Common.CNLS.loadString("XSR_NAME").Replace("&", "");
-                    control1.dB2XSRControl1.c1FlexGrid1.Cols[2].Caption = Utilities.Common.CNLS.loadString("XSR_SCHEMA").Replace("&", "");
+                    // As in the populated case above, the schema caption goes on column 1 and the
+                    // name caption on column 2.
+                    control1.dB2XSRControl1.c1FlexGrid1.Cols[2].Caption = Utilities.Common.CNLS.loadString("XSR_NAME").Replace("&", "");
+                    control1.dB2XSRControl1.c1FlexGrid1.Cols[1].Caption = Utilities.Common.CNLS.loadString("XSR_SCHEMA").Replace("&", "");
                 }
                 catch { }
             }

@@ -253,9 +253,9 @@ namespace IBM.Data.Tools.GUI.Designers
 
 				if ("&K".IndexOf(Key.ToUpper())>=0)
 				{
-					if (dB2XSRControl1.c1FlexGrid1.Rows.Count>1)
+					if (dB2XSRControl1.c1FlexGrid1.Rows.Count>2)
 					{
-						// Row 2 is the first data row in the schema grid; with fewer rows focus
+						// Row 2 is the first data row in the schema grid; with no data row focus
 						// falls back to row 1.
 						dB2XSRControl1.c1FlexGrid1.Row= 2;
 					}
@@ -361,15 +361,14 @@ namespace IBM.Data.Tools.GUI.Designers
 					int size =inputArrIn.GetUpperBound(0);
 
 					string strmEncoding = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
-					System.Text.ASCIIEncoding tmp = new System.Text.ASCIIEncoding();
+					System.Text.UTF8Encoding tmp = new System.Text.UTF8Encoding();
 					string validXml=tmp.GetString(inputArrIn);
 
-					// The blob is decoded as ASCII, so any byte above 127 becomes '?'; a UTF-8
-					// byte order mark therefore shows up as "???" and is stripped here. Blobs
-					// shorter than three bytes make Substring throw, which the catch turns into an
+					// The blob is decoded as UTF-8, and a leading byte order mark is stripped
+					// here. An empty blob makes Substring throw, which the catch turns into an
 					// empty document.
-					if (validXml.Substring(0,3) =="???")
-						validXml =validXml.Substring(3,validXml.Length-3);
+					if (validXml.Substring(0,1) =="\uFEFF")
+						validXml =validXml.Substring(1,validXml.Length-1);
 					// Adds a UTF-8 declaration only when none is present, so the saved temp file
 					// always carries an encoding header.
 					if (validXml.IndexOf("<?xml version=")<0)
@@ -494,13 +493,13 @@ namespace IBM.Data.Tools.GUI.Designers
 				int size = inputArrIn.GetUpperBound(0);
 
 				string strmEncoding = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
-				System.Text.ASCIIEncoding tmp = new System.Text.ASCIIEncoding();
+				System.Text.UTF8Encoding tmp = new System.Text.UTF8Encoding();
 				string validXml = tmp.GetString(inputArrIn);
 
-				// Same decoding as the single-row overload: ASCII turns every non-ASCII byte into
-				// '?', so a leading byte order mark arrives as "???" and is removed.
-				if (validXml.Substring(0,3) =="???")
-					validXml =validXml.Substring(3,validXml.Length-3);
+				// Same decoding as the single-row overload: UTF-8, with a leading byte order mark
+				// removed.
+				if (validXml.Substring(0,1) =="\uFEFF")
+					validXml =validXml.Substring(1,validXml.Length-1);
 				if (validXml.IndexOf("<?xml version=")<0)
 					validXml =strmEncoding+validXml;
 
@@ -581,8 +580,9 @@ namespace IBM.Data.Tools.GUI.Designers
 							}
 						}
 			}
-			catch(System.Exception)
+			catch(System.Exception ex)
 			{
+				System.Windows.Forms.MessageBox.Show(ex.Message, CNLS.loadString("VALIDATION_ERROR"));
 			}
 		}
 		//End of Validate button Click
@@ -798,7 +798,7 @@ namespace IBM.Data.Tools.GUI.Designers
 						return;
 					}
 
-					XmlData = new DataSet("Model");
+					XmlData = new DataSet();
 					domtest = new XmlDocument();
 					domtest.PreserveWhitespace=true;
 					domtest.LoadXml(this.coreEditorControl.GetText());

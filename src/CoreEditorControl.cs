@@ -19,6 +19,7 @@ namespace IBM.Data.Tools.GUI.Designers
         private IVsCodeWindow editorWindow;
         private IntPtr editorWindowHwnd;
         private uint pointID;
+        private IConnectionPoint connectionPoint;
         private IVsTextLines buffer;
         private IContainer components;
         
@@ -169,6 +170,22 @@ namespace IBM.Data.Tools.GUI.Designers
             // Text view events go to the tool window pane. The cookie in pointID identifies the
             // connection.
             cp.Advise(parentCompositeCtrl.ToolWindowPane, out pointID);
+            connectionPoint = cp;
+        }
+
+        protected override void OnHandleDestroyed(EventArgs e)
+        {
+            // The event connection is unadvised and the code window closed with the handle they
+            // were built on, whether the control is disposed or its handle is recreated (then
+            // OnHandleCreated builds them again).
+            if (editorWindow != null)
+            {
+                connectionPoint.Unadvise(pointID);
+                editorWindow.Close();
+                editorWindow = null;
+                editorWindowHwnd = IntPtr.Zero;
+            }
+            base.OnHandleDestroyed(e);
         }
 
         private void CoreEditorControl_SizeChanged(object sender, EventArgs e)

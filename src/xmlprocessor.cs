@@ -585,7 +585,7 @@ return returnXml;
             objTypeAttr = "";
             if (dlgDoc.DocumentElement.Attributes != null && dlgDoc.DocumentElement.Attributes.Count != 0)
             {
-                if (StringValidator.b(dlgDoc.DocumentElement.Attributes["TYPE"].Value))
+                if (StringValidator.b(dlgDoc.DocumentElement.GetAttribute("TYPE")))
                 {
                     objTypeAttr = dlgDoc.DocumentElement.GetAttribute("TYPE");
                 }

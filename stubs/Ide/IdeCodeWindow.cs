@@ -42,6 +42,11 @@ namespace Ide
 			return 0;
 		}
 
+		public int Close()
+		{
+			return ClosePane();
+		}
+
 		public int GetBuffer(out IVsTextLines ppBuffer)
 		{
 			ppBuffer = view == null ? null : (IVsTextLines)view.Buffer.Com;

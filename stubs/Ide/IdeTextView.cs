@@ -13,7 +13,8 @@ namespace Ide
 	public sealed class IdeTextView
 	{
 		private const uint ECMD_SHOWCONTEXTMENU = 102;
-		private readonly List<IVsTextViewEvents> sinks = new List<IVsTextViewEvents>();
+		private readonly Dictionary<uint, IVsTextViewEvents> sinks = new Dictionary<uint, IVsTextViewEvents>();
+		private uint lastCookie;
 		private readonly List<IOleCommandTarget> filters = new List<IOleCommandTarget>();
 		private readonly IOleCommandTarget tail;
 		private readonly TextBox box = new TextBox { Multiline = true, AcceptsTab = true, AcceptsReturn = true, WordWrap = false, ScrollBars = ScrollBars.Both, Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericMonospace, 9f) };
@@ -32,8 +33,8 @@ namespace Ide
 				try { Buffer.Text = box.Text.Replace("\r\n", "\n"); }
 				finally { updating = false; }
 			};
-			box.GotFocus += delegate { foreach (IVsTextViewEvents sink in sinks.ToList()) sink.OnSetFocus((IVsTextView)Com); };
-			box.LostFocus += delegate { foreach (IVsTextViewEvents sink in sinks.ToList()) sink.OnKillFocus((IVsTextView)Com); };
+			box.GotFocus += delegate { foreach (IVsTextViewEvents sink in sinks.Values.ToList()) sink.OnSetFocus((IVsTextView)Com); };
+			box.LostFocus += delegate { foreach (IVsTextViewEvents sink in sinks.Values.ToList()) sink.OnKillFocus((IVsTextView)Com); };
 			box.KeyUp += delegate { CaretMoved(); };
 			box.MouseUp += (s, e) =>
 			{
@@ -67,7 +68,7 @@ namespace Ide
 			Buffer = buffer;
 			Buffer.Changed += OnBufferChanged;
 			OnBufferChanged(buffer, EventArgs.Empty);
-			foreach (IVsTextViewEvents sink in sinks.ToList())
+			foreach (IVsTextViewEvents sink in sinks.Values.ToList())
 				sink.OnSetBuffer((IVsTextView)Com, (IVsTextLines)buffer.Com);
 		}
 
@@ -97,7 +98,7 @@ namespace Ide
 				return;
 			int old = caretLine;
 			caretLine = line;
-			foreach (IVsTextViewEvents sink in sinks.ToList())
+			foreach (IVsTextViewEvents sink in sinks.Values.ToList())
 				sink.OnChangeCaretLine((IVsTextView)Com, line, old);
 		}
 
@@ -185,8 +186,13 @@ namespace Ide
 
 		public void Advise(object pUnkSink, out uint pdwCookie)
 		{
-			sinks.Add((IVsTextViewEvents)pUnkSink);
-			pdwCookie = (uint)sinks.Count;
+			pdwCookie = ++lastCookie;
+			sinks[pdwCookie] = (IVsTextViewEvents)pUnkSink;
+		}
+
+		public void Unadvise(uint dwCookie)
+		{
+			sinks.Remove(dwCookie);
 		}
 
 		// The view's own command handling, the tail of its chain: Cut, Copy and Paste on the text box.

@@ -87,12 +87,12 @@ namespace RenbeVio.XML
 				ReportFile = selectedRow["COMPONENT"] as byte[];
 				int ReportSize = ReportFile.GetUpperBound(0x00);
 				string head = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
-				System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+				System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 				string str_xml = encoding.GetString(ReportFile);
-				//remove ??? from XML
-				if(str_xml.Substring(0,3)=="???")
+				//remove the byte order mark from XML
+				if(str_xml.Substring(0,1)=="\uFEFF")
 				{
-					str_xml = str_xml.Substring(3, str_xml.Length-3);
+					str_xml = str_xml.Substring(1, str_xml.Length-1);
 				}
 				else if(! (str_xml.IndexOf("<?xml version=")>=0))
 				{
@@ -160,6 +160,7 @@ namespace RenbeVio.XML
 				System.Xml.XmlTextReader xsdReader = new System.Xml.XmlTextReader(xsdFile);
 				xsdReader.XmlResolver = null;
 				System.Xml.Schema.XmlSchema xmlSchema = System.Xml.Schema.XmlSchema.Read(xsdReader, null);
+				xsdReader.Close();
 				// Included schema parts are written to the temp directory under their
 				// schemaLocation names before the sample is generated.
 				if (xmlSchema.Includes.Count > 0)
@@ -197,6 +198,7 @@ namespace RenbeVio.XML
 				System.Xml.XmlTextReader xsdReader = new System.Xml.XmlTextReader(xsdFile);
 				xsdReader.XmlResolver = null;
 				System.Xml.Schema.XmlSchema xmlSchema = System.Xml.Schema.XmlSchema.Read(xsdReader, new System.Xml.Schema.ValidationEventHandler(XsdValidationHandle));
+				xsdReader.Close();
 				System.Xml.XmlQualifiedName qName = null;
 				System.Xml.Serialization.XmlSchemas xmlSchemas = new System.Xml.Serialization.XmlSchemas();
 				xmlSchemas.Add(xmlSchema);
@@ -336,12 +338,12 @@ namespace RenbeVio.XML
 				ReportFile = fileData;
 				int ReportSize = ReportFile.GetUpperBound(0x00);
 				string head = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
-				System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+				System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 				string str_xml = encoding.GetString(ReportFile);
-				//remove ??? from XML
-				if(str_xml.Substring(0,3)=="???")
+				//remove the byte order mark from XML
+				if(str_xml.Substring(0,1)=="\uFEFF")
 				{
-					str_xml = str_xml.Substring(3, str_xml.Length-3);
+					str_xml = str_xml.Substring(1, str_xml.Length-1);
 				}
 				else if(! (str_xml.IndexOf("<?xml version=")>=0))
 				{

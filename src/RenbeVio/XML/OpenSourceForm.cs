@@ -518,8 +518,9 @@ namespace RenbeVio.XML
             userCode = userCode.Replace("TestXLinq", "Test" + ClassName + "XLinq");
             // rtsample is reused as a buffer. It is loaded with the generated class, gets the
             // extra imports and then the test code, and is saved back over the same file. The test
-            // class therefore ends up in the generated source file.
-            rtsample.LoadFile(generatedClass, RichTextBoxStreamType.PlainText);
+            // class therefore ends up in the generated source file. The file is read and written
+            // as UTF-8, as xsd.exe writes it, so that text that is not ASCII stays.
+            rtsample.Text = File.ReadAllText(generatedClass);
             string useCode = "";
             // This compares case-sensitively with "VB", while the switch above uses ToUpper.
             // GetActiveLanguage only returns "CS" or "VB", so both agree.
@@ -547,7 +548,7 @@ namespace RenbeVio.XML
                 rtsample.Text = rtsample.Text.Replace("using System.Xml.Serialization;", useCode);
             }
             rtsample.Text = rtsample.Text + userCode;           
-            rtsample.SaveFile(generatedClass, RichTextBoxStreamType.PlainText);
+            File.WriteAllText(generatedClass, rtsample.Text, Encoding.UTF8);
             System.Windows.Forms.Application.DoEvents();
             // DoEvents and the pause give the saved file time to settle before
             // AddGeneratedFilesToProject copies it.
@@ -615,6 +616,9 @@ namespace RenbeVio.XML
 
             if (selectedXmlSchemaFile == "")
             {
+                // With no file picked either (the picker cancelled) there is nothing to generate.
+                if (selectedXmlFile == "")
+                    return;
                 // With no schema picked, xsd.exe first infers one from the XML file. It writes
                 // "<name>.xsd" into the temp folder, and the next lines rebuild that path.
                 ExcecuteProcess(xsd, "\"" + selectedXmlFile + "\"" + " /outputdir:" + tempDir1, true);
@@ -1185,9 +1189,8 @@ namespace RenbeVio.XML
                 string WriteXMLTo = tempDir1 + cmbXSRName.Text + ".xsd";
 
                 string xmlHeader = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>";
-                ASCIIEncoding ac = new ASCIIEncoding();
-                // The stored component is decoded as ASCII, so any byte above 127 becomes '?'
-                // before the XML is parsed.
+                UTF8Encoding ac = new UTF8Encoding();
+                // The stored component is decoded as UTF-8 before the XML is parsed.
                 string a = ac.GetString(getByte);
                 if (a.Trim().Length != 0)
                 {
@@ -1857,8 +1860,9 @@ namespace RenbeVio.XML
                 if (result == DialogResult.OK)
                 {
                     // FilterIndex is 1-based and follows the order of the filter string: 1 means
-                    // XML, 2 means XML Schema. Choosing "All files" sets only the file name text.
-                    if (_ofdSidecarModel.FilterIndex == 1)  
+                    // XML, 2 means XML Schema. Under "All files" a .xsd file is taken as a schema
+                    // and any other file as XML.
+                    if (_ofdSidecarModel.FilterIndex == 1 || _ofdSidecarModel.FilterIndex == 3 && !_ofdSidecarModel.FileName.EndsWith(".xsd", StringComparison.OrdinalIgnoreCase))  
                     {
 
                         selectedXmlFile = _ofdSidecarModel.FileName;                   
@@ -1867,7 +1871,7 @@ namespace RenbeVio.XML
 
                     }
                     //if xmlschema selected; let's generate testxml
-                    else if (_ofdSidecarModel.FilterIndex == 2)
+                    else if (_ofdSidecarModel.FilterIndex == 2 || _ofdSidecarModel.FilterIndex == 3)
                     {
                         selectedXmlSchemaFile = _ofdSidecarModel.FileName;
                         GenXmlFromXSD(_ofdSidecarModel.FileName);
