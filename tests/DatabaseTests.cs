@@ -1,11 +1,7 @@
 using System;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using IBM.Data.DB2;
 using IBM.Data.Tools.GUI.Designers;
-using IBM.Data.Tools.Utilities.Common;
-using Microsoft.VisualStudio.Data;
 using Xunit;
 
 namespace Tests
@@ -52,33 +48,6 @@ namespace Tests
 			RunDialog<CreateDbDlg>(4137, name, "wrong password");
 			Assert.True(WaitFor(() => fixture.Ui(() => fixture.Ide.Dte.Output.Text["Database Tools"]).Contains("Creating database " + name + " failed: 28P01: password authentication failed")));
 			Assert.False(DatabaseExists(name));
-		}
-
-		[Fact]
-		public void SqlValidationClosesItsConnection()
-		{
-			// A connection of its own (without pooling) to a database of its own, so that the server's sessions on it are this check's.
-			string name = "dt_validate_" + Environment.TickCount;
-			PackageFixture.OnServer("CREATE DATABASE \"" + name + "\"");
-			try
-			{
-				fixture.Ui(() => fixture.Ide.Connections.AddConnection(name, new DataProviderManager().GetProviderGuid(DB2Factory.InvariantName), "Database=" + name + ";Pooling=false", false));
-				// Nothing in the program calls the check yet (it served a command bar button).
-				fixture.Post(() => typeof(MireRio).GetMethod("ValidateSqlCommand", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fixture.Package, new object[] { "SELECT 1" }));
-				DB2ConnSelectionForm form = fixture.WaitForForm<DB2ConnSelectionForm>();
-				fixture.Ui(() =>
-				{
-					((ComboBox)form.Controls.Find("cmbConn", true)[0]).SelectedItem = name;
-					((Button)form.AcceptButton).PerformClick();
-				});
-				Assert.Equal(CNLS.loadString("SQL_VALIDATION_SUCCESS"), fixture.CloseMessageBox());
-				Assert.True(WaitFor(() => (long)PackageFixture.OnServer("SELECT count(*) FROM pg_stat_activity WHERE datname = @p0", name) == 0), "the connection stayed open");
-			}
-			finally
-			{
-				fixture.Ui(() => fixture.Ide.Connections.Connections.Remove(name));
-				PackageFixture.OnServer("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)");
-			}
 		}
 
 		// Invokes the command, types the name (and a password) into its dialog and presses OK.

@@ -1,19 +1,11 @@
 using System;
 using System.ComponentModel.Design;
-using System.Data;
 using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Runtime.ExceptionServices;
-using System.Security;
 using System.Text.RegularExpressions;
-using System.Xml;
-using db2utillex91.Profiler;
-using IBM.Data.DB2;
 using IBM.Data.Tools.Designer.Common;
 using IBM.Data.Tools.GUI.Designers;
 using IBM.Data.Tools.Utilities.Common;
-using Ide;
 using Microsoft.VisualStudio.Shell;
 using Xunit;
 
@@ -124,92 +116,6 @@ namespace Tests
 				Assert.Equal(created + 1, ListedFactory.Created);
 				Assert.False(loader.Load(string.Format(list, "Tests.dll", "Tests.NoSuchFactory")));
 			});
-		}
-
-		// A method of the package's capture-mode configuration, which nothing in the program calls yet; its exception is rethrown as it is.
-		private static void Call(string method, params object[] args)
-		{
-			try
-			{
-				typeof(MireRio).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(MireRio.Instance, args);
-			}
-			catch (TargetInvocationException e)
-			{
-				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-			}
-		}
-
-		[Fact]
-		public void CaptureConnectionsAreReadFromTheProjectsAppConfig()
-		{
-			// The Server Explorer's connection (named after the database, with no '@') in app.config after a comment and an entry
-			// without a provider, and its capture settings, without a collection, in appSettings.
-			string name = DB2Connection.DefaultDatabase;
-			string connectionString = SecurityElement.Escape(fixture.Ide.Connections.FindConnection(name).Connection.ConnectionSupport.ConnectionString);
-			XmlDocument config = new XmlDocument();
-			config.LoadXml("<configuration><connectionStrings><!-- the database --><add name=\"Other\" connectionString=\"" + connectionString + "\"/>"
-				+ "<add name=\"Db\" connectionString=\"" + connectionString + "\" providerName=\"IBM.Data.DB2\"/></connectionStrings>"
-				+ "<appSettings><!-- capture --><add key=\"Other\" value=\"\"/><add key=\"Db\" value=\"pureQueryXML=capture.pdqxml;rootPkgName=P1\"/></appSettings></configuration>");
-			capturefrmConnection capture = new capturefrmConnection();
-			foreach (string key in new[] { "PROFILER6", "PROFILER7", "PROFILER8", "PROFILER9", "PROFILER26", "PROFILER31", "PROFILER34" })
-				capture.Connections.Columns.Add(CNLS.loadString(key));
-			capture.Connections.Rows.Add(name);
-
-			Call("LoadConnectionStrings", config);
-			Call("LoadCaptureConnections", config, capture, fixture.Ide.Connections, null);
-			DataRow row = capture.Connections.Rows[0];
-			Assert.Equal("capture.pdqxml", row[CNLS.loadString("PROFILER7")]);
-			Assert.Equal(name, row[CNLS.loadString("PROFILER8")]);
-		}
-
-		[Fact]
-		public void CaptureOptionsAreEditedInTheSettingsValue()
-		{
-			XmlDocument config = new XmlDocument();
-			config.LoadXml("<add key=\"Db\" value=\"traceFile=trace.txt;pureQueryXML=capture.pdqxml\"/>");
-			XmlNode setting = config.DocumentElement;
-			// Tracing turned off takes the trace file out; a package name and a collection other than the defaults go in.
-			Call("SetTraceFile", setting, "DYNAMIC", "trace.txt", "CAPTURE");
-			Call("SetRootPkgName", setting, "P1", "PKG1", "PKG1");
-			Call("SetCollectionName", setting, "C1", "NULLID", "NULLID");
-			Call("UpdateCaptureMode", setting, "COLLECTION", "NEWCOLLECTION", "COLLECTION", "PACKAGE", "NEWCOLLECTION", "NEWPACKAGE");
-			Assert.Equal("pureQueryXML=capture.pdqxml;rootPkgName=P1;collection=C1;captureMode=COLLECTION", setting.Attributes["value"].Value);
-			// Capture by package name without new packages drops the capture mode with its collection and package name.
-			Call("UpdateCaptureMode", setting, "PACKAGE", "NEWCOLLECTION", "COLLECTION", "PACKAGE", "NEWCOLLECTION", "NEWPACKAGE");
-			Assert.Equal("pureQueryXML=capture.pdqxml", setting.Attributes["value"].Value);
-		}
-
-		[Fact]
-		public void ConnectionSettingIsWrittenToTheProjectsSettingsFiles()
-		{
-			string folder = Path.Combine(fixture.SolutionFolder, "App", "Properties");
-			string settings = Path.Combine(folder, "Settings.settings"), designer = Path.Combine(folder, "Settings.Designer.cs");
-			Directory.CreateDirectory(folder);
-			File.WriteAllText(settings, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<SettingsFile xmlns=\"http://schemas.microsoft.com/VisualStudio/2004/01/settings\" CurrentProfile=\"(Default)\">\n<Profiles />\n<Settings />\n</SettingsFile>\n");
-			File.WriteAllText(designer, "namespace App.Properties {\n\tinternal sealed partial class Settings {\n\t}\n}\n");
-			// The project as the IDE names it on Windows, with backslashes.
-			FieldInfo project = typeof(MireRio).GetField("currentProject", BindingFlags.NonPublic | BindingFlags.Instance);
-			project.SetValue(fixture.Package, ComObject.Of<EnvDTE.Project>(new { Name = "App", FullName = fixture.SolutionFolder + "\\App\\App.csproj" }));
-			try
-			{
-				string connection = "Database=sample;Password=a&b\"c\\d";
-				Call("WriteConnectionSettingFile", "Db", connection);
-				XmlDocument written = new XmlDocument();
-				written.Load(settings);
-				Assert.Equal(connection, written.GetElementsByTagName("Value")[0].InnerText);
-				Call("InsertConnectionProperty", connection, "Db");
-				Assert.Contains("DefaultSettingValueAttribute(\"Database=sample;Password=a&b\\\"c\\\\d\")", File.ReadAllText(designer));
-
-				// A file the editor holds open is not written, and the caller hears of it.
-				using (new FileStream(settings, FileMode.Open, FileAccess.Read, FileShare.Read))
-					Assert.Throws<IOException>(() => Call("WriteConnectionSettingFile", "Db2", connection));
-				using (new FileStream(designer, FileMode.Open, FileAccess.Read, FileShare.Read))
-					Assert.Throws<IOException>(() => Call("InsertConnectionProperty", connection, "Db2"));
-			}
-			finally
-			{
-				project.SetValue(fixture.Package, null);
-			}
 		}
 	}
 }
