@@ -63,6 +63,8 @@ namespace Tests
 			// The IDE's install folder (xsd, XML schema cache) is the run's own too.
 			Environment.SetEnvironmentVariable("ProgramFiles(x86)", SolutionFolder + "-ide");
 			Environment.SetEnvironmentVariable("ProgramFiles", SolutionFolder + "-ide");
+			// Mono's file dialogs open in their last folder, or else the desktop folder, and stop at an error box while that is missing.
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
 			Exception startError = null;
 			ManualResetEventSlim ready = new ManualResetEventSlim();
 			thread = new Thread(() =>
