@@ -648,19 +648,28 @@ namespace IBM.Data.Tools.GUI.Designers
         {
                 // Only the member-list trigger is handled. The identifier is read here, on the UI
                 // thread; the lookup runs on a worker thread because GetCustomIntellisense40 can
-                // query the database. Every change to the member list goes back to the UI thread
-                // through Invoke, which throws (InvalidOperationException, ObjectDisposedException)
-                // once the editor is closed: the lookup then ends.
+                // query the database.
                 if (!e.Trigger.Key.Equals("MemberListTrigger"))
                     return;
                 int offset;
                 string line = GetTheSQLIdentifier(out offset);
-                new System.Threading.Thread(delegate()
-                {
-                    lock (intellLookupLock)
-                        try { GetMemberList(line); }
-                        catch (InvalidOperationException) { }
-                }).Start();
+                StartLookup(delegate { GetMemberList(line); });
+        }
+
+        /// <summary>
+        /// Runs a lookup on a worker thread, one at a time under intellLookupLock. Every change to
+        /// the lists goes back to the UI thread through Invoke, which throws
+        /// (InvalidOperationException, ObjectDisposedException) once the editor is closed: the
+        /// lookup then ends.
+        /// </summary>
+        private void StartLookup(ThreadStart lookup)
+        {
+            new System.Threading.Thread(delegate()
+            {
+                lock (intellLookupLock)
+                    try { lookup(); }
+                    catch (InvalidOperationException) { }
+            }).Start();
         }
 
         /// <summary>
@@ -894,12 +903,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				int start;
 				string name = GetTheSQLIdentifier(out start, 1);
-				new System.Threading.Thread(delegate()
-				{
-					lock (intellLookupLock)
-						try { DoIntellisense(name, start); }
-						catch (InvalidOperationException) { }
-				}).Start();
+				StartLookup(delegate { DoIntellisense(name, start); });
 			}
 			else if(e.KeyChar == ')') 
 			{

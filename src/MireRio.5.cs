@@ -86,8 +86,8 @@ namespace IBM.Data.Tools.GUI.Designers
                     // The project is removed before it is added again, so reopening a solution
                     // does not register it twice. The removal fails when closing the previous
                     // solution already removed it, and the project is re-added either way.
-                    int hr = solution.RemoveVirtualProject(ProcessNodeHelper, 1);
-                    hr = solution.AddVirtualProject(ProcessNodeHelper, 1);
+                    solution.RemoveVirtualProject(ProcessNodeHelper, 1);
+                    solution.AddVirtualProject(ProcessNodeHelper, 1);
                 }
             }
             catch (Exception)
