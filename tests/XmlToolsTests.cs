@@ -170,11 +170,7 @@ namespace Tests
 		[Fact]
 		public void GenerateClassesFromARegisteredSchemaAddsThemToTheProject()
 		{
-			// The classes are generated into the temp folder's VSNETTEMPDIR: what an earlier run left there must not count.
-			string generated = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR");
-			if (Directory.Exists(generated))
-				foreach (string stale in Directory.GetFiles(generated, "XT_PO.*"))
-					File.Delete(stale);
+			RemoveEarlierGenerated("XT_PO");
 			fixture.Invoke(new Guid("{9b5f5dd4-f4b3-4a55-a652-8bd5d080d62c}"), 377);
 			OpenSourceForm form = fixture.WaitForForm<OpenSourceForm>();
 			fixture.Ui(() =>
@@ -190,26 +186,19 @@ namespace Tests
 			fixture.Post(() => form.btnOk.PerformClick());
 			fixture.WaitUntil(() => form.IsDisposed || !form.Visible, 120000, "The generate classes form closing");
 
-			Ide.IdeProject project = fixture.Ui(() => fixture.Ide.Solution.SolutionProjects[0]);
-			string folder = Path.Combine(project.ProjectDirectory, "Designer XLinq");
+			string folder = AddedToProject("XT_PO");
 			string code = File.ReadAllText(Path.Combine(folder, "XT_PO.cs"));
 			Assert.Contains("class orders", code);
 			Assert.Contains("namespace TestSchemas.ordersItemXLinq", code);
 			Assert.Contains("XmlEnumAttribute(\"reçu ø\")", code);
 			Assert.Contains("default=\"reçu ø\"", File.ReadAllText(Path.Combine(folder, "XT_PO.xsd")));
 			Assert.Contains("<orders note=\"reçu ø\">", File.ReadAllText(Path.Combine(folder, "XT_PO.xml")));
-			IList items = fixture.Ui(() => project.Items.ToList());
-			foreach (string file in new[] { "XT_PO.xsd", "XT_PO.xml", "XT_PO.cs" })
-				Assert.Contains(Path.Combine("Designer XLinq", file), items.Cast<string>());
 		}
 
 		[Fact]
 		public void GenerateClassesFromAFileChosenUnderAllFiles()
 		{
-			string generated = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR");
-			if (Directory.Exists(generated))
-				foreach (string stale in Directory.GetFiles(generated, "xt_order.*"))
-					File.Delete(stale);
+			RemoveEarlierGenerated("xt_order");
 			string xml = Path.Combine(fixture.SolutionFolder, "xt_order.xml");
 			File.WriteAllText(xml, Order);
 			// The file picker cancelled: nothing is generated and the form closes; then an XML file chosen under "All files".
@@ -231,11 +220,27 @@ namespace Tests
 				fixture.WaitUntil(() => form.IsDisposed || !form.Visible, 120000, "The generate classes form closing");
 			}
 
+			Assert.Contains("class orders", File.ReadAllText(Path.Combine(AddedToProject("xt_order"), "xt_order.cs")));
+		}
+
+		// The classes are generated into the temp folder's VSNETTEMPDIR: what an earlier run left there must not count.
+		private static void RemoveEarlierGenerated(string name)
+		{
+			string generated = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR");
+			if (Directory.Exists(generated))
+				foreach (string stale in Directory.GetFiles(generated, name + ".*"))
+					File.Delete(stale);
+		}
+
+		// Checks that the schema, the document and the classes of the name are items of the solution's project, and returns
+		// the project's folder they are in.
+		private string AddedToProject(string name)
+		{
 			Ide.IdeProject project = fixture.Ui(() => fixture.Ide.Solution.SolutionProjects[0]);
-			Assert.Contains("class orders", File.ReadAllText(Path.Combine(project.ProjectDirectory, "Designer XLinq", "xt_order.cs")));
 			IList items = fixture.Ui(() => project.Items.ToList());
-			foreach (string file in new[] { "xt_order.xml", "xt_order.xsd", "xt_order.cs" })
-				Assert.Contains(Path.Combine("Designer XLinq", file), items.Cast<string>());
+			foreach (string extension in new[] { ".xsd", ".xml", ".cs" })
+				Assert.Contains(Path.Combine("Designer XLinq", name + extension), items.Cast<string>());
+			return Path.Combine(project.ProjectDirectory, "Designer XLinq");
 		}
 
 		[Fact]
