@@ -34,7 +34,7 @@ using IBM.Data.Tools.Provider.Common;
     {
   
         private CompositeControl control1;
-        private IVsTextView textView1;
+        private IVsTextView focusedTextView;
         private int m_rowNumber;
         public int RowNumber
         {
@@ -343,7 +343,7 @@ using IBM.Data.Tools.Provider.Common;
         {
             // Keystrokes are routed to the editor only while a text view holds focus; otherwise
             // the pane's default handling applies.
-            if (textView1 != null)
+            if (focusedTextView != null)
             {
                 //Make an MSG array
                 Microsoft.VisualStudio.OLE.Interop.MSG[] cmd = new Microsoft.VisualStudio.OLE.Interop.MSG[1];
@@ -355,7 +355,7 @@ using IBM.Data.Tools.Provider.Common;
 
                 // The editor's accelerator table is reached through its window-pane interface, so
                 // commands bound to keys in the text view also fire inside this tool window.
-                Microsoft.VisualStudio.Shell.Interop.IVsWindowPane iw = (Microsoft.VisualStudio.Shell.Interop.IVsWindowPane)textView1;
+                Microsoft.VisualStudio.Shell.Interop.IVsWindowPane iw = (Microsoft.VisualStudio.Shell.Interop.IVsWindowPane)focusedTextView;
 
                 // TranslateAccelerator returns 0 (S_OK) when it consumed the message; returning
                 // true then stops Windows Forms from processing the same key again.
@@ -395,12 +395,12 @@ using IBM.Data.Tools.Provider.Common;
         {
             // Every command group is forwarded to the focused view unchanged, so this pane
             // supports exactly what that view supports.
-            if (textView1 != null)
+            if (focusedTextView != null)
             {
                 // The double cast through object is needed because IVsTextView does not declare
                 // IOleCommandTarget; the COM object implements both, and the cast queries for it
                 // at run time.
-                Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget ctarget = (Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget)(object)textView1;
+                Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget ctarget = (Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget)(object)focusedTextView;
                 return ctarget.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
             }
 
@@ -416,9 +416,9 @@ using IBM.Data.Tools.Provider.Common;
         {
             // QueryStatus must follow the same rule as Exec, so the shell never shows a command as
             // enabled that Exec would reject.
-            if (textView1 != null)
+            if (focusedTextView != null)
             {
-                Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget ctarget = (Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget)(object)textView1;
+                Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget ctarget = (Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget)(object)focusedTextView;
                 return ctarget.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText);
             }
             return (int)(Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED);
@@ -440,7 +440,7 @@ using IBM.Data.Tools.Provider.Common;
         {
             // Clearing the reference on focus loss makes command and key routing fall back to the
             // shell, so commands never reach a view the user has left.
-            textView1 = null;
+            focusedTextView = null;
         }
 
         void Microsoft.VisualStudio.TextManager.Interop.IVsTextViewEvents.OnSetBuffer(Microsoft.VisualStudio.TextManager.Interop.IVsTextView pView, Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pBuffer)
@@ -451,7 +451,7 @@ using IBM.Data.Tools.Provider.Common;
         {
             // The view that gains focus becomes the target for keystrokes and commands until it
             // loses focus again.
-            textView1 = pView;
+            focusedTextView = pView;
         }
 
         #endregion

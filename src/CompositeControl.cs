@@ -31,14 +31,14 @@ namespace IBM.Data.Tools.GUI.Designers
 {
 	public class CompositeControl : System.Windows.Forms.UserControl
 	{       const int tabLength = 16;
-		private ComplexToolWindow wind;
+		private ComplexToolWindow toolWindow;
 	        public DataSet XmlData;
 
 		public delegate void CloseEventHandler(object sender, EventArgs e);		
 		private CloseEventHandler _windowClosed;
 
 		private int expandedHeight;
-		private bool boolCtlstate;
+		private bool validationPanelExpanded;
 		internal Microsoft.VisualStudio.Shell.Interop.IVsWindowPane windowPane;
 		private System.Windows.Forms.ContextMenu sampleContextMenu;
 		private System.ComponentModel.IContainer components;
@@ -81,10 +81,10 @@ namespace IBM.Data.Tools.GUI.Designers
 		public ComplexToolWindow ToolWindowPane 
 		{
 			get{ 
-				return wind;
+				return toolWindow;
 			}
 		}
-		OpenFileDialog op= new OpenFileDialog();
+		OpenFileDialog openFileDialog= new OpenFileDialog();
 
 		public void btnOpenFile_Click(object sender, System.EventArgs e)
 		{
@@ -93,27 +93,27 @@ namespace IBM.Data.Tools.GUI.Designers
             try
             {
                 //Displays an OpenFileDialog so the user can select an XML file.
-                op.FileName = "";
-                op.Filter = "XML file|*.xml|All files|*.*";
-                DialogResult result = op.ShowDialog();
+                openFileDialog.FileName = "";
+                openFileDialog.Filter = "XML file|*.xml|All files|*.*";
+                DialogResult result = openFileDialog.ShowDialog();
                 
                  //Cancel button is not clicked
                 if (result != DialogResult.Cancel)	
                 {
                 // CheckPathExists is the dialog setting that demands an existing path, not a check
                 // of the chosen file.
-                isfileselected = op.CheckPathExists;
+                isfileselected = openFileDialog.CheckPathExists;
 
                  if (isfileselected == true)
                     {
                         //opening file stored on path and storing it in dom
-                        if (op.FileName.Trim().Length > 0)
+                        if (openFileDialog.FileName.Trim().Length > 0)
                         {
                             XmlDocument dom = new XmlDocument();
                             // No resolver means external DTDs and entities are not fetched while
                             // loading.
                             dom.XmlResolver = null;
-                            dom.Load(op.FileName);
+                            dom.Load(openFileDialog.FileName);
 
                             {
 
@@ -155,7 +155,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 else
                 {
                     // The dialog field is disposed on cancel but reused by later calls.
-                    op.Dispose();
+                    openFileDialog.Dispose();
                 }
             }
             catch (Exception ex)
@@ -310,7 +310,7 @@ namespace IBM.Data.Tools.GUI.Designers
          public CompositeControl(ComplexToolWindow parent)
          {
            InitializeComponent();
-           wind = parent;
+           toolWindow = parent;
            dB2XSRControl1.button1.Click += new System.EventHandler(this.button1_Click);
            dB2XSRControl1.btnGen.Click += new EventHandler(btnGen_Click);
            dB2XSRControl1.btnValidate.Click += new EventHandler(btnValidate_Click);
@@ -318,7 +318,7 @@ namespace IBM.Data.Tools.GUI.Designers
            dB2XSRControl1.c1FlexGrid1.AfterEdit+=new C1.Win.C1FlexGrid.RowColEventHandler(this.FlexGridAfterEdit);
            InitializeContextMenu();
            dB2XSRControl1.StatusLabel.Text = "";
-           boolCtlstate = true;
+           validationPanelExpanded = true;
            dB2XSRControl1.button1.ImageIndex = 1;
          }
 
@@ -890,7 +890,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// Collapses to just the toggle button's height plus a small margin; unlike
 			// button1_Click it does not save expandedHeight.
 			dB2XSRControl1.Height = dB2XSRControl1.button1.Height + 5;
-			boolCtlstate = false;
+			validationPanelExpanded = false;
 			dB2XSRControl1.btnGen.Visible = false;
 			dB2XSRControl1.btnValidate.Visible = false;
 		}
@@ -901,12 +901,12 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		private void button1_Click(object sender, System.EventArgs e)
 		{
-			if (boolCtlstate)
+			if (validationPanelExpanded)
 			{
 				// The current height is saved so expanding restores it exactly.
 				expandedHeight = dB2XSRControl1.Height;
 				dB2XSRControl1.Height = dB2XSRControl1.button1.Height + 5;
-				boolCtlstate = false;
+				validationPanelExpanded = false;
 				dB2XSRControl1.btnGen.Visible = false;
 				dB2XSRControl1.btnValidate.Visible = false;
 				dB2XSRControl1.button1.ImageIndex = 0;
@@ -914,7 +914,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			else
 			{
 				dB2XSRControl1.Height = expandedHeight;
-				boolCtlstate = true;
+				validationPanelExpanded = true;
 				dB2XSRControl1.btnGen.Visible = true;
 				dB2XSRControl1.btnValidate.Visible = true;
 				dB2XSRControl1.button1.ImageIndex = 1;

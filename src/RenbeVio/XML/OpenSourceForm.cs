@@ -44,8 +44,8 @@ namespace RenbeVio.XML
         public ComboBox cmbConn;
         public Button btnNew;
         string tempDir = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR");
-        string tempDir1 = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR") + Path.DirectorySeparatorChar;
-        IVsSolution _svar;
+        string tempDirWithSeparator = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR") + Path.DirectorySeparatorChar;
+        IVsSolution solution;
         public string selectedXmlSchemaFile = "";
 
 
@@ -62,7 +62,7 @@ namespace RenbeVio.XML
         public string generatedClass = "";
         private object _dte;
         public RichTextBox rtsample;
-        private OpenFileDialog _ofdSidecarModel;
+        private OpenFileDialog openFileDialog;
         private System.ComponentModel.IContainer components;
         private TextBox txtColName;
         private Label label1;
@@ -184,13 +184,13 @@ namespace RenbeVio.XML
 
             if (DesignTimeEnvironment == null) return language;
 
-            _svar = MireRio.Instance.GetService<IVsSolution>();
+            solution = MireRio.Instance.GetService<IVsSolution>();
             nullGuid = Guid.Empty;
 
             retVal = -1;
             // An empty GUID asks the solution for its own hierarchy rather than for a particular
             // project.
-            retVal = _svar.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
+            retVal = solution.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
 
             if (selectedHierarchy == null) return language;
             if (retVal != 0) return language;
@@ -236,11 +236,11 @@ namespace RenbeVio.XML
         {
             if (DesignTimeEnvironment == null) return;
 
-            _svar = MireRio.Instance.GetService<IVsSolution>();
+            solution = MireRio.Instance.GetService<IVsSolution>();
             Guid nullGuid = Guid.Empty;
 
             int retVal = -1;
-            retVal = _svar.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
+            retVal = solution.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
             if (selectedHierarchy == null) return;
             if (retVal != 0) return;
             selectedHierarchy.GetProperty(0xFFFFFFFE, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
@@ -336,7 +336,7 @@ namespace RenbeVio.XML
                 // When the class is not found at the schema-derived path, its name is looked up in
                 // the temp folder where xsd.exe wrote it.
                 FileInfo classInfo = new FileInfo(generatedClass);
-                generatedClass = tempDir1 + classInfo.Name;
+                generatedClass = tempDirWithSeparator + classInfo.Name;
                 if (File.Exists(generatedClass))
                 {
                     try
@@ -621,10 +621,10 @@ namespace RenbeVio.XML
                     return;
                 // With no schema picked, xsd.exe first infers one from the XML file. It writes
                 // "<name>.xsd" into the temp folder, and the next lines rebuild that path.
-                ExcecuteProcess(xsd, "\"" + selectedXmlFile + "\"" + " /outputdir:" + tempDir1, true);
+                ExcecuteProcess(xsd, "\"" + selectedXmlFile + "\"" + " /outputdir:" + tempDirWithSeparator, true);
                 FileInfo f = new FileInfo(selectedXmlFile);
                 String name = f.Name;
-                name = tempDir1 + name;
+                name = tempDirWithSeparator + name;
 
                 // This is a plain text replace, so every ".xml" in the path is changed, not only
                 // the extension. For "a.xml.data\b.xml" the result is "a.xsd.data\b.xsd".
@@ -635,7 +635,7 @@ namespace RenbeVio.XML
 
             // xsd.exe runs a second time to emit serializer classes in the project language into
             // the temp folder.
-            ExcecuteProcess(xsd, "\"" + selectedXmlSchemaFile + "\"" + " /classes /language:" + lang + " /outputdir:" + tempDir1, true);
+            ExcecuteProcess(xsd, "\"" + selectedXmlSchemaFile + "\"" + " /classes /language:" + lang + " /outputdir:" + tempDirWithSeparator, true);
 
             // The class file name comes from the schema path by swapping the extension for the
             // language code. For "C:\VSNETTEMPDIR\orders.xsd" and "CS" this gives
@@ -677,7 +677,7 @@ namespace RenbeVio.XML
                 psi.RedirectStandardOutput = true;
                 // xsd.exe runs in the temp folder, so relative output lands next to the files the
                 // rest of the dialog looks for.
-                psi.WorkingDirectory = tempDir1;
+                psi.WorkingDirectory = tempDirWithSeparator;
                 psi.WindowStyle = ProcessWindowStyle.Hidden;
                 Process proc = Process.Start(psi);
                 // Standard output is read to the end before WaitForExit. Waiting first could block
@@ -1186,7 +1186,7 @@ namespace RenbeVio.XML
                 // The file name comes from the XSR name as typed or picked in the combo box. The
                 // sample XML written later in GenXmlFromXMLSchema uses the same base name with
                 // ".xml".
-                string WriteXMLTo = tempDir1 + cmbXSRName.Text + ".xsd";
+                string WriteXMLTo = tempDirWithSeparator + cmbXSRName.Text + ".xsd";
 
                 string xmlHeader = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>";
                 UTF8Encoding ac = new UTF8Encoding();
@@ -1357,7 +1357,7 @@ namespace RenbeVio.XML
                 // For registry schemas the sample is written to the temp folder under the XSR
                 // name, matching the .xsd written before.
                 XmlTextWriter textWriter = new
-                XmlTextWriter(tempDir1 + cmbXSRName.Text + ".xml", null);
+                XmlTextWriter(tempDirWithSeparator + cmbXSRName.Text + ".xml", null);
                 textWriter.Formatting = Formatting.Indented;
 
                 XmlSampleGenerator sampleGen = new XmlSampleGenerator(xss, root);
@@ -1366,7 +1366,7 @@ namespace RenbeVio.XML
                 sampleGen.WriteXml(textWriter);
 
                 textWriter.Close();
-                String xmlFile = tempDir1 + cmbXSRName.Text + ".xml";
+                String xmlFile = tempDirWithSeparator + cmbXSRName.Text + ".xml";
                 selectedXmlFile = xmlFile;
 
             }
@@ -1390,7 +1390,7 @@ namespace RenbeVio.XML
                 // having been filled in the same order as dtTables.
                 DataTable dt = GetDatabaseTable(dtTables.Rows[cmbtables.SelectedIndex][0].ToString(), dtTables.Rows[cmbtables.SelectedIndex][1].ToString(), cmbXMLCol.SelectedItem.ToString());
                 Innerxml = dt.Rows[0][0] as string;
-                String name = tempDir1 + dtTables.Rows[cmbtables.SelectedIndex][1].ToString() + ".xml";
+                String name = tempDirWithSeparator + dtTables.Rows[cmbtables.SelectedIndex][1].ToString() + ".xml";
                 String xmlHeader = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>";
 
                 // An empty stored document yields "", and selectedXmlFile keeps its earlier value.
@@ -1463,7 +1463,7 @@ namespace RenbeVio.XML
             this.rbtnUseRegXSR = new RadioButton();
             this.btnCancel = new Button();
             this.btnOk = new Button();
-            this._ofdSidecarModel = new OpenFileDialog();
+            this.openFileDialog = new OpenFileDialog();
             this.btnHelp = new Button();
             this.cmbConn = new ComboBox();
             this.btnNew = new Button();
@@ -1667,11 +1667,11 @@ namespace RenbeVio.XML
             this.btnOk.Text = "OK";
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
             // 
-            // _ofdSidecarModel
+            // openFileDialog
             // 
-            this._ofdSidecarModel.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
-            this._ofdSidecarModel.InitialDirectory = "c:\\";
-            this._ofdSidecarModel.Title = "Open File";
+            this.openFileDialog.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
+            this.openFileDialog.InitialDirectory = "c:\\";
+            this.openFileDialog.Title = "Open File";
             // 
             // btnHelp
             // 
@@ -1836,10 +1836,10 @@ namespace RenbeVio.XML
 
                 DialogResult result;
                 //Show OpenFileDialogbox
-                _ofdSidecarModel = new OpenFileDialog();
+                openFileDialog = new OpenFileDialog();
 
-                _ofdSidecarModel.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
-                _ofdSidecarModel.Title = CNLS.loadString("OPEN_XML_FILE").Replace("&", "");
+                openFileDialog.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
+                openFileDialog.Title = CNLS.loadString("OPEN_XML_FILE").Replace("&", "");
 
                 try
                 {
@@ -1850,36 +1850,36 @@ namespace RenbeVio.XML
                     {
                         FileInfo fi = new FileInfo(this.txtFileName.Text);
                         string curDirectory = fi.DirectoryName;
-                        _ofdSidecarModel.InitialDirectory = curDirectory;
+                        openFileDialog.InitialDirectory = curDirectory;
 
                     }
                 }
                 catch { }
 
-                result = _ofdSidecarModel.ShowDialog();
+                result = openFileDialog.ShowDialog();
                 if (result == DialogResult.OK)
                 {
                     // FilterIndex is 1-based and follows the order of the filter string: 1 means
                     // XML, 2 means XML Schema. Under "All files" a .xsd file is taken as a schema
                     // and any other file as XML.
-                    if (_ofdSidecarModel.FilterIndex == 1 || _ofdSidecarModel.FilterIndex == 3 && !_ofdSidecarModel.FileName.EndsWith(".xsd", StringComparison.OrdinalIgnoreCase))  
+                    if (openFileDialog.FilterIndex == 1 || openFileDialog.FilterIndex == 3 && !openFileDialog.FileName.EndsWith(".xsd", StringComparison.OrdinalIgnoreCase))  
                     {
 
-                        selectedXmlFile = _ofdSidecarModel.FileName;                   
+                        selectedXmlFile = openFileDialog.FileName;                   
                         UserSelection.isDocumentXML = true;
                         UserSelection.isDocumentXMLSchema = false;                                      
 
                     }
                     //if xmlschema selected; let's generate testxml
-                    else if (_ofdSidecarModel.FilterIndex == 2 || _ofdSidecarModel.FilterIndex == 3)
+                    else if (openFileDialog.FilterIndex == 2 || openFileDialog.FilterIndex == 3)
                     {
-                        selectedXmlSchemaFile = _ofdSidecarModel.FileName;
-                        GenXmlFromXSD(_ofdSidecarModel.FileName);
+                        selectedXmlSchemaFile = openFileDialog.FileName;
+                        GenXmlFromXSD(openFileDialog.FileName);
                         UserSelection.isDocumentXML = false;
                         UserSelection.isDocumentXMLSchema = true;
 
                     }
-                    this.txtFileName.Text = _ofdSidecarModel.FileName;
+                    this.txtFileName.Text = openFileDialog.FileName;
                 }
 
             }
