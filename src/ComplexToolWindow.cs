@@ -129,11 +129,11 @@ using IBM.Data.Tools.Provider.Common;
             db2vcxml.FontSettings.GetDefaultFontName(out fontname);
 
 
-            float fonterSize;
-            db2vcxml.FontSettings.GetDefaultFontSize(out fonterSize);
+            float fontSize;
+            db2vcxml.FontSettings.GetDefaultFontSize(out fontSize);
 
 
-            System.Drawing.Font f = new System.Drawing.Font(fontname, fonterSize,
+            System.Drawing.Font f = new System.Drawing.Font(fontname, fontSize,
                 control1.Font.Style);
             control1.tabControl1.Font = f;
             control1.tabControl1.TabPages[0].Font = f;
@@ -346,20 +346,20 @@ using IBM.Data.Tools.Provider.Common;
             if (focusedTextView != null)
             {
                 //Make an MSG array
-                Microsoft.VisualStudio.OLE.Interop.MSG[] cmd = new Microsoft.VisualStudio.OLE.Interop.MSG[1];
+                Microsoft.VisualStudio.OLE.Interop.MSG[] msg = new Microsoft.VisualStudio.OLE.Interop.MSG[1];
 
-                cmd[0].hwnd = m.HWnd;
-                cmd[0].message = (uint)m.Msg;
-                cmd[0].wParam = m.WParam;
-                cmd[0].lParam = m.LParam;
+                msg[0].hwnd = m.HWnd;
+                msg[0].message = (uint)m.Msg;
+                msg[0].wParam = m.WParam;
+                msg[0].lParam = m.LParam;
 
                 // The editor's accelerator table is reached through its window-pane interface, so
                 // commands bound to keys in the text view also fire inside this tool window.
-                Microsoft.VisualStudio.Shell.Interop.IVsWindowPane iw = (Microsoft.VisualStudio.Shell.Interop.IVsWindowPane)focusedTextView;
+                Microsoft.VisualStudio.Shell.Interop.IVsWindowPane windowPane = (Microsoft.VisualStudio.Shell.Interop.IVsWindowPane)focusedTextView;
 
                 // TranslateAccelerator returns 0 (S_OK) when it consumed the message; returning
                 // true then stops Windows Forms from processing the same key again.
-                if (iw.TranslateAccelerator(cmd) == 0)
+                if (windowPane.TranslateAccelerator(msg) == 0)
                     return true;
                 else
                     return false;

@@ -457,17 +457,17 @@ namespace IBM.Data.Tools.GUI.Designers
 		}
 		private string GetXSDPath()
 		{
-			RegistryKey key=Registry.CurrentUser.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+ @"\XmlEditor");
-			string loc=(string)key.GetValue("SchemaCacheLocation");
-			RegistryKey key1=Registry.LocalMachine.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+@"\Setup\VS");
-			string loc1=(string)key1.GetValue("ProductDir");
+			RegistryKey xmlEditorKey=Registry.CurrentUser.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+ @"\XmlEditor");
+			string schemaCacheDir=(string)xmlEditorKey.GetValue("SchemaCacheLocation");
+			RegistryKey setupKey=Registry.LocalMachine.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+@"\Setup\VS");
+			string productDir=(string)setupKey.GetValue("ProductDir");
 
 			// The registry value starts with a "%VsInstallDir%\" token; removing it and prefixing
 			// ProductDir gives an absolute path. Either registry key being absent throws here, and
 			// gridAfterEdit's catch swallows it.
-			loc=loc.Replace("%VsInstallDir%\\","");
+			schemaCacheDir=schemaCacheDir.Replace("%VsInstallDir%\\","");
 			
-			return loc1+loc;
+			return productDir+schemaCacheDir;
 		}
        
 		
@@ -741,10 +741,10 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			if (win.Frame!=null)
 			{
-				Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame winbtn = (Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame)win.Frame;    
+				Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame frame = (Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame)win.Frame;    
 
                 // Closes without a save prompt; the content has already been handed to listeners.
-                winbtn.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
+                frame.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
 			}
 		}
 

@@ -339,11 +339,11 @@ return returnXml;
            // The cache location is cut back to its parent folder. For example, "C:\a\cache"
            // becomes "C:\a", giving "C:\a\server_files\<conn>". A location without a backslash
            // makes Substring throw, and the catch then returns null.
-           string home2 = defaultCacheLocStr.Substring(0, defaultCacheLocStr.LastIndexOf("\\"));
+           string cacheParentDir = defaultCacheLocStr.Substring(0, defaultCacheLocStr.LastIndexOf("\\"));
            // The name is changed in place, so the same file-friendly name is used both in the path
            // and in createCacheLocation.
            FileUtil.fixNameToFileFriendly(ref connName);
-           serverFilesSubDirectory = home2 + "\\server_files\\" + connName;
+           serverFilesSubDirectory = cacheParentDir + "\\server_files\\" + connName;
         }
 
         if (!FileUtil.createCacheLocation(true, connName))

@@ -83,12 +83,12 @@ namespace RenbeVio.XML
 				System.Windows.Forms.CurrencyManager cm = (System.Windows.Forms.CurrencyManager)this.BindingContext[c1FlexGrid1.DataSource, c1FlexGrid1.DataMember];
 				System.Data.DataRowView drv = cm.Current as DataRowView;
 				System.Data.DataRow selectedRow = drv.Row;
-				byte[] ReportFile = new byte[0];
-				ReportFile = selectedRow["COMPONENT"] as byte[];
-				int ReportSize = ReportFile.GetUpperBound(0x00);
+				byte[] componentBytes = new byte[0];
+				componentBytes = selectedRow["COMPONENT"] as byte[];
+				int componentUpperBound = componentBytes.GetUpperBound(0x00);
 				string head = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
 				System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-				string str_xml = encoding.GetString(ReportFile);
+				string str_xml = encoding.GetString(componentBytes);
 				//remove the byte order mark from XML
 				if(str_xml.Substring(0,1)=="\uFEFF")
 				{
@@ -106,8 +106,8 @@ namespace RenbeVio.XML
 				// The generator is seeded with 0, so every instance produces the same sequence of
 				// file names. The delete clears a file left under that name, and a failed delete
 				// is ignored.
-				int tempstr = rnd.Next();
-				tempxmlfile = GetTempDir() + "vsnetTempData" + tempstr.ToString() + ".xml";
+				int fileNumber = rnd.Next();
+				tempxmlfile = GetTempDir() + "vsnetTempData" + fileNumber.ToString() + ".xml";
 				try
 				{
 					System.IO.File.Delete(tempxmlfile);
@@ -155,7 +155,7 @@ namespace RenbeVio.XML
 				System.Data.DataRow selectedRow = drv.Row;
 				// Column 2 of the selected row holds the XSR object id used to look up included
 				// components.
-				string xsringID = selectedRow[0x02].ToString();
+				string xsrObjectId = selectedRow[0x02].ToString();
 				this.GetXMLDoc(out xsdFile);
 				System.Xml.XmlTextReader xsdReader = new System.Xml.XmlTextReader(xsdFile);
 				xsdReader.XmlResolver = null;
@@ -166,7 +166,7 @@ namespace RenbeVio.XML
 				if (xmlSchema.Includes.Count > 0)
 				{
 					//Fetch the included schema documents first
-					this.DownLoadXSD(xsringID);
+					this.DownLoadXSD(xsrObjectId);
 				}
 				if (xsdFile.Length>0)
 				{
@@ -194,7 +194,7 @@ namespace RenbeVio.XML
 		{
 			try
 			{
-				System.Collections.ArrayList tables = new ArrayList();
+				System.Collections.ArrayList rootNames = new ArrayList();
 				System.Xml.XmlTextReader xsdReader = new System.Xml.XmlTextReader(xsdFile);
 				xsdReader.XmlResolver = null;
 				System.Xml.Schema.XmlSchema xmlSchema = System.Xml.Schema.XmlSchema.Read(xsdReader, new System.Xml.Schema.ValidationEventHandler(XsdValidationHandle));
@@ -204,7 +204,7 @@ namespace RenbeVio.XML
 				xmlSchemas.Add(xmlSchema);
 				System.Xml.Serialization.XmlSchemaImporter xmlSchemaImporter = new System.Xml.Serialization.XmlSchemaImporter(xmlSchemas);
 				
-				RootElementPicker tableDlg = new RootElementPicker();
+				RootElementPicker picker = new RootElementPicker();
 				System.Xml.Schema.XmlSchemaObjectEnumerator enumerator = xmlSchema.Items.GetEnumerator();
 				System.Xml.Schema.XmlSchemaObject item;
 				while (enumerator.MoveNext())
@@ -213,28 +213,28 @@ namespace RenbeVio.XML
 					if (item is System.Xml.Schema.XmlSchemaElement)
 					{
 						qName = new System.Xml.XmlQualifiedName((item as System.Xml.Schema.XmlSchemaElement).Name, xmlSchema.TargetNamespace);
-						tables.Add(qName);
-						tableDlg.AddRootElement(qName.Name);
+						rootNames.Add(qName);
+						picker.AddRootElement(qName.Name);
 					}
 				}
 				// A schema with exactly one global element skips the picker. With none or several,
 				// the user chooses, and cancelling returns "".
-				if (tables.Count == 1)
+				if (rootNames.Count == 1)
 				{
-					qName = tables[0] as System.Xml.XmlQualifiedName;
+					qName = rootNames[0] as System.Xml.XmlQualifiedName;
 				}
 				else
 				{
-					tableDlg.StartPosition = FormStartPosition.CenterParent;
-					tableDlg.ShowDialog();
-					if (tableDlg.selectedIndex == -1)
+					picker.StartPosition = FormStartPosition.CenterParent;
+					picker.ShowDialog();
+					if (picker.selectedIndex == -1)
 					{
 						return "";
 					}
-					qName = tables[tableDlg.selectedIndex] as System.Xml.XmlQualifiedName;
+					qName = rootNames[picker.selectedIndex] as System.Xml.XmlQualifiedName;
 					// The index is reset so a later read of the dialog does not see the old
 					// choice.
-					tableDlg.selectedIndex=-1;
+					picker.selectedIndex=-1;
 				}
 
 				// The output name is fixed, so each call overwrites the previous sample.
@@ -262,7 +262,7 @@ namespace RenbeVio.XML
 
 		// Download the schema components of an XSR object from
 		// SYSIBM.SYSXSROBJECTCOMPONENTS into the temp directory
-		private void DownLoadXSD(string xsringID)
+		private void DownLoadXSD(string xsrObjectId)
 		{
 			string savedFile = "";
 			// On the OS390 platform no components are fetched, and the sample is generated from
@@ -274,7 +274,7 @@ namespace RenbeVio.XML
 			long objectId;
 			// The id must parse as a long before it goes into the SQL text. A non-numeric id
 			// fetches nothing.
-			if (!long.TryParse(xsringID, out objectId))
+			if (!long.TryParse(xsrObjectId, out objectId))
 			{
 				return;
 			}
@@ -334,12 +334,12 @@ namespace RenbeVio.XML
 			fileName = "";
 			try
 			{
-				byte[] ReportFile = new byte[0];
-				ReportFile = fileData;
-				int ReportSize = ReportFile.GetUpperBound(0x00);
+				byte[] componentBytes = new byte[0];
+				componentBytes = fileData;
+				int componentUpperBound = componentBytes.GetUpperBound(0x00);
 				string head = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
 				System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-				string str_xml = encoding.GetString(ReportFile);
+				string str_xml = encoding.GetString(componentBytes);
 				//remove the byte order mark from XML
 				if(str_xml.Substring(0,1)=="\uFEFF")
 				{

@@ -661,7 +661,7 @@ namespace RenbeVio.XML
 
         }
 
-        private void ExcecuteProcess(string strFilename, string args, bool b)
+        private void ExcecuteProcess(string strFilename, string args, bool showOutput)
         {
             // Every failure in starting or reading the process is swallowed. A missing xsd.exe
             // gives no message, and the later File.Exists checks simply find nothing.
@@ -684,7 +684,7 @@ namespace RenbeVio.XML
                 // if the tool fills the redirected pipe.
                 string output =  proc.StandardOutput.ReadToEnd() + "";
 
-                if (b == true)
+                if (showOutput == true)
                 {
                     if (output.Trim().Length > 0)
                         IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.OutputManagerInst.AddMessage(output + "\n");
@@ -1189,25 +1189,25 @@ namespace RenbeVio.XML
                 string WriteXMLTo = tempDirWithSeparator + cmbXSRName.Text + ".xsd";
 
                 string xmlHeader = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>";
-                UTF8Encoding ac = new UTF8Encoding();
+                UTF8Encoding utf8 = new UTF8Encoding();
                 // The stored component is decoded as UTF-8 before the XML is parsed.
-                string a = ac.GetString(getByte);
-                if (a.Trim().Length != 0)
+                string schemaText = utf8.GetString(getByte);
+                if (schemaText.Trim().Length != 0)
                 {
                     // Any bytes ahead of the first "<?" are dropped so that the XML declaration
                     // starts the text. For "xx<?xml ...>" the "xx" is cut off.
-                    if (a.IndexOf("<?") > -1)
+                    if (schemaText.IndexOf("<?") > -1)
                     {
-                        a = a.Substring(a.IndexOf("<?"), a.Length - a.IndexOf("<?"));
+                        schemaText = schemaText.Substring(schemaText.IndexOf("<?"), schemaText.Length - schemaText.IndexOf("<?"));
                     }
                     // A UTF-8 declaration is added only when the text has none. LoadXml then
                     // always sees a declaration.
-                    if (a.IndexOf("<?xml version=") < 0)
+                    if (schemaText.IndexOf("<?xml version=") < 0)
                     {
-                        a = xmlHeader + a;
+                        schemaText = xmlHeader + schemaText;
                     }
                     XmlDocument doc = new XmlDocument();
-                    doc.LoadXml(a);
+                    doc.LoadXml(schemaText);
                     doc.Save(WriteXMLTo);
                     selectedXmlSchemaFile = WriteXMLTo;
 
@@ -1225,7 +1225,7 @@ namespace RenbeVio.XML
         /// <returns></returns>
         private string GenXmlFromXSD(string strXSD)
         {
-            XmlSchemaObject strObjectElement = null;
+            XmlSchemaObject schemaItem = null;
             string XmlData = null;
             try
             {
@@ -1249,10 +1249,10 @@ namespace RenbeVio.XML
 
                 while (xsdwalk.MoveNext())
                 {
-                    strObjectElement = xsdwalk.Current;
-                    if (strObjectElement is XmlSchemaElement)
+                    schemaItem = xsdwalk.Current;
+                    if (schemaItem is XmlSchemaElement)
                     {
-                        root = new XmlQualifiedName(((XmlSchemaElement)strObjectElement).Name, xss.TargetNamespace);
+                        root = new XmlQualifiedName(((XmlSchemaElement)schemaItem).Name, xss.TargetNamespace);
                         arList.Add(root);
                         frm.AddRootElement(root.Name);
                     }
@@ -1312,7 +1312,7 @@ namespace RenbeVio.XML
         private void GenXmlFromXMLSchema(string strXSD)
         {
 
-            XmlSchemaObject strObjectElement = null;
+            XmlSchemaObject schemaItem = null;
             try
             {
                 ArrayList arList = new ArrayList();
@@ -1332,10 +1332,10 @@ namespace RenbeVio.XML
 
                 while (xsdwalk.MoveNext())
                 {
-                    strObjectElement = xsdwalk.Current;
-                    if (strObjectElement is XmlSchemaElement)
+                    schemaItem = xsdwalk.Current;
+                    if (schemaItem is XmlSchemaElement)
                     {
-                        root = new XmlQualifiedName(((XmlSchemaElement)strObjectElement).Name, xss.TargetNamespace);
+                        root = new XmlQualifiedName(((XmlSchemaElement)schemaItem).Name, xss.TargetNamespace);
                         arList.Add(root);
                         frm.AddRootElement(root.Name);
 
