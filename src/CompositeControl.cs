@@ -946,7 +946,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			menu8.Text = CNLS.loadString("SEL_ALL");
 
             sampleContextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {menu10,menu1,menu2,menu3, menu4,menu8});
-			menu10.Click+=new EventHandler(menu7_Click);
+			menu10.Click+=new EventHandler(copySampleItem_Click);
 			menu1.Click+=new EventHandler(Undo);
 			menu2.Click+=new EventHandler(Cut);
 			menu3.Click+=new EventHandler(Copy);
@@ -957,7 +957,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		}
 
-		private void menu7_Click(object sender,EventArgs e)
+		private void copySampleItem_Click(object sender,EventArgs e)
 		{
 			TextBoxBase tbb;
 

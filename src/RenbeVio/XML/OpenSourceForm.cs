@@ -1699,7 +1699,7 @@ namespace RenbeVio.XML
             this.btnNew.Size = new System.Drawing.Size(85, 22);
             this.btnNew.TabIndex = 2;
             this.btnNew.Text = CNLS.loadString("XLIQ13");
-            this.btnNew.Click += new System.EventHandler(this.button4_Click);
+            this.btnNew.Click += new System.EventHandler(this.btnNew_Click);
             // 
             // rtsample
             // 
@@ -1959,7 +1959,7 @@ namespace RenbeVio.XML
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void button4_Click(object sender, EventArgs e)
+        private void btnNew_Click(object sender, EventArgs e)
         {
             Microsoft.VisualStudio.Data.DataExplorerConnectionManager cm = (Microsoft.VisualStudio.Data.DataExplorerConnectionManager)MireRio.Instance.GetService(typeof(Microsoft.VisualStudio.Data.DataExplorerConnectionManager));
             // The list is reloaded after the prompt, so a newly added connection appears and is
