@@ -648,8 +648,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				StreamReader sr = new StreamReader (mStrSt);
 
 				// extract the text from the StreamReader.
-				string FormattedXML = sr.ReadToEnd ();
-                strRet = FormattedXML;
+				strRet = sr.ReadToEnd ();
 			}
 			catch(System.Xml.XmlException )
 			{}
@@ -959,12 +958,9 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		private void copySampleItem_Click(object sender,EventArgs e)
 		{
-			TextBoxBase tbb;
-
 			if (rtSample.Text.Trim().Length > 0 )
 			{
-				tbb = rtSample;
-				tbb.Copy();
+				rtSample.Copy();
 				tabControl1.TabPages[0].Select();
 				tabControl1.SelectTab(0);
 				// The sample is copied to the clipboard and also put into the editor, replacing
@@ -980,42 +976,27 @@ namespace IBM.Data.Tools.GUI.Designers
 		public void Undo (object sender, System.EventArgs e) 
 		{
 			
-			TextBoxBase tbb;
-			
-				tbb = rtSample;
-				tbb.Undo();
+				rtSample.Undo();
 		}
 		
 		public void Cut(object sender, System.EventArgs e) 
 		{
-			TextBoxBase tbb;
-		
-				tbb = rtSample;
-				tbb.Cut();
+				rtSample.Cut();
 		}
 
 		public void Copy(object sender, System.EventArgs e) 
 		{
-			TextBoxBase tbb;
-		
-				tbb = rtSample;
-				tbb.Copy();
+				rtSample.Copy();
 		}
 		
 		public void Paste(object sender, System.EventArgs e) 
 		{
-                TextBoxBase tbb;
-
-                tbb = rtSample;
-                tbb.Paste();
+                rtSample.Paste();
 		}
 
 		public void SelectAll(object sender, System.EventArgs e) 
 		{
-			TextBoxBase tbb;
-		
-				tbb = rtSample;
-				tbb.SelectAll();
+				rtSample.SelectAll();
 		}
 
 		private void menu7_Click_1(object sender, System.EventArgs e)

@@ -219,8 +219,7 @@ namespace RenbeVio.XML
                     pos = pi.Name.IndexOf(".vb");
                     if (pos != -1)
                     {
-                        string vb = "VB";
-                        language = vb;
+                        language = "VB";
                         return language;
                     }
                 }
@@ -1366,8 +1365,7 @@ namespace RenbeVio.XML
                 sampleGen.WriteXml(textWriter);
 
                 textWriter.Close();
-                String xmlFile = tempDirWithSeparator + cmbXSRName.Text + ".xml";
-                selectedXmlFile = xmlFile;
+                selectedXmlFile = tempDirWithSeparator + cmbXSRName.Text + ".xml";
 
             }
             catch (Exception ex)
