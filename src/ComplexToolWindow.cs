@@ -359,7 +359,7 @@ using IBM.Data.Tools.Provider.Common;
 
                 // TranslateAccelerator returns 0 (S_OK) when it consumed the message; returning
                 // true then stops Windows Forms from processing the same key again.
-                if (windowPane.TranslateAccelerator(msg) == 0)
+                if (windowPane.TranslateAccelerator(msg) == Microsoft.VisualStudio.VSConstants.S_OK)
                     return true;
                 else
                     return false;

@@ -196,7 +196,7 @@ namespace RenbeVio.XML
             if (retVal != 0) return language;
             // 0xFFFFFFFE is the root item id of the hierarchy. Its ExtObject is read here and
             // treated as the solution automation object.
-            selectedHierarchy.GetProperty(0xFFFFFFFE, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
+            selectedHierarchy.GetProperty(Microsoft.VisualStudio.VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
             if (_dte == null) return language;
 
             EnvDTE.Solution sln = _dte as EnvDTE.Solution;
@@ -242,7 +242,7 @@ namespace RenbeVio.XML
             retVal = solution.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
             if (selectedHierarchy == null) return;
             if (retVal != 0) return;
-            selectedHierarchy.GetProperty(0xFFFFFFFE, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
+            selectedHierarchy.GetProperty(Microsoft.VisualStudio.VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
             if (_dte == null) return;
 
             EnvDTE.Solution sln = _dte as EnvDTE.Solution;
