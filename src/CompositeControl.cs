@@ -31,14 +31,14 @@ namespace IBM.Data.Tools.GUI.Designers
 {
 	public class CompositeControl : System.Windows.Forms.UserControl
 	{       const int tabLength = 16;
-		private ComplexToolWindow wind;
+		private ComplexToolWindow toolWindow;
 	        public DataSet XmlData;
 
 		public delegate void CloseEventHandler(object sender, EventArgs e);		
 		private CloseEventHandler _windowClosed;
 
 		private int expandedHeight;
-		private bool boolCtlstate;
+		private bool validationPanelExpanded;
 		internal Microsoft.VisualStudio.Shell.Interop.IVsWindowPane windowPane;
 		private System.Windows.Forms.ContextMenu sampleContextMenu;
 		private System.ComponentModel.IContainer components;
@@ -81,10 +81,10 @@ namespace IBM.Data.Tools.GUI.Designers
 		public ComplexToolWindow ToolWindowPane 
 		{
 			get{ 
-				return wind;
+				return toolWindow;
 			}
 		}
-		OpenFileDialog op= new OpenFileDialog();
+		OpenFileDialog openFileDialog= new OpenFileDialog();
 
 		public void btnOpenFile_Click(object sender, System.EventArgs e)
 		{
@@ -93,27 +93,27 @@ namespace IBM.Data.Tools.GUI.Designers
             try
             {
                 //Displays an OpenFileDialog so the user can select an XML file.
-                op.FileName = "";
-                op.Filter = "XML file|*.xml|All files|*.*";
-                DialogResult result = op.ShowDialog();
+                openFileDialog.FileName = "";
+                openFileDialog.Filter = "XML file|*.xml|All files|*.*";
+                DialogResult result = openFileDialog.ShowDialog();
                 
                  //Cancel button is not clicked
                 if (result != DialogResult.Cancel)	
                 {
                 // CheckPathExists is the dialog setting that demands an existing path, not a check
                 // of the chosen file.
-                isfileselected = op.CheckPathExists;
+                isfileselected = openFileDialog.CheckPathExists;
 
                  if (isfileselected == true)
                     {
                         //opening file stored on path and storing it in dom
-                        if (op.FileName.Trim().Length > 0)
+                        if (openFileDialog.FileName.Trim().Length > 0)
                         {
                             XmlDocument dom = new XmlDocument();
                             // No resolver means external DTDs and entities are not fetched while
                             // loading.
                             dom.XmlResolver = null;
-                            dom.Load(op.FileName);
+                            dom.Load(openFileDialog.FileName);
 
                             {
 
@@ -155,7 +155,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 else
                 {
                     // The dialog field is disposed on cancel but reused by later calls.
-                    op.Dispose();
+                    openFileDialog.Dispose();
                 }
             }
             catch (Exception ex)
@@ -310,7 +310,7 @@ namespace IBM.Data.Tools.GUI.Designers
          public CompositeControl(ComplexToolWindow parent)
          {
            InitializeComponent();
-           wind = parent;
+           toolWindow = parent;
            dB2XSRControl1.button1.Click += new System.EventHandler(this.button1_Click);
            dB2XSRControl1.btnGen.Click += new EventHandler(btnGen_Click);
            dB2XSRControl1.btnValidate.Click += new EventHandler(btnValidate_Click);
@@ -318,7 +318,7 @@ namespace IBM.Data.Tools.GUI.Designers
            dB2XSRControl1.c1FlexGrid1.AfterEdit+=new C1.Win.C1FlexGrid.RowColEventHandler(this.FlexGridAfterEdit);
            InitializeContextMenu();
            dB2XSRControl1.StatusLabel.Text = "";
-           boolCtlstate = true;
+           validationPanelExpanded = true;
            dB2XSRControl1.button1.ImageIndex = 1;
          }
 
@@ -457,17 +457,17 @@ namespace IBM.Data.Tools.GUI.Designers
 		}
 		private string GetXSDPath()
 		{
-			RegistryKey key=Registry.CurrentUser.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+ @"\XmlEditor");
-			string loc=(string)key.GetValue("SchemaCacheLocation");
-			RegistryKey key1=Registry.LocalMachine.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+@"\Setup\VS");
-			string loc1=(string)key1.GetValue("ProductDir");
+			RegistryKey xmlEditorKey=Registry.CurrentUser.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+ @"\XmlEditor");
+			string schemaCacheDir=(string)xmlEditorKey.GetValue("SchemaCacheLocation");
+			RegistryKey setupKey=Registry.LocalMachine.OpenSubKey(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.RegistryRootProductInstall+@"\Setup\VS");
+			string productDir=(string)setupKey.GetValue("ProductDir");
 
 			// The registry value starts with a "%VsInstallDir%\" token; removing it and prefixing
 			// ProductDir gives an absolute path. Either registry key being absent throws here, and
 			// gridAfterEdit's catch swallows it.
-			loc=loc.Replace("%VsInstallDir%\\","");
+			schemaCacheDir=schemaCacheDir.Replace("%VsInstallDir%\\","");
 			
-			return loc1+loc;
+			return productDir+schemaCacheDir;
 		}
        
 		
@@ -648,8 +648,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				StreamReader sr = new StreamReader (mStrSt);
 
 				// extract the text from the StreamReader.
-				string FormattedXML = sr.ReadToEnd ();
-                strRet = FormattedXML;
+				strRet = sr.ReadToEnd ();
 			}
 			catch(System.Xml.XmlException )
 			{}
@@ -741,10 +740,10 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			if (win.Frame!=null)
 			{
-				Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame winbtn = (Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame)win.Frame;    
+				Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame frame = (Microsoft.VisualStudio.Shell.Interop.IVsWindowFrame)win.Frame;    
 
                 // Closes without a save prompt; the content has already been handed to listeners.
-                winbtn.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
+                frame.CloseFrame((uint)__FRAMECLOSE.FRAMECLOSE_NoSave);
 			}
 		}
 
@@ -890,7 +889,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// Collapses to just the toggle button's height plus a small margin; unlike
 			// button1_Click it does not save expandedHeight.
 			dB2XSRControl1.Height = dB2XSRControl1.button1.Height + 5;
-			boolCtlstate = false;
+			validationPanelExpanded = false;
 			dB2XSRControl1.btnGen.Visible = false;
 			dB2XSRControl1.btnValidate.Visible = false;
 		}
@@ -901,12 +900,12 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		private void button1_Click(object sender, System.EventArgs e)
 		{
-			if (boolCtlstate)
+			if (validationPanelExpanded)
 			{
 				// The current height is saved so expanding restores it exactly.
 				expandedHeight = dB2XSRControl1.Height;
 				dB2XSRControl1.Height = dB2XSRControl1.button1.Height + 5;
-				boolCtlstate = false;
+				validationPanelExpanded = false;
 				dB2XSRControl1.btnGen.Visible = false;
 				dB2XSRControl1.btnValidate.Visible = false;
 				dB2XSRControl1.button1.ImageIndex = 0;
@@ -914,7 +913,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			else
 			{
 				dB2XSRControl1.Height = expandedHeight;
-				boolCtlstate = true;
+				validationPanelExpanded = true;
 				dB2XSRControl1.btnGen.Visible = true;
 				dB2XSRControl1.btnValidate.Visible = true;
 				dB2XSRControl1.button1.ImageIndex = 1;
@@ -946,7 +945,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			menu8.Text = CNLS.loadString("SEL_ALL");
 
             sampleContextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {menu10,menu1,menu2,menu3, menu4,menu8});
-			menu10.Click+=new EventHandler(menu7_Click);
+			menu10.Click+=new EventHandler(copySampleItem_Click);
 			menu1.Click+=new EventHandler(Undo);
 			menu2.Click+=new EventHandler(Cut);
 			menu3.Click+=new EventHandler(Copy);
@@ -957,14 +956,11 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		}
 
-		private void menu7_Click(object sender,EventArgs e)
+		private void copySampleItem_Click(object sender,EventArgs e)
 		{
-			TextBoxBase tbb;
-
 			if (rtSample.Text.Trim().Length > 0 )
 			{
-				tbb = rtSample;
-				tbb.Copy();
+				rtSample.Copy();
 				tabControl1.TabPages[0].Select();
 				tabControl1.SelectTab(0);
 				// The sample is copied to the clipboard and also put into the editor, replacing
@@ -980,42 +976,27 @@ namespace IBM.Data.Tools.GUI.Designers
 		public void Undo (object sender, System.EventArgs e) 
 		{
 			
-			TextBoxBase tbb;
-			
-				tbb = rtSample;
-				tbb.Undo();
+				rtSample.Undo();
 		}
 		
 		public void Cut(object sender, System.EventArgs e) 
 		{
-			TextBoxBase tbb;
-		
-				tbb = rtSample;
-				tbb.Cut();
+				rtSample.Cut();
 		}
 
 		public void Copy(object sender, System.EventArgs e) 
 		{
-			TextBoxBase tbb;
-		
-				tbb = rtSample;
-				tbb.Copy();
+				rtSample.Copy();
 		}
 		
 		public void Paste(object sender, System.EventArgs e) 
 		{
-                TextBoxBase tbb;
-
-                tbb = rtSample;
-                tbb.Paste();
+                rtSample.Paste();
 		}
 
 		public void SelectAll(object sender, System.EventArgs e) 
 		{
-			TextBoxBase tbb;
-		
-				tbb = rtSample;
-				tbb.SelectAll();
+				rtSample.SelectAll();
 		}
 
 		private void menu7_Click_1(object sender, System.EventArgs e)

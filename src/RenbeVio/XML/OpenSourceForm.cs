@@ -44,8 +44,8 @@ namespace RenbeVio.XML
         public ComboBox cmbConn;
         public Button btnNew;
         string tempDir = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR");
-        string tempDir1 = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR") + Path.DirectorySeparatorChar;
-        IVsSolution _svar;
+        string tempDirWithSeparator = Path.Combine(Path.GetTempPath(), "VSNETTEMPDIR") + Path.DirectorySeparatorChar;
+        IVsSolution solution;
         public string selectedXmlSchemaFile = "";
 
 
@@ -62,7 +62,7 @@ namespace RenbeVio.XML
         public string generatedClass = "";
         private object _dte;
         public RichTextBox rtsample;
-        private OpenFileDialog _ofdSidecarModel;
+        private OpenFileDialog openFileDialog;
         private System.ComponentModel.IContainer components;
         private TextBox txtColName;
         private Label label1;
@@ -184,19 +184,19 @@ namespace RenbeVio.XML
 
             if (DesignTimeEnvironment == null) return language;
 
-            _svar = MireRio.Instance.GetService<IVsSolution>();
+            solution = MireRio.Instance.GetService<IVsSolution>();
             nullGuid = Guid.Empty;
 
             retVal = -1;
             // An empty GUID asks the solution for its own hierarchy rather than for a particular
             // project.
-            retVal = _svar.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
+            retVal = solution.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
 
             if (selectedHierarchy == null) return language;
             if (retVal != 0) return language;
             // 0xFFFFFFFE is the root item id of the hierarchy. Its ExtObject is read here and
             // treated as the solution automation object.
-            selectedHierarchy.GetProperty(0xFFFFFFFE, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
+            selectedHierarchy.GetProperty(Microsoft.VisualStudio.VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
             if (_dte == null) return language;
 
             EnvDTE.Solution sln = _dte as EnvDTE.Solution;
@@ -219,8 +219,7 @@ namespace RenbeVio.XML
                     pos = pi.Name.IndexOf(".vb");
                     if (pos != -1)
                     {
-                        string vb = "VB";
-                        language = vb;
+                        language = "VB";
                         return language;
                     }
                 }
@@ -236,14 +235,14 @@ namespace RenbeVio.XML
         {
             if (DesignTimeEnvironment == null) return;
 
-            _svar = MireRio.Instance.GetService<IVsSolution>();
+            solution = MireRio.Instance.GetService<IVsSolution>();
             Guid nullGuid = Guid.Empty;
 
             int retVal = -1;
-            retVal = _svar.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
+            retVal = solution.GetProjectOfGuid(ref nullGuid, out selectedHierarchy);
             if (selectedHierarchy == null) return;
             if (retVal != 0) return;
-            selectedHierarchy.GetProperty(0xFFFFFFFE, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
+            selectedHierarchy.GetProperty(Microsoft.VisualStudio.VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_ExtObject, out _dte);
             if (_dte == null) return;
 
             EnvDTE.Solution sln = _dte as EnvDTE.Solution;
@@ -336,7 +335,7 @@ namespace RenbeVio.XML
                 // When the class is not found at the schema-derived path, its name is looked up in
                 // the temp folder where xsd.exe wrote it.
                 FileInfo classInfo = new FileInfo(generatedClass);
-                generatedClass = tempDir1 + classInfo.Name;
+                generatedClass = tempDirWithSeparator + classInfo.Name;
                 if (File.Exists(generatedClass))
                 {
                     try
@@ -621,10 +620,10 @@ namespace RenbeVio.XML
                     return;
                 // With no schema picked, xsd.exe first infers one from the XML file. It writes
                 // "<name>.xsd" into the temp folder, and the next lines rebuild that path.
-                ExcecuteProcess(xsd, "\"" + selectedXmlFile + "\"" + " /outputdir:" + tempDir1, true);
+                ExcecuteProcess(xsd, "\"" + selectedXmlFile + "\"" + " /outputdir:" + tempDirWithSeparator, true);
                 FileInfo f = new FileInfo(selectedXmlFile);
                 String name = f.Name;
-                name = tempDir1 + name;
+                name = tempDirWithSeparator + name;
 
                 // This is a plain text replace, so every ".xml" in the path is changed, not only
                 // the extension. For "a.xml.data\b.xml" the result is "a.xsd.data\b.xsd".
@@ -635,7 +634,7 @@ namespace RenbeVio.XML
 
             // xsd.exe runs a second time to emit serializer classes in the project language into
             // the temp folder.
-            ExcecuteProcess(xsd, "\"" + selectedXmlSchemaFile + "\"" + " /classes /language:" + lang + " /outputdir:" + tempDir1, true);
+            ExcecuteProcess(xsd, "\"" + selectedXmlSchemaFile + "\"" + " /classes /language:" + lang + " /outputdir:" + tempDirWithSeparator, true);
 
             // The class file name comes from the schema path by swapping the extension for the
             // language code. For "C:\VSNETTEMPDIR\orders.xsd" and "CS" this gives
@@ -661,7 +660,7 @@ namespace RenbeVio.XML
 
         }
 
-        private void ExcecuteProcess(string strFilename, string args, bool b)
+        private void ExcecuteProcess(string strFilename, string args, bool showOutput)
         {
             // Every failure in starting or reading the process is swallowed. A missing xsd.exe
             // gives no message, and the later File.Exists checks simply find nothing.
@@ -677,14 +676,14 @@ namespace RenbeVio.XML
                 psi.RedirectStandardOutput = true;
                 // xsd.exe runs in the temp folder, so relative output lands next to the files the
                 // rest of the dialog looks for.
-                psi.WorkingDirectory = tempDir1;
+                psi.WorkingDirectory = tempDirWithSeparator;
                 psi.WindowStyle = ProcessWindowStyle.Hidden;
                 Process proc = Process.Start(psi);
                 // Standard output is read to the end before WaitForExit. Waiting first could block
                 // if the tool fills the redirected pipe.
                 string output =  proc.StandardOutput.ReadToEnd() + "";
 
-                if (b == true)
+                if (showOutput == true)
                 {
                     if (output.Trim().Length > 0)
                         IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.OutputManagerInst.AddMessage(output + "\n");
@@ -1186,28 +1185,28 @@ namespace RenbeVio.XML
                 // The file name comes from the XSR name as typed or picked in the combo box. The
                 // sample XML written later in GenXmlFromXMLSchema uses the same base name with
                 // ".xml".
-                string WriteXMLTo = tempDir1 + cmbXSRName.Text + ".xsd";
+                string WriteXMLTo = tempDirWithSeparator + cmbXSRName.Text + ".xsd";
 
                 string xmlHeader = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>";
-                UTF8Encoding ac = new UTF8Encoding();
+                UTF8Encoding utf8 = new UTF8Encoding();
                 // The stored component is decoded as UTF-8 before the XML is parsed.
-                string a = ac.GetString(getByte);
-                if (a.Trim().Length != 0)
+                string schemaText = utf8.GetString(getByte);
+                if (schemaText.Trim().Length != 0)
                 {
                     // Any bytes ahead of the first "<?" are dropped so that the XML declaration
                     // starts the text. For "xx<?xml ...>" the "xx" is cut off.
-                    if (a.IndexOf("<?") > -1)
+                    if (schemaText.IndexOf("<?") > -1)
                     {
-                        a = a.Substring(a.IndexOf("<?"), a.Length - a.IndexOf("<?"));
+                        schemaText = schemaText.Substring(schemaText.IndexOf("<?"), schemaText.Length - schemaText.IndexOf("<?"));
                     }
                     // A UTF-8 declaration is added only when the text has none. LoadXml then
                     // always sees a declaration.
-                    if (a.IndexOf("<?xml version=") < 0)
+                    if (schemaText.IndexOf("<?xml version=") < 0)
                     {
-                        a = xmlHeader + a;
+                        schemaText = xmlHeader + schemaText;
                     }
                     XmlDocument doc = new XmlDocument();
-                    doc.LoadXml(a);
+                    doc.LoadXml(schemaText);
                     doc.Save(WriteXMLTo);
                     selectedXmlSchemaFile = WriteXMLTo;
 
@@ -1225,7 +1224,7 @@ namespace RenbeVio.XML
         /// <returns></returns>
         private string GenXmlFromXSD(string strXSD)
         {
-            XmlSchemaObject strObjectElement = null;
+            XmlSchemaObject schemaItem = null;
             string XmlData = null;
             try
             {
@@ -1249,10 +1248,10 @@ namespace RenbeVio.XML
 
                 while (xsdwalk.MoveNext())
                 {
-                    strObjectElement = xsdwalk.Current;
-                    if (strObjectElement is XmlSchemaElement)
+                    schemaItem = xsdwalk.Current;
+                    if (schemaItem is XmlSchemaElement)
                     {
-                        root = new XmlQualifiedName(((XmlSchemaElement)strObjectElement).Name, xss.TargetNamespace);
+                        root = new XmlQualifiedName(((XmlSchemaElement)schemaItem).Name, xss.TargetNamespace);
                         arList.Add(root);
                         frm.AddRootElement(root.Name);
                     }
@@ -1312,7 +1311,7 @@ namespace RenbeVio.XML
         private void GenXmlFromXMLSchema(string strXSD)
         {
 
-            XmlSchemaObject strObjectElement = null;
+            XmlSchemaObject schemaItem = null;
             try
             {
                 ArrayList arList = new ArrayList();
@@ -1332,10 +1331,10 @@ namespace RenbeVio.XML
 
                 while (xsdwalk.MoveNext())
                 {
-                    strObjectElement = xsdwalk.Current;
-                    if (strObjectElement is XmlSchemaElement)
+                    schemaItem = xsdwalk.Current;
+                    if (schemaItem is XmlSchemaElement)
                     {
-                        root = new XmlQualifiedName(((XmlSchemaElement)strObjectElement).Name, xss.TargetNamespace);
+                        root = new XmlQualifiedName(((XmlSchemaElement)schemaItem).Name, xss.TargetNamespace);
                         arList.Add(root);
                         frm.AddRootElement(root.Name);
 
@@ -1357,7 +1356,7 @@ namespace RenbeVio.XML
                 // For registry schemas the sample is written to the temp folder under the XSR
                 // name, matching the .xsd written before.
                 XmlTextWriter textWriter = new
-                XmlTextWriter(tempDir1 + cmbXSRName.Text + ".xml", null);
+                XmlTextWriter(tempDirWithSeparator + cmbXSRName.Text + ".xml", null);
                 textWriter.Formatting = Formatting.Indented;
 
                 XmlSampleGenerator sampleGen = new XmlSampleGenerator(xss, root);
@@ -1366,8 +1365,7 @@ namespace RenbeVio.XML
                 sampleGen.WriteXml(textWriter);
 
                 textWriter.Close();
-                String xmlFile = tempDir1 + cmbXSRName.Text + ".xml";
-                selectedXmlFile = xmlFile;
+                selectedXmlFile = tempDirWithSeparator + cmbXSRName.Text + ".xml";
 
             }
             catch (Exception ex)
@@ -1390,7 +1388,7 @@ namespace RenbeVio.XML
                 // having been filled in the same order as dtTables.
                 DataTable dt = GetDatabaseTable(dtTables.Rows[cmbtables.SelectedIndex][0].ToString(), dtTables.Rows[cmbtables.SelectedIndex][1].ToString(), cmbXMLCol.SelectedItem.ToString());
                 Innerxml = dt.Rows[0][0] as string;
-                String name = tempDir1 + dtTables.Rows[cmbtables.SelectedIndex][1].ToString() + ".xml";
+                String name = tempDirWithSeparator + dtTables.Rows[cmbtables.SelectedIndex][1].ToString() + ".xml";
                 String xmlHeader = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>";
 
                 // An empty stored document yields "", and selectedXmlFile keeps its earlier value.
@@ -1463,7 +1461,7 @@ namespace RenbeVio.XML
             this.rbtnUseRegXSR = new RadioButton();
             this.btnCancel = new Button();
             this.btnOk = new Button();
-            this._ofdSidecarModel = new OpenFileDialog();
+            this.openFileDialog = new OpenFileDialog();
             this.btnHelp = new Button();
             this.cmbConn = new ComboBox();
             this.btnNew = new Button();
@@ -1667,11 +1665,11 @@ namespace RenbeVio.XML
             this.btnOk.Text = "OK";
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
             // 
-            // _ofdSidecarModel
+            // openFileDialog
             // 
-            this._ofdSidecarModel.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
-            this._ofdSidecarModel.InitialDirectory = "c:\\";
-            this._ofdSidecarModel.Title = "Open File";
+            this.openFileDialog.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
+            this.openFileDialog.InitialDirectory = "c:\\";
+            this.openFileDialog.Title = "Open File";
             // 
             // btnHelp
             // 
@@ -1699,7 +1697,7 @@ namespace RenbeVio.XML
             this.btnNew.Size = new System.Drawing.Size(85, 22);
             this.btnNew.TabIndex = 2;
             this.btnNew.Text = CNLS.loadString("XLIQ13");
-            this.btnNew.Click += new System.EventHandler(this.button4_Click);
+            this.btnNew.Click += new System.EventHandler(this.btnNew_Click);
             // 
             // rtsample
             // 
@@ -1836,10 +1834,10 @@ namespace RenbeVio.XML
 
                 DialogResult result;
                 //Show OpenFileDialogbox
-                _ofdSidecarModel = new OpenFileDialog();
+                openFileDialog = new OpenFileDialog();
 
-                _ofdSidecarModel.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
-                _ofdSidecarModel.Title = CNLS.loadString("OPEN_XML_FILE").Replace("&", "");
+                openFileDialog.Filter = "XML files|*.xml|XML Schema file|*.xsd|All files|*.*";
+                openFileDialog.Title = CNLS.loadString("OPEN_XML_FILE").Replace("&", "");
 
                 try
                 {
@@ -1850,36 +1848,36 @@ namespace RenbeVio.XML
                     {
                         FileInfo fi = new FileInfo(this.txtFileName.Text);
                         string curDirectory = fi.DirectoryName;
-                        _ofdSidecarModel.InitialDirectory = curDirectory;
+                        openFileDialog.InitialDirectory = curDirectory;
 
                     }
                 }
                 catch { }
 
-                result = _ofdSidecarModel.ShowDialog();
+                result = openFileDialog.ShowDialog();
                 if (result == DialogResult.OK)
                 {
                     // FilterIndex is 1-based and follows the order of the filter string: 1 means
                     // XML, 2 means XML Schema. Under "All files" a .xsd file is taken as a schema
                     // and any other file as XML.
-                    if (_ofdSidecarModel.FilterIndex == 1 || _ofdSidecarModel.FilterIndex == 3 && !_ofdSidecarModel.FileName.EndsWith(".xsd", StringComparison.OrdinalIgnoreCase))  
+                    if (openFileDialog.FilterIndex == 1 || openFileDialog.FilterIndex == 3 && !openFileDialog.FileName.EndsWith(".xsd", StringComparison.OrdinalIgnoreCase))  
                     {
 
-                        selectedXmlFile = _ofdSidecarModel.FileName;                   
+                        selectedXmlFile = openFileDialog.FileName;                   
                         UserSelection.isDocumentXML = true;
                         UserSelection.isDocumentXMLSchema = false;                                      
 
                     }
                     //if xmlschema selected; let's generate testxml
-                    else if (_ofdSidecarModel.FilterIndex == 2 || _ofdSidecarModel.FilterIndex == 3)
+                    else if (openFileDialog.FilterIndex == 2 || openFileDialog.FilterIndex == 3)
                     {
-                        selectedXmlSchemaFile = _ofdSidecarModel.FileName;
-                        GenXmlFromXSD(_ofdSidecarModel.FileName);
+                        selectedXmlSchemaFile = openFileDialog.FileName;
+                        GenXmlFromXSD(openFileDialog.FileName);
                         UserSelection.isDocumentXML = false;
                         UserSelection.isDocumentXMLSchema = true;
 
                     }
-                    this.txtFileName.Text = _ofdSidecarModel.FileName;
+                    this.txtFileName.Text = openFileDialog.FileName;
                 }
 
             }
@@ -1959,7 +1957,7 @@ namespace RenbeVio.XML
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void button4_Click(object sender, EventArgs e)
+        private void btnNew_Click(object sender, EventArgs e)
         {
             Microsoft.VisualStudio.Data.DataExplorerConnectionManager cm = (Microsoft.VisualStudio.Data.DataExplorerConnectionManager)MireRio.Instance.GetService(typeof(Microsoft.VisualStudio.Data.DataExplorerConnectionManager));
             // The list is reloaded after the prompt, so a newly added connection appears and is
