@@ -41,7 +41,7 @@ namespace Tests
 			return path;
 		}
 
-		// Each designer command (MireRio.2.cs) and the designer's menu or toolbar item it stands
+		// Each designer command (MireRio.Initialize.cs) and the designer's menu or toolbar item it stands
 		// for (FenveRaCore.cs, the views' titles): OnMenuCommandClick clicks the toolbar item whose
 		// tooltip equals the command's label.
 		private static readonly object[][] commands =
