@@ -36,7 +36,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// services are added to this package's container.
 			base.Initialize();
 			EditorFactoryInstance = new EditorFactory(this);
-			base.RegisterEditorFactory((IVsEditorFactory)EditorFactoryInstance);
+			base.RegisterEditorFactory(EditorFactoryInstance);
 			// One callback serves both service types. CreateService runs only when a type is first
 			// requested, so it has to recognise each type added here and build the matching
 			// object.
@@ -151,8 +151,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 // reused across groups, for example the privileges title for tables, views,
                 // procedures and functions.
                 viewTableColumnsMenuItem.ParametersDescription = CNLS.loadString("TABLE_COLUMNS_VIEW_TITLE");
-				((OleMenuCommand)viewTableColumnsMenuItem).Visible = false;
-				((OleMenuCommand)viewTableColumnsMenuItem).Enabled = false;
+				viewTableColumnsMenuItem.Visible = false;
+				viewTableColumnsMenuItem.Enabled = false;
                 // Each block has its own braces, so the same local names can be reused in later
                 // blocks without clashing.
                 mcs.AddCommand(viewTableColumnsMenuItem);
@@ -162,8 +162,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTableKeysCommandID = new CommandID(EditorGuids.EditorGuid05, 514);
                 OleMenuCommand viewTableKeysMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTableKeysCommandID);
                 viewTableKeysMenuItem.ParametersDescription = CNLS.loadString("TABLE_KEYS_VIEW_TITLE");
-                ((OleMenuCommand)viewTableKeysMenuItem).Visible = false;
-                ((OleMenuCommand)viewTableKeysMenuItem).Enabled = false;
+                viewTableKeysMenuItem.Visible = false;
+                viewTableKeysMenuItem.Enabled = false;
                 mcs.AddCommand(viewTableKeysMenuItem);
             }
             //Viewing Indices
@@ -171,8 +171,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTableIndexCommandID = new CommandID(EditorGuids.EditorGuid05, 515);
                 OleMenuCommand viewTableIndexMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTableIndexCommandID);
                 viewTableIndexMenuItem.ParametersDescription = CNLS.loadString("TABLE_INDEX_VIEW_TITLE");
-                ((OleMenuCommand)viewTableIndexMenuItem).Visible = false;
-                ((OleMenuCommand)viewTableIndexMenuItem).Enabled = false;
+                viewTableIndexMenuItem.Visible = false;
+                viewTableIndexMenuItem.Enabled = false;
                 mcs.AddCommand(viewTableIndexMenuItem);
 			}
             //Viewing XML Indices
@@ -180,8 +180,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTableXmlIndexCommandID = new CommandID(EditorGuids.EditorGuid05, 516);
                 OleMenuCommand viewTableXmlIndexMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTableXmlIndexCommandID);
                 viewTableXmlIndexMenuItem.ParametersDescription = CNLS.loadString("XML_INDEXS");
-                ((OleMenuCommand)viewTableXmlIndexMenuItem).Visible = false;
-                ((OleMenuCommand)viewTableXmlIndexMenuItem).Enabled = false;
+                viewTableXmlIndexMenuItem.Visible = false;
+                viewTableXmlIndexMenuItem.Enabled = false;
                 mcs.AddCommand(viewTableXmlIndexMenuItem);
 			}
             //Viewing Checkconstraints
@@ -189,8 +189,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTableCheckConstraintCommandID = new CommandID(EditorGuids.EditorGuid05, 517);
                 OleMenuCommand viewTableCheckConstraintMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTableCheckConstraintCommandID);
                 viewTableCheckConstraintMenuItem.ParametersDescription = CNLS.loadString("TABLE_CHECK_CONSTRAINTS_VIEW_TITLE");
-                ((OleMenuCommand)viewTableCheckConstraintMenuItem).Visible = false;
-                ((OleMenuCommand)viewTableCheckConstraintMenuItem).Enabled = false;
+                viewTableCheckConstraintMenuItem.Visible = false;
+                viewTableCheckConstraintMenuItem.Enabled = false;
                 mcs.AddCommand(viewTableCheckConstraintMenuItem);
 			}
             //Viewing triggers
@@ -198,8 +198,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTableTriggerCommandID = new CommandID(EditorGuids.EditorGuid05, 518);
                 OleMenuCommand viewTableTriggerMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTableTriggerCommandID);
                 viewTableTriggerMenuItem.ParametersDescription = CNLS.loadString("TABLE_TRIGGERS_VIEW_TITLE");
-                ((OleMenuCommand)viewTableTriggerMenuItem).Visible = false;
-                ((OleMenuCommand)viewTableTriggerMenuItem).Enabled = false;
+                viewTableTriggerMenuItem.Visible = false;
+                viewTableTriggerMenuItem.Enabled = false;
                 mcs.AddCommand(viewTableTriggerMenuItem);
 			}
             //viewing table privileges
@@ -207,8 +207,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTablePrivilegesCommandID = new CommandID(EditorGuids.EditorGuid05, 519);
                 OleMenuCommand viewTablePrivilegesMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTablePrivilegesCommandID);
                 viewTablePrivilegesMenuItem.ParametersDescription = CNLS.loadString("AUTHORIZATIONVIEW_TITLE");
-                ((OleMenuCommand)viewTablePrivilegesMenuItem).Visible = false;
-                ((OleMenuCommand)viewTablePrivilegesMenuItem).Enabled = false;
+                viewTablePrivilegesMenuItem.Visible = false;
+                viewTablePrivilegesMenuItem.Enabled = false;
                 mcs.AddCommand(viewTablePrivilegesMenuItem);
 			}
             //viewing generated table script
@@ -216,8 +216,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTableScriptCommandID = new CommandID(EditorGuids.EditorGuid05, 520);
                 OleMenuCommand viewTableScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTableScriptCommandID);
                 viewTableScriptMenuItem.ParametersDescription = CNLS.loadString("DES_GENERATED_SCRIPT");
-				((OleMenuCommand)viewTableScriptMenuItem).Visible = false;
-				((OleMenuCommand)viewTableScriptMenuItem).Enabled = false;
+				viewTableScriptMenuItem.Visible = false;
+				viewTableScriptMenuItem.Enabled = false;
                 mcs.AddCommand(viewTableScriptMenuItem);
 			}
             //viewing view source
@@ -227,8 +227,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewViewSourceCommandID = new CommandID(EditorGuids.EditorGuid06, 521);
                 OleMenuCommand viewViewMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewViewSourceCommandID);
                 viewViewMenuItem.ParametersDescription = CNLS.loadString("SQLVIEW_VIEW_TITLE");
-                ((OleMenuCommand)viewViewMenuItem).Visible = false;
-                ((OleMenuCommand)viewViewMenuItem).Enabled = false;
+                viewViewMenuItem.Visible = false;
+                viewViewMenuItem.Enabled = false;
                 mcs.AddCommand(viewViewMenuItem);
             }
             //Viewing Triggers from Views
@@ -238,8 +238,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTableTriggerCommandID = new CommandID(EditorGuids.EditorGuid06, 528);
                 OleMenuCommand viewTableTriggerMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTableTriggerCommandID);
                 viewTableTriggerMenuItem.ParametersDescription = CNLS.loadString("TABLE_TRIGGERS_VIEW_TITLE");
-                ((OleMenuCommand)viewTableTriggerMenuItem).Visible = false;
-                ((OleMenuCommand)viewTableTriggerMenuItem).Enabled = false;
+                viewTableTriggerMenuItem.Visible = false;
+                viewTableTriggerMenuItem.Enabled = false;
                 mcs.AddCommand(viewTableTriggerMenuItem);
             }
             //viewing view privileges
@@ -249,8 +249,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewTablePrivilegesCommandID = new CommandID(EditorGuids.EditorGuid06, 529);
                 OleMenuCommand viewTablePrivilegesMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewTablePrivilegesCommandID);
                 viewTablePrivilegesMenuItem.ParametersDescription = CNLS.loadString("AUTHORIZATIONVIEW_TITLE");
-                ((OleMenuCommand)viewTablePrivilegesMenuItem).Visible = false;
-                ((OleMenuCommand)viewTablePrivilegesMenuItem).Enabled = false;
+                viewTablePrivilegesMenuItem.Visible = false;
+                viewTablePrivilegesMenuItem.Enabled = false;
                 mcs.AddCommand(viewTablePrivilegesMenuItem);
 			}
             //run a view in the results grid
@@ -260,8 +260,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID runViewInResultsGridCommandID = new CommandID(EditorGuids.EditorGuid06, 530);
                 OleMenuCommand runViewInResultsGridMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, runViewInResultsGridCommandID);
                 runViewInResultsGridMenuItem.ParametersDescription = CNLS.loadString("BUTTON_EXECUTE_TOOLTIP");
-                ((OleMenuCommand)runViewInResultsGridMenuItem).Visible = false;
-                ((OleMenuCommand)runViewInResultsGridMenuItem).Enabled = false;
+                runViewInResultsGridMenuItem.Visible = false;
+                runViewInResultsGridMenuItem.Enabled = false;
                 mcs.AddCommand(runViewInResultsGridMenuItem);
             }
             {
@@ -269,8 +269,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID testViewStatementSyntaxCommandID = new CommandID(EditorGuids.EditorGuid06, 531);
                 OleMenuCommand testViewStatementSyntaxMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, testViewStatementSyntaxCommandID);
                 testViewStatementSyntaxMenuItem.ParametersDescription = CNLS.loadString("BUTTON_CHECKSYNTAX_TOOLTIP");
-                ((OleMenuCommand)testViewStatementSyntaxMenuItem).Visible = false;
-                ((OleMenuCommand)testViewStatementSyntaxMenuItem).Enabled = false;
+                testViewStatementSyntaxMenuItem.Visible = false;
+                testViewStatementSyntaxMenuItem.Enabled = false;
                 mcs.AddCommand(testViewStatementSyntaxMenuItem);
 			}
             //viewing generated Views script
@@ -278,8 +278,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewViewScriptCommandID = new CommandID(EditorGuids.EditorGuid06, 532);
                 OleMenuCommand viewViewScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewViewScriptCommandID);
                 viewViewScriptMenuItem.ParametersDescription = CNLS.loadString("DES_GENERATED_SCRIPT");
-                ((OleMenuCommand)viewViewScriptMenuItem).Visible = false;
-                ((OleMenuCommand)viewViewScriptMenuItem).Enabled = false;
+                viewViewScriptMenuItem.Visible = false;
+                viewViewScriptMenuItem.Enabled = false;
                 mcs.AddCommand(viewViewScriptMenuItem);
 			}			
             //Stored procedure commands
@@ -289,32 +289,32 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewSPMainCommandID = new CommandID(EditorGuids.EditorGuid07, 533);
                 OleMenuCommand viewSPMainMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewSPMainCommandID);
                 viewSPMainMenuItem.ParametersDescription = CNLS.loadString("SP_MAIN_VIW_TITLE");
-                ((OleMenuCommand)viewSPMainMenuItem).Visible = false;
-                ((OleMenuCommand)viewSPMainMenuItem).Enabled = false;
+                viewSPMainMenuItem.Visible = false;
+                viewSPMainMenuItem.Enabled = false;
                 mcs.AddCommand(viewSPMainMenuItem);
             }
             {
                 CommandID viewSPPrivilagesCommandID = new CommandID(EditorGuids.EditorGuid07, 534);
                 OleMenuCommand viewSPPrivilagesMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewSPPrivilagesCommandID);
                 viewSPPrivilagesMenuItem.ParametersDescription = CNLS.loadString("AUTHORIZATIONVIEW_TITLE");
-                ((OleMenuCommand)viewSPPrivilagesMenuItem).Visible = false;
-                ((OleMenuCommand)viewSPPrivilagesMenuItem).Enabled = false;
+                viewSPPrivilagesMenuItem.Visible = false;
+                viewSPPrivilagesMenuItem.Enabled = false;
                 mcs.AddCommand(viewSPPrivilagesMenuItem);
             }
             {
                 CommandID runSPInResultsGridCommandID = new CommandID(EditorGuids.EditorGuid07, 535);
                 OleMenuCommand runSPInResultsGridMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, runSPInResultsGridCommandID);
                 runSPInResultsGridMenuItem.ParametersDescription = CNLS.loadString("SP_TB_RUN");
-                ((OleMenuCommand)runSPInResultsGridMenuItem).Visible = false;
-                ((OleMenuCommand)runSPInResultsGridMenuItem).Enabled = false;
+                runSPInResultsGridMenuItem.Visible = false;
+                runSPInResultsGridMenuItem.Enabled = false;
                 mcs.AddCommand(runSPInResultsGridMenuItem);
             }
             {
                 CommandID stepIntoCommandID = new CommandID(EditorGuids.EditorGuid07, 536);
                 OleMenuCommand stepIntoMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, stepIntoCommandID);
                 stepIntoMenuItem.ParametersDescription = CNLS.loadString("SP_TB_STEP_INTO");
-                ((OleMenuCommand)stepIntoMenuItem).Visible = false;
-                ((OleMenuCommand)stepIntoMenuItem).Enabled = false;
+                stepIntoMenuItem.Visible = false;
+                stepIntoMenuItem.Enabled = false;
                 mcs.AddCommand(stepIntoMenuItem);
             }
             //viewing generated StoredProcedure script
@@ -324,8 +324,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID viewSPScriptCommandID = new CommandID(EditorGuids.EditorGuid07, 544);
                 OleMenuCommand viewSPScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, viewSPScriptCommandID);
                 viewSPScriptMenuItem.ParametersDescription = CNLS.loadString("DES_GENERATED_SCRIPT");
-                ((OleMenuCommand)viewSPScriptMenuItem).Visible = false;
-                ((OleMenuCommand)viewSPScriptMenuItem).Enabled = false;
+                viewSPScriptMenuItem.Visible = false;
+                viewSPScriptMenuItem.Enabled = false;
                 mcs.AddCommand(viewSPScriptMenuItem);
 			}
             //OLE DB function commands
@@ -335,32 +335,32 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID oleDbFnViewCommandId = new CommandID(EditorGuids.EditorGuid10, 550);
                 OleMenuCommand oleDbFnViewMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, oleDbFnViewCommandId);
                 oleDbFnViewMenuItem.ParametersDescription = CNLS.loadString("OLEDB_FN_VIEW");
-                ((OleMenuCommand)oleDbFnViewMenuItem).Visible = false;
-                ((OleMenuCommand)oleDbFnViewMenuItem).Enabled = false;
+                oleDbFnViewMenuItem.Visible = false;
+                oleDbFnViewMenuItem.Enabled = false;
                 mcs.AddCommand(oleDbFnViewMenuItem);
             }
             {
                 CommandID oleDbFnDataViewCommandId = new CommandID(EditorGuids.EditorGuid10, 551);
                 OleMenuCommand oleDbFnDataViewMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, oleDbFnDataViewCommandId);
                 oleDbFnDataViewMenuItem.ParametersDescription = CNLS.loadString("OLEDB_FN_DATA_VIEW");
-                ((OleMenuCommand)oleDbFnDataViewMenuItem).Visible = false;
-                ((OleMenuCommand)oleDbFnDataViewMenuItem).Enabled = false;
+                oleDbFnDataViewMenuItem.Visible = false;
+                oleDbFnDataViewMenuItem.Enabled = false;
                 mcs.AddCommand(oleDbFnDataViewMenuItem);
             }
             {
                 CommandID oleDbFnPrivilegesCommandId = new CommandID(EditorGuids.EditorGuid10, 552);
                 OleMenuCommand oleDbFnPrivilegesMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, oleDbFnPrivilegesCommandId);
                 oleDbFnPrivilegesMenuItem.ParametersDescription = CNLS.loadString("AUTHORIZATIONVIEW_TITLE");
-                ((OleMenuCommand)oleDbFnPrivilegesMenuItem).Visible = false;
-                ((OleMenuCommand)oleDbFnPrivilegesMenuItem).Enabled = false;
+                oleDbFnPrivilegesMenuItem.Visible = false;
+                oleDbFnPrivilegesMenuItem.Enabled = false;
                 mcs.AddCommand(oleDbFnPrivilegesMenuItem);
             }
             {
                 CommandID oleDbFnScriptCommandId = new CommandID(EditorGuids.EditorGuid10, 553);
                 OleMenuCommand oleDbFnScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, oleDbFnScriptCommandId);
                 oleDbFnScriptMenuItem.ParametersDescription = CNLS.loadString("DES_GENERATED_SCRIPT");
-                ((OleMenuCommand)oleDbFnScriptMenuItem).Visible = false;
-                ((OleMenuCommand)oleDbFnScriptMenuItem).Enabled = false;
+                oleDbFnScriptMenuItem.Visible = false;
+                oleDbFnScriptMenuItem.Enabled = false;
                 mcs.AddCommand(oleDbFnScriptMenuItem);
             }
             {
@@ -369,32 +369,32 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID udfXmlViewCommandId = new CommandID(EditorGuids.EditorGuid12, 563);
                 OleMenuCommand udfXmlViewMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, udfXmlViewCommandId);
                 udfXmlViewMenuItem.ParametersDescription = CNLS.loadString("cmdidFnView");
-                ((OleMenuCommand)udfXmlViewMenuItem).Visible = false;
-                ((OleMenuCommand)udfXmlViewMenuItem).Enabled = false;
+                udfXmlViewMenuItem.Visible = false;
+                udfXmlViewMenuItem.Enabled = false;
                 mcs.AddCommand(udfXmlViewMenuItem);
 			}
 			{
                 CommandID udfXmlPrivilegesCommandId = new CommandID(EditorGuids.EditorGuid12, 564);
                 OleMenuCommand udfXmlPrivilegesMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, udfXmlPrivilegesCommandId);
                 udfXmlPrivilegesMenuItem.ParametersDescription = CNLS.loadString("cmdidFnPrivileges");
-                ((OleMenuCommand)udfXmlPrivilegesMenuItem).Visible = false;
-                ((OleMenuCommand)udfXmlPrivilegesMenuItem).Enabled = false;
+                udfXmlPrivilegesMenuItem.Visible = false;
+                udfXmlPrivilegesMenuItem.Enabled = false;
                 mcs.AddCommand(udfXmlPrivilegesMenuItem);
 			}
 			{
                 CommandID udfXmlRunCommandId = new CommandID(EditorGuids.EditorGuid12, 565);
                 OleMenuCommand udfXmlRunMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, udfXmlRunCommandId);
                 udfXmlRunMenuItem.ParametersDescription = CNLS.loadString("cmdidFunctionRun");
-                ((OleMenuCommand)udfXmlRunMenuItem).Visible = false;
-                ((OleMenuCommand)udfXmlRunMenuItem).Enabled = false;
+                udfXmlRunMenuItem.Visible = false;
+                udfXmlRunMenuItem.Enabled = false;
                 mcs.AddCommand(udfXmlRunMenuItem);
 			}
 			{
                 CommandID udfXmlShowScriptCommandId = new CommandID(EditorGuids.EditorGuid12, 567);
                 OleMenuCommand udfXmlShowScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, udfXmlShowScriptCommandId);
                 udfXmlShowScriptMenuItem.ParametersDescription = CNLS.loadString("cmdidFnShowScript");
-                ((OleMenuCommand)udfXmlShowScriptMenuItem).Visible = false;
-                ((OleMenuCommand)udfXmlShowScriptMenuItem).Enabled = false;
+                udfXmlShowScriptMenuItem.Visible = false;
+                udfXmlShowScriptMenuItem.Enabled = false;
                 mcs.AddCommand(udfXmlShowScriptMenuItem);
 			}
             {
@@ -402,8 +402,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID guidImportCommandID = new CommandID(EditorGuids.EditorGuid08, 546);
                 OleMenuCommand guidImportMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, guidImportCommandID);
                 guidImportMenuItem.ParametersDescription = CNLS.loadString("IMPORT_DATA_TOOLBAR_TOOLTIP");
-                ((OleMenuCommand)guidImportMenuItem).Visible = false;
-                ((OleMenuCommand)guidImportMenuItem).Enabled = false;
+                guidImportMenuItem.Visible = false;
+                guidImportMenuItem.Enabled = false;
                 mcs.AddCommand(guidImportMenuItem);
 			}
             {
@@ -411,8 +411,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID guidExportCommandID = new CommandID(EditorGuids.EditorGuid08, 547);
                 OleMenuCommand guidExportMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, guidExportCommandID);
                 guidExportMenuItem.ParametersDescription = CNLS.loadString("EXPORT_DATA_TOOLBAR_TOOLTIP");
-                ((OleMenuCommand)guidExportMenuItem).Visible = false;
-                ((OleMenuCommand)guidExportMenuItem).Enabled = false;
+                guidExportMenuItem.Visible = false;
+                guidExportMenuItem.Enabled = false;
                 mcs.AddCommand(guidExportMenuItem);
             }
             {
@@ -420,8 +420,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID guidRefreshCommandID = new CommandID(EditorGuids.EditorGuid08, 548);
                 OleMenuCommand guidRefreshMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, guidRefreshCommandID);
                 guidRefreshMenuItem.ParametersDescription = CNLS.loadString("BUTTON_REFRESH");
-                ((OleMenuCommand)guidRefreshMenuItem).Visible = false;
-                ((OleMenuCommand)guidRefreshMenuItem).Enabled = false;
+                guidRefreshMenuItem.Visible = false;
+                guidRefreshMenuItem.Enabled = false;
                 mcs.AddCommand(guidRefreshMenuItem);
             }
             {
@@ -429,8 +429,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID runTableScriptCommandID = new CommandID(EditorGuids.EditorGuid09, 549);
                 OleMenuCommand runTableScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, runTableScriptCommandID);
                 runTableScriptMenuItem.ParametersDescription = CNLS.loadString("BUTTON_EXECUTE_SCRIPT_TOOLTIP");
-                ((OleMenuCommand)runTableScriptMenuItem).Visible = false;
-                ((OleMenuCommand)runTableScriptMenuItem).Enabled = false;
+                runTableScriptMenuItem.Visible = false;
+                runTableScriptMenuItem.Enabled = false;
                 mcs.AddCommand(runTableScriptMenuItem);
 			}
             {
@@ -438,8 +438,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID runViewScriptCommandID = new CommandID(EditorGuids.EditorGuid15, 577);
                 OleMenuCommand runViewScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, runViewScriptCommandID);
                 runViewScriptMenuItem.ParametersDescription = CNLS.loadString("BUTTON_EXECUTE_TOOLTIP");
-                ((OleMenuCommand)runViewScriptMenuItem).Visible = false;
-                ((OleMenuCommand)runViewScriptMenuItem).Enabled = false;
+                runViewScriptMenuItem.Visible = false;
+                runViewScriptMenuItem.Enabled = false;
                 mcs.AddCommand(runViewScriptMenuItem);
             }
 			{
@@ -447,24 +447,24 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID wsFnViewCommandId = new CommandID(EditorGuids.EditorGuid11, 560);
                 OleMenuCommand wsFnViewMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, wsFnViewCommandId);
                 wsFnViewMenuItem.ParametersDescription = CNLS.loadString("WSFunctionIdentificationView");
-                ((OleMenuCommand)wsFnViewMenuItem).Visible = false;
-                ((OleMenuCommand)wsFnViewMenuItem).Enabled = false;
+                wsFnViewMenuItem.Visible = false;
+                wsFnViewMenuItem.Enabled = false;
                 mcs.AddCommand(wsFnViewMenuItem);
 			}
 			{
                 CommandID wsFnPrivilegesCommandId = new CommandID(EditorGuids.EditorGuid11, 561);
                 OleMenuCommand wsFnPrivilegesMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, wsFnPrivilegesCommandId);
                 wsFnPrivilegesMenuItem.ParametersDescription = CNLS.loadString("AUTHORIZATIONVIEW_TITLE");
-                ((OleMenuCommand)wsFnPrivilegesMenuItem).Visible = false;
-                ((OleMenuCommand)wsFnPrivilegesMenuItem).Enabled = false;
+                wsFnPrivilegesMenuItem.Visible = false;
+                wsFnPrivilegesMenuItem.Enabled = false;
                 mcs.AddCommand(wsFnPrivilegesMenuItem);
 			}
                         {
                 CommandID wsFnShowScriptCommandId = new CommandID(EditorGuids.EditorGuid11, 562);
                 OleMenuCommand wsFnShowScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, wsFnShowScriptCommandId);
                 wsFnShowScriptMenuItem.ParametersDescription = CNLS.loadString("DES_GENERATED_SCRIPT");
-                ((OleMenuCommand)wsFnShowScriptMenuItem).Visible = false;
-                ((OleMenuCommand)wsFnShowScriptMenuItem).Enabled = false;
+                wsFnShowScriptMenuItem.Visible = false;
+                wsFnShowScriptMenuItem.Enabled = false;
                 mcs.AddCommand(wsFnShowScriptMenuItem);
 			}
             {
@@ -473,24 +473,24 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID wsInfoCommandId = new CommandID(EditorGuids.EditorGuid14, 568);
                 OleMenuCommand wsInfoCommandMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, wsInfoCommandId);
                 wsInfoCommandMenuItem.ParametersDescription = CNLS.loadString("cmdidDataWebSvceInfoView");
-                ((OleMenuCommand)wsInfoCommandMenuItem).Visible = false;
-                ((OleMenuCommand)wsInfoCommandMenuItem).Enabled = false;
+                wsInfoCommandMenuItem.Visible = false;
+                wsInfoCommandMenuItem.Enabled = false;
                 mcs.AddCommand(wsInfoCommandMenuItem);
 			}
 			{
                 CommandID wsRunCommandId = new CommandID(EditorGuids.EditorGuid14, 569);
                 OleMenuCommand wsRunMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, wsRunCommandId);
                 wsRunMenuItem.ParametersDescription = CNLS.loadString("cmdidWebServiceRun");
-                ((OleMenuCommand)wsRunMenuItem).Visible = false;
-                ((OleMenuCommand)wsRunMenuItem).Enabled = false;
+                wsRunMenuItem.Visible = false;
+                wsRunMenuItem.Enabled = false;
                 mcs.AddCommand(wsRunMenuItem);
 			}
 			{
                 CommandID wsShowScriptCommandId = new CommandID(EditorGuids.EditorGuid14, 576);
                 OleMenuCommand wsShowScriptMenuItem = new OleMenuCommand(new EventHandler(this.OnMenuCommandClick), null, wsShowScriptCommandId);
                 wsShowScriptMenuItem.ParametersDescription = CNLS.loadString("cmdidWebSvceShowScript");
-                ((OleMenuCommand)wsShowScriptMenuItem).Visible = false;
-                ((OleMenuCommand)wsShowScriptMenuItem).Enabled = false;
+                wsShowScriptMenuItem.Visible = false;
+                wsShowScriptMenuItem.Enabled = false;
                 mcs.AddCommand(wsShowScriptMenuItem);
 			}
 		}
