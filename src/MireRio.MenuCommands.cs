@@ -55,7 +55,7 @@ namespace IBM.Data.Tools.GUI.Designers {
       }
 
     }
-    public static void toolBarItem_Click(CommandBarButton barButton, ref bool someBool) {
+    public static void toolBarItem_Click(CommandBarButton barButton, ref bool cancelDefault) {
 
      IEnumerator bridgeEnumerator = null;
       try {
@@ -190,10 +190,10 @@ namespace IBM.Data.Tools.GUI.Designers {
     }
 
         ///<summary>This method takes the SQL of the active designer window and validates it </summary>
-        private void VerifySqlFromButton(CommandBarButton barButton, ref bool someBool)
+        private void VerifySqlFromButton(CommandBarButton barButton, ref bool cancelDefault)
         {
                 
-            string handle = null;
+            string sqlText = null;
             int isAlive = 0;
             try
             {
@@ -221,11 +221,11 @@ namespace IBM.Data.Tools.GUI.Designers {
 
                     // The returned string is the SQL text of the window whose caption matches, not
                     // a window handle. It is what gets validated.
-                    handle = Win32Window.HwndGet(win.Caption, mainHandleAsInt, out isAlive, runningProcessStr);
+                    sqlText = Win32Window.HwndGet(win.Caption, mainHandleAsInt, out isAlive, runningProcessStr);
 
                     // Null, empty or whitespace-only text counts as no SQL.
-                    if (handle != null && handle.Trim().Length != 0)
-                        ValidateSqlCommand(handle);
+                    if (sqlText != null && sqlText.Trim().Length != 0)
+                        ValidateSqlCommand(sqlText);
                     else
                         System.Windows.Forms.MessageBox.Show("There is no SQL to verify.Either Query Designer window is not an active window or SQL has not been defined. Please check your SQL and try again");
                 }
@@ -342,16 +342,16 @@ namespace IBM.Data.Tools.GUI.Designers {
           // (W + L) - (W - L) is 2L, so halving gives back MainWindow.Left, and the next line
           // likewise gives MainWindow.Top. For example, Width 1200 and Left 100 give (1300 - 1100)
           // / 2 = 100. The window is then placed at 100 - 250 = -150 left and Top + 50 down.
-          int XMLwindowRightEnd = ((DesignerWindowController.Dte.MainWindow.Width + DesignerWindowController.Dte.MainWindow.Left) - (DesignerWindowController.Dte.MainWindow.Width - DesignerWindowController.Dte.MainWindow.Left)) / 2;
-          int XMLwindowDownLocation = ((DesignerWindowController.Dte.MainWindow.Height + DesignerWindowController.Dte.MainWindow.Top) - (DesignerWindowController.Dte.MainWindow.Height - DesignerWindowController.Dte.MainWindow.Top)) / 2;
+          int mainWindowLeft = ((DesignerWindowController.Dte.MainWindow.Width + DesignerWindowController.Dte.MainWindow.Left) - (DesignerWindowController.Dte.MainWindow.Width - DesignerWindowController.Dte.MainWindow.Left)) / 2;
+          int mainWindowTop = ((DesignerWindowController.Dte.MainWindow.Height + DesignerWindowController.Dte.MainWindow.Top) - (DesignerWindowController.Dte.MainWindow.Height - DesignerWindowController.Dte.MainWindow.Top)) / 2;
           // These settings apply to whatever DTE reports as the active window. They rely on
           // windowFrame.Show() having just made the tool window active.
           DesignerWindowController.Dte.ActiveWindow.Height = 610;
           DesignerWindowController.Dte.ActiveWindow.Width = 600;
           DesignerWindowController.Dte.ActiveWindow.IsFloating = true;
           XMLWindow = DesignerWindowController.Dte.ActiveWindow;
-          DesignerWindowController.Dte.ActiveWindow.Left = XMLwindowRightEnd - 250;
-          DesignerWindowController.Dte.ActiveWindow.Top = XMLwindowDownLocation + 50;
+          DesignerWindowController.Dte.ActiveWindow.Left = mainWindowLeft - 250;
+          DesignerWindowController.Dte.ActiveWindow.Top = mainWindowTop + 50;
 
       }
       catch
