@@ -216,8 +216,7 @@ namespace IBM.Data.Tools.GUI.Designers {
                     System.Diagnostics.ProcessThreadCollection procThrCol = currentProc.Threads;
                     string runningProcessStr = "";
                     IntPtr mainHandle = currentProc.MainWindowHandle;
-                    string majn = mainHandle.ToString();
-                    int mainHandleAsInt = Int32.Parse(majn);
+                    int mainHandleAsInt = Int32.Parse(mainHandle.ToString());
 
                     // The returned string is the SQL text of the window whose caption matches, not
                     // a window handle. It is what gets validated.

@@ -109,9 +109,7 @@ public partial class MireRio : Package, IVsSolutionEvents
 			string version="";
 			try
 			{
-				EnvDTE._DTE tempApplicationObject = DesignerWindowController.Dte;
-
-				 version = tempApplicationObject.Version;
+				version = DesignerWindowController.Dte.Version;
 			}
 			catch(Exception tempe)
 			{
