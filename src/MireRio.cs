@@ -135,17 +135,17 @@ public partial class MireRio : Package, IVsSolutionEvents
 
 		private string GetDb2ClientVersion()
 		{
-			string dblibl = null;
+			string clientVersion = null;
 
 			try
 			{
 				// When the first call returns null, constructing a pool and calling again is what
 				// makes a value available; any result from the constructor itself is ignored.
-				dblibl = DB2ConnPool.InternalOperation7();
-				if (dblibl == null)
+				clientVersion = DB2ConnPool.InternalOperation7();
+				if (clientVersion == null)
 				{
 					DB2ConnPool cpool = new DB2ConnPool();
-					dblibl = DB2ConnPool.InternalOperation7();
+					clientVersion = DB2ConnPool.InternalOperation7();
 				}
 			}
 			catch (MissingMethodException me)
@@ -153,7 +153,7 @@ public partial class MireRio : Package, IVsSolutionEvents
 				MessageBox.Show(me.Message, "Error missing method");
 				return null;
 			}
-			return dblibl;
+			return clientVersion;
 		}
 
 		private bool IsPureQueryLocked(string folderPath, bool init)
@@ -347,10 +347,10 @@ public partial class MireRio : Package, IVsSolutionEvents
 				if (!providerObj.DbCreateDropDbSupport())
 				{
 					MessageBox.Show("Create database is not supported in a machine with 8.x (Stinger) server + 9.x (Viper) client setup scenario.","Information");
-					MenuCommand machandler = sender as MenuCommand;
+					MenuCommand menuCommand = sender as MenuCommand;
 					// The 'as' cast yields null when the sender is not a MenuCommand, and that
 					// NullReferenceException is swallowed by the empty catch.
-					machandler.Enabled = false;
+					menuCommand.Enabled = false;
 					return;
 				}
 			}
@@ -443,8 +443,8 @@ public partial class MireRio : Package, IVsSolutionEvents
 					MessageBox.Show("Drop database is not supported in a machine with 8.x (Stinger) server + 9.x (Viper) client setup scenario.", "Information");
 					// The menu command is disabled so that the unsupported message shows up only
 					// once for that command.
-					MenuCommand machandler = sender as MenuCommand;
-					machandler.Enabled = false;
+					MenuCommand menuCommand = sender as MenuCommand;
+					menuCommand.Enabled = false;
 					return;
 				}
 			}
