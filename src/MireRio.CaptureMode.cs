@@ -255,33 +255,33 @@ namespace IBM.Data.Tools.GUI.Designers
 			while(mycoll.MoveNext())
 			{
 				System.Data.DataRow myrow = (System.Data.DataRow) mycoll.Current;
-				string sql = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER31");
-				string sql1 = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33");
-				string val = myrow[sql].ToString();						
+				string captureModeColumn = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER31");
+				string captureModeOn = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33");
+				string captureMode = myrow[captureModeColumn].ToString();						
 				// An empty mode column counts as the PROFILER33 mode, so only rows in that mode
 				// are processed.
-				if (val.Trim().Length == 0)
+				if (captureMode.Trim().Length == 0)
 				{
-					val = sql1;
+					captureMode = captureModeOn;
 				}
-				if (!val.ToUpper().Equals(IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33").ToUpper()))
+				if (!captureMode.ToUpper().Equals(IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33").ToUpper()))
 					continue;
 
-				string val1 = myrow[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER7")].ToString() ;
+				string captureFile = myrow[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER7")].ToString() ;
 				// An empty file is created when none exists yet, so the copy and the project item
 				// always have a source.
-				if (!System.IO.File.Exists(val1))
+				if (!System.IO.File.Exists(captureFile))
 				{
-					FileStream fs = new FileStream(val1,FileMode.CreateNew,FileAccess.Write,FileShare.None);
+					FileStream fs = new FileStream(captureFile,FileMode.CreateNew,FileAccess.Write,FileShare.None);
 					fs.Close();
 				}
 
-				FileInfo info = new FileInfo(val1);
+				FileInfo info = new FileInfo(captureFile);
 				// An existing copy is overwritten only by a copy that succeeds; a failed copy adds
 				// nothing to the project.
 				try
 				{
-					System.IO.File.Copy(val1, projectpath + "Captured SQL Files\\" + info.Name, true);
+					System.IO.File.Copy(captureFile, projectpath + "Captured SQL Files\\" + info.Name, true);
 				}
 				catch{continue;}
 				try
@@ -304,14 +304,14 @@ namespace IBM.Data.Tools.GUI.Designers
 			while(mycoll.MoveNext())
 			{
 				System.Data.DataRow myrow = (System.Data.DataRow) mycoll.Current;
-				string sql = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER31");
-				string sql1 = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33");
-				string val = myrow[sql].ToString();						
-				if (val.Trim().Length == 0)
+				string captureModeColumn = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER31");
+				string captureModeOn = IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33");
+				string captureMode = myrow[captureModeColumn].ToString();						
+				if (captureMode.Trim().Length == 0)
 				{
-					val = sql1;
+					captureMode = captureModeOn;
 				}
-				if (!val.ToUpper().Equals(IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33").ToUpper()))
+				if (!captureMode.ToUpper().Equals(IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER33").ToUpper()))
 					continue;
 
 				try
@@ -320,14 +320,14 @@ namespace IBM.Data.Tools.GUI.Designers
 				}
 				catch{}
 
-				string val1 = myrow[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER7")].ToString() ;
-				if (!System.IO.File.Exists(val1))
+				string captureFile = myrow[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER7")].ToString() ;
+				if (!System.IO.File.Exists(captureFile))
 				{
-					FileStream fs = new FileStream(val1,FileMode.CreateNew,FileAccess.Write,FileShare.None);
+					FileStream fs = new FileStream(captureFile,FileMode.CreateNew,FileAccess.Write,FileShare.None);
 					fs.Close();
 				}
 
-				FileInfo info = new FileInfo(val1);
+				FileInfo info = new FileInfo(captureFile);
 				
 				try
 				{
