@@ -371,7 +371,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		private void CreateXmlSchema(object sender, System.EventArgs e) {
 			IBM.Data.Tools.Provider.Common.VSConnection Connect = null;
-			IBM.Data.Tools.IBMObjects.XmlSchemaObject2 project = null;
+			IBM.Data.Tools.IBMObjects.XmlSchemaObject2 schemaObject = null;
 
 			DB2ConnSelectionForm DB2ConnSelectionForm1 = new DB2ConnSelectionForm();
 			System.Windows.Forms.DialogResult result = DB2ConnSelectionForm1.ShowDialog();
@@ -400,8 +400,8 @@ namespace IBM.Data.Tools.GUI.Designers
 				return;
 			}
 
-			project = new IBM.Data.Tools.IBMObjects.XmlSchemaObject2();
-			project.Parent = Connect.DataConn;
+			schemaObject = new IBM.Data.Tools.IBMObjects.XmlSchemaObject2();
+			schemaObject.Parent = Connect.DataConn;
 			// openCount numbers the titles so that each designer opened in this session gets a
 			// different one.
 			openCount++;
@@ -410,11 +410,11 @@ namespace IBM.Data.Tools.GUI.Designers
 			options = "//" + Connect.DataConn.ConnectionName + "/" + Connect.DbConnectionInst.Database + "/Xml Schema Repository/" + Connect.DefaultUserID + "/" + title;
 			string xmlString = "";
 			xmlString = Connect.GetXml();
-			EnvDTE._DTE applicationObject1;
-			applicationObject1 = this.Dte;
+			EnvDTE._DTE dte;
+			dte = this.Dte;
 
 			EnvDTE.Window activeWindow;
-			activeWindow = applicationObject1.ActiveWindow;
+			activeWindow = dte.ActiveWindow;
 
 			// An unsaved active document is saved under a random .xsd name in schemaFolder before
 			// the designer opens. A failure is shown to the user and does not stop the launch.
@@ -434,11 +434,11 @@ namespace IBM.Data.Tools.GUI.Designers
 				}
 			}
 
-			object[] urlArgs = { title, Connect, applicationObject1, activeWindow};
+			object[] urlArgs = { title, Connect, dte, activeWindow};
 
 			FenveRaManager.LaunchDesigner("B555C92E-3889-4182-AFA3-C41821E8E356",
 				options,
-				project,
+				schemaObject,
 				xmlString,
 				urlArgs,
 				title,
