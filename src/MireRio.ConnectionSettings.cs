@@ -315,28 +315,28 @@ namespace IBM.Data.Tools.GUI.Designers
 		/// </summary>
 		private void LoadAppConfig(out XmlDocument config, out bool exists)
 		{
-			string data0 = "<?xml version=" + Convert.ToChar(34) + "1.0" +Convert.ToChar(34)+ " encoding=" + Convert.ToChar(34) + "UTF-8" + Convert.ToChar(34) + "?>\r\n";
-			data0 += "<configuration>\r\n";
-			data0 += "<configSections>\r\n";
-			data0 += "</configSections>\r\n";
-			data0 += "<connectionStrings>\r\n";
-			data0 += "</connectionStrings>\r\n";
-			data0 += "<appSettings>\r\n";
-			data0 += "</appSettings>\r\n";
-			data0 += "</configuration>\r\n";
-			string pname;
-			pname = currentProject.FullName + "\\app.config";
-			pname = pname.Replace("\\" + currentProject.Name + ".csproj", "");
+			string emptyConfigXml = "<?xml version=" + Convert.ToChar(34) + "1.0" +Convert.ToChar(34)+ " encoding=" + Convert.ToChar(34) + "UTF-8" + Convert.ToChar(34) + "?>\r\n";
+			emptyConfigXml += "<configuration>\r\n";
+			emptyConfigXml += "<configSections>\r\n";
+			emptyConfigXml += "</configSections>\r\n";
+			emptyConfigXml += "<connectionStrings>\r\n";
+			emptyConfigXml += "</connectionStrings>\r\n";
+			emptyConfigXml += "<appSettings>\r\n";
+			emptyConfigXml += "</appSettings>\r\n";
+			emptyConfigXml += "</configuration>\r\n";
+			string configPath;
+			configPath = currentProject.FullName + "\\app.config";
+			configPath = configPath.Replace("\\" + currentProject.Name + ".csproj", "");
 			config = new XmlDocument ();
 			exists = false;
 
-			if(File.Exists(pname))
+			if(File.Exists(configPath))
 			{
-				config.Load(pname);
+				config.Load(configPath);
 				exists = true;
 				return;
 			}
-			config.LoadXml(data0);
+			config.LoadXml(emptyConfigXml);
 			exists = false;
 
 		}
@@ -415,16 +415,16 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			else
 			{
-				int finalText2;
+				int valueLength;
 				if(fileLocation.Trim().Length <= 0)
 					return;
 				if(!mode.ToUpper().Equals(expectedMode.ToUpper()))
 					return;
-				finalText2 = config.Attributes.GetNamedItem("value").InnerText.Length;
+				valueLength = config.Attributes.GetNamedItem("value").InnerText.Length;
 				
 				// A new option is appended with a leading semicolon. This assumes the existing
 				// text does not already end with one.
-				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(finalText2, ";traceFile=" + fileLocation);
+				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(valueLength, ";traceFile=" + fileLocation);
 			}
 
 		}
@@ -460,15 +460,15 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			else
 			{
-				int finalText2;
+				int valueLength;
 
 				// When the option is absent, it is added only if the new packageName differs from
 				// the default, which the absent option already means.
 				if(packageName.ToUpper().Equals(defaultName.ToUpper()))
 					return;
 				
-				finalText2 = config.Attributes.GetNamedItem("value").InnerText.Length;
-				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(finalText2, ";rootPkgName=" + packageName);
+				valueLength = config.Attributes.GetNamedItem("value").InnerText.Length;
+				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(valueLength, ";rootPkgName=" + packageName);
 			}
 
 		}
@@ -501,13 +501,13 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			else
 			{
-				int finalText2;
+				int valueLength;
 
 				if(collectionName.ToUpper().Equals(defaultName.ToUpper()))
 					return;
 				
-				finalText2 = config.Attributes.GetNamedItem("value").InnerText.Length;
-				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(finalText2, ";collection=" + collectionName);
+				valueLength = config.Attributes.GetNamedItem("value").InnerText.Length;
+				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(valueLength, ";collection=" + collectionName);
 			}
 		}
 
@@ -535,10 +535,10 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			else
 			{
-				int finalText2;
+				int valueLength;
 
-				finalText2 = config.Attributes.GetNamedItem("value").InnerText.Length;
-				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(finalText2, ";pureQueryXML=" + fileLocation);
+				valueLength = config.Attributes.GetNamedItem("value").InnerText.Length;
+				config.Attributes.GetNamedItem("value").InnerText = config.Attributes.GetNamedItem("value").InnerText.Insert(valueLength, ";pureQueryXML=" + fileLocation);
 			}
 		}
 
