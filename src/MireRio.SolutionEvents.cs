@@ -272,7 +272,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
             if (root != null && root.ChildNodes != null && root.ChildNodes.Count > 0)
             {
-                string upperstring = null;
+                string lowerSettingValue = null;
                 int startIndex_purequery = -1;
                 int endIndex_purequery = -1;
 
@@ -338,29 +338,29 @@ namespace IBM.Data.Tools.GUI.Designers
                                 // Positions are found in the lower-cased copy but the value is cut
                                 // from settingValue, so the value keeps its case. ToLower does not
                                 // change the length, so the indexes line up.
-                                upperstring = settingValue.ToLower();
+                                lowerSettingValue = settingValue.ToLower();
 
                                 // IndexOf matches anywhere in the string, so a key that merely
                                 // ends in "purequeryxml=" would match too. The same holds for the
                                 // other keys below.
-                                startIndex_purequery = upperstring.IndexOf("purequeryxml=");
+                                startIndex_purequery = lowerSettingValue.IndexOf("purequeryxml=");
                                 if (startIndex_purequery > -1)
                                 {
-                                    endIndex_purequery = upperstring.IndexOf(";", startIndex_purequery);
+                                    endIndex_purequery = lowerSettingValue.IndexOf(";", startIndex_purequery);
                                     if (endIndex_purequery == -1)
-                                        endIndex_purequery = upperstring.Length;
+                                        endIndex_purequery = lowerSettingValue.Length;
                                     // 13 is the length of "purequeryxml=". The value runs from
                                     // there to the next ';' or to the end of the string. For
                                     // example, "a=1;pureQueryXml=c:\x.xml;b=2" gives "c:\x.xml".
                                     drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER7")] = settingValue.Substring(startIndex_purequery + 13, (endIndex_purequery - startIndex_purequery - 13));
                                 }
 
-                                startIndex_purequery = upperstring.IndexOf("rootpkgname=");
+                                startIndex_purequery = lowerSettingValue.IndexOf("rootpkgname=");
                                 if (startIndex_purequery > -1)
                                 {
-                                    endIndex_purequery = upperstring.IndexOf(";", startIndex_purequery);
+                                    endIndex_purequery = lowerSettingValue.IndexOf(";", startIndex_purequery);
                                     if (endIndex_purequery == -1)
-                                        endIndex_purequery = upperstring.Length;
+                                        endIndex_purequery = lowerSettingValue.Length;
                                     // 12 is the length of "rootpkgname=".
                                     drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER9")] = settingValue.Substring(startIndex_purequery + 12, (endIndex_purequery - startIndex_purequery - 12));
                                 }
@@ -371,42 +371,42 @@ namespace IBM.Data.Tools.GUI.Designers
                                     drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER9")] = "PKG" + (i + 1).ToString();
                                 }
 
-                                startIndex_purequery = upperstring.IndexOf("tracefile=");
+                                startIndex_purequery = lowerSettingValue.IndexOf("tracefile=");
                                 if (startIndex_purequery > -1)
                                 {
-                                    endIndex_purequery = upperstring.IndexOf(";", startIndex_purequery);
+                                    endIndex_purequery = lowerSettingValue.IndexOf(";", startIndex_purequery);
                                     if (endIndex_purequery == -1)
-                                        endIndex_purequery = upperstring.Length;
+                                        endIndex_purequery = lowerSettingValue.Length;
                                     // 10 is the length of "tracefile=".
                                     drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER34")] = settingValue.Substring(startIndex_purequery + 10, (endIndex_purequery - startIndex_purequery - 10));
                                 }
 
-                                startIndex_purequery = upperstring.IndexOf("capturemode=");
+                                startIndex_purequery = lowerSettingValue.IndexOf("capturemode=");
                                 if (startIndex_purequery > -1)
                                 {
-                                    endIndex_purequery = upperstring.IndexOf(";", startIndex_purequery);
+                                    endIndex_purequery = lowerSettingValue.IndexOf(";", startIndex_purequery);
                                     if (endIndex_purequery == -1)
-                                        endIndex_purequery = upperstring.Length;
+                                        endIndex_purequery = lowerSettingValue.Length;
                                     // 12 is the length of "capturemode=".
                                     drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER31")] = settingValue.Substring(startIndex_purequery + 12, (endIndex_purequery - startIndex_purequery - 12));
                                 }
 
-                                startIndex_purequery = upperstring.IndexOf("executionmode=");
+                                startIndex_purequery = lowerSettingValue.IndexOf("executionmode=");
                                 if (startIndex_purequery > -1)
                                 {
-                                    endIndex_purequery = upperstring.IndexOf(";", startIndex_purequery);
+                                    endIndex_purequery = lowerSettingValue.IndexOf(";", startIndex_purequery);
                                     if (endIndex_purequery == -1)
-                                        endIndex_purequery = upperstring.Length;
+                                        endIndex_purequery = lowerSettingValue.Length;
                                     // 14 is the length of "executionmode=".
                                     drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER26")] = settingValue.Substring(startIndex_purequery + 14, (endIndex_purequery - startIndex_purequery - 14));
                                 }
 
-                                startIndex_purequery = upperstring.IndexOf("collection=");
+                                startIndex_purequery = lowerSettingValue.IndexOf("collection=");
                                 if (startIndex_purequery > -1)
                                 {
-                                    endIndex_purequery = upperstring.IndexOf(";", startIndex_purequery);
+                                    endIndex_purequery = lowerSettingValue.IndexOf(";", startIndex_purequery);
                                     if (endIndex_purequery == -1)
-                                        endIndex_purequery = upperstring.Length;
+                                        endIndex_purequery = lowerSettingValue.Length;
                                     // 11 is the length of "collection=".
                                     drconnSetting[IBM.Data.Tools.Utilities.Common.CNLS.loadString("PROFILER8")] = settingValue.Substring(startIndex_purequery + 11, (endIndex_purequery - startIndex_purequery - 11));
                                 }
