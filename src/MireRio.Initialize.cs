@@ -103,7 +103,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 // The handlers follow the OleMenuCommand argument order: invoke, change, then
                 // before-query-status. HideMenuCommand runs each time the shell asks for this
                 // command's state.
-                MenuCommand createXmlSchemaMenuItem = new OleMenuCommand(new EventHandler(this.CreateXmlSchema), new EventHandler(HandleStartupEvent), new EventHandler(this.HideMenuCommand), createXmlSchemaCommandID);
+                MenuCommand createXmlSchemaMenuItem = new OleMenuCommand(new EventHandler(this.CreateXmlSchema), new EventHandler(OnCreateXmlSchemaChanged), new EventHandler(this.HideMenuCommand), createXmlSchemaCommandID);
                 mcs.AddCommand(createXmlSchemaMenuItem);
                 // Enabled is set after the command is added. The before-query-status handler can
                 // still change the state later.
@@ -113,14 +113,14 @@ namespace IBM.Data.Tools.GUI.Designers
                 CommandID placeholderCommandID = new CommandID(EditorGuids.EditorGuid03, 361);
                 // DisableMenuCommand is the status handler here, so the state is set each time it
                 // is queried, not only once at startup.
-                OleMenuCommand placeholderMenuItem = new OleMenuCommand(new EventHandler(this.OnPlaceholderClick), new EventHandler(HandleShutdownEvent), new EventHandler(this.DisableMenuCommand), placeholderCommandID);
+                OleMenuCommand placeholderMenuItem = new OleMenuCommand(new EventHandler(this.OnPlaceholderClick), new EventHandler(OnPlaceholderChanged), new EventHandler(this.DisableMenuCommand), placeholderCommandID);
                 mcs.AddCommand(placeholderMenuItem);
             }
             {
                 CommandID openSourceFormCommandID = new CommandID(EditorGuids.EditorGuid03, 377);
                 // This command uses the same layout as the one above, but EnableMenuCommand is its
                 // status handler.
-                OleMenuCommand openSourceFormMenuItem = new OleMenuCommand(new EventHandler(this.OnOpenSourceFormClick), new EventHandler(HandleRefreshEvent), new EventHandler(this.EnableMenuCommand), openSourceFormCommandID);
+                OleMenuCommand openSourceFormMenuItem = new OleMenuCommand(new EventHandler(this.OnOpenSourceFormClick), new EventHandler(OnOpenSourceFormChanged), new EventHandler(this.EnableMenuCommand), openSourceFormCommandID);
                 mcs.AddCommand(openSourceFormMenuItem);
             }
             //Command to create a database

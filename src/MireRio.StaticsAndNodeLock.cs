@@ -90,13 +90,13 @@ namespace IBM.Data.Tools.GUI.Designers
             }
             return nodeLocked;
         }
-        private static void HandleStartupEvent(Object sender, EventArgs e)
+        private static void OnCreateXmlSchemaChanged(Object sender, EventArgs e)
         {
         }
-        private static void HandleShutdownEvent(Object sender, EventArgs e)
+        private static void OnPlaceholderChanged(Object sender, EventArgs e)
         {
         }
-        private static void HandleRefreshEvent(Object sender, EventArgs e)
+        private static void OnOpenSourceFormChanged(Object sender, EventArgs e)
         {
         }
 
