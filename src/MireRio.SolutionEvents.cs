@@ -186,10 +186,10 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             Guid guidNestedHier = typeof(IVsHierarchy).GUID;
             IntPtr nestedHier = IntPtr.Zero;
-            uint i;
+            uint nestedItemId;
             // If the item hosts a nested hierarchy, the walk continues at that hierarchy's own
-            // item i. The outer item itself is not passed to node.
-            int hr = hier.GetNestedHierarchy(itemID, ref guidNestedHier, out nestedHier, out i);
+            // item nestedItemId. The outer item itself is not passed to node.
+            int hr = hier.GetNestedHierarchy(itemID, ref guidNestedHier, out nestedHier, out nestedItemId);
             if (hr == VSConstants.S_OK && nestedHier != IntPtr.Zero)
             {
                 IVsHierarchy nested = Marshal.GetObjectForIUnknown(nestedHier) as IVsHierarchy;
@@ -198,7 +198,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 Marshal.Release(nestedHier);
 
                 if (nested != null)
-                    VisitHierarchyNode(nested, i, depth, false, IsResource, node);
+                    VisitHierarchyNode(nested, nestedItemId, depth, false, IsResource, node);
                 return;
             }
 
