@@ -69,14 +69,14 @@ namespace IBM.Data.Tools.GUI.Designers
         public string SQLSyntaxError;
         private string stringAccessibleDesc;
 
-		private MenuItem menuItem1;
-		private MenuItem menuItem2;
-		private MenuItem menuItem7;
-		private MenuItem menuItem3;
-		private MenuItem menuItem4;
-		private MenuItem menuItem6;
+		private MenuItem menuUndo;
+		private MenuItem menuRedo;
+		private MenuItem menuSeparator;
+		private MenuItem menuCut;
+		private MenuItem menuCopy;
+		private MenuItem menuPaste;
 		private System.Windows.Forms.MenuItem menuSaveToFile;
-		private MenuItem menuItem8;
+		private MenuItem menuLoadFromFile;
         private System.Windows.Forms.MenuItem menuCheckSyntax;
         private System.Windows.Forms.MenuItem menuItemQBPage;
 		private System.Windows.Forms.ContextMenu _contextMenu;
@@ -203,7 +203,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 return this.db2IntellisenseEditorWidget.ReadOnly;
             }
             // Making the editor read-only disables the editing, paste and load menu items. Copy
-            // (menuItem4) and Save stay enabled.
+            // (menuCopy) and Save stay enabled.
             set
             {
                 this.db2IntellisenseEditorWidget.ReadOnly = value;
@@ -211,11 +211,11 @@ namespace IBM.Data.Tools.GUI.Designers
                 {
                     this.db2IntellisenseEditorWidget.BackColor = System.Drawing.SystemColors.Window;
                     this.Initialize();
-                    this.menuItem1.Enabled = true;
-                    this.menuItem3.Enabled = true;
-                    this.menuItem2.Enabled = true;
-                    this.menuItem6.Enabled = true;
-                    this.menuItem8.Enabled = true;
+                    this.menuUndo.Enabled = true;
+                    this.menuCut.Enabled = true;
+                    this.menuRedo.Enabled = true;
+                    this.menuPaste.Enabled = true;
+                    this.menuLoadFromFile.Enabled = true;
                     if (menuCheckSyntax != null)
                         menuCheckSyntax.Enabled = true;
                     if (this.menuItemQBPage != null)
@@ -224,11 +224,11 @@ namespace IBM.Data.Tools.GUI.Designers
                 else
                 {
                     this.db2IntellisenseEditorWidget.BackColor = System.Drawing.SystemColors.ButtonFace;
-                    this.menuItem1.Enabled = false;
-                    this.menuItem3.Enabled = false;
-                    this.menuItem2.Enabled = false;
-                    this.menuItem6.Enabled = false;
-                    this.menuItem8.Enabled = false;
+                    this.menuUndo.Enabled = false;
+                    this.menuCut.Enabled = false;
+                    this.menuRedo.Enabled = false;
+                    this.menuPaste.Enabled = false;
+                    this.menuLoadFromFile.Enabled = false;
                     if (this.menuCheckSyntax != null)
                         this.menuCheckSyntax.Enabled = false;
                     if (this.menuItemQBPage != null)
@@ -413,7 +413,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		/// <summary>
 		/// The menu order is Undo, Redo, separator, Cut, Copy, Paste, separator, Load, Save.
-		/// menuItem7 is the first separator; each later one is an item of its own, since a menu
+		/// menuSeparator is the first separator; each later one is an item of its own, since a menu
 		/// holds an item once.
 		/// </summary>
 		private void CreateMenu(ContextMenu contextMenu, System.EventHandler openHandler, System.EventHandler saveHandler)
@@ -432,44 +432,44 @@ namespace IBM.Data.Tools.GUI.Designers
                 IBMVSSQLDisplayerControl.m_OpenFileDialog.FilterIndex = 1;
             }
 
-            menuItem8 = new System.Windows.Forms.MenuItem();
+            menuLoadFromFile = new System.Windows.Forms.MenuItem();
             menuSaveToFile = new System.Windows.Forms.MenuItem();
-            menuItem1 = new System.Windows.Forms.MenuItem();
-            menuItem2 = new System.Windows.Forms.MenuItem();
-            menuItem7 = new System.Windows.Forms.MenuItem();
-            menuItem3 = new System.Windows.Forms.MenuItem();
-            menuItem4 = new System.Windows.Forms.MenuItem();
-            menuItem6 = new System.Windows.Forms.MenuItem();
+            menuUndo = new System.Windows.Forms.MenuItem();
+            menuRedo = new System.Windows.Forms.MenuItem();
+            menuSeparator = new System.Windows.Forms.MenuItem();
+            menuCut = new System.Windows.Forms.MenuItem();
+            menuCopy = new System.Windows.Forms.MenuItem();
+            menuPaste = new System.Windows.Forms.MenuItem();
 
-            this.menuItem1.Index = 0;
-            this.menuItem1.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("UNDO");
-            this.menuItem1.Click += new System.EventHandler(this.OnUndoClick);
+            this.menuUndo.Index = 0;
+            this.menuUndo.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("UNDO");
+            this.menuUndo.Click += new System.EventHandler(this.OnUndoClick);
 
-            this.menuItem2.Index = 1;
-            this.menuItem2.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("REDO");
-            this.menuItem2.Click += new System.EventHandler(this.OnRedoClick);
+            this.menuRedo.Index = 1;
+            this.menuRedo.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("REDO");
+            this.menuRedo.Click += new System.EventHandler(this.OnRedoClick);
 
-            // Initialize menuItem7
-            this.menuItem7.Index = 2;
-            this.menuItem7.Text = "-";
-            // Initialize menuItem3
-            this.menuItem3.Index = 3;
-            this.menuItem3.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("CUT");
-            this.menuItem3.Click += new System.EventHandler(this.OnCutClick);
+            // Initialize menuSeparator
+            this.menuSeparator.Index = 2;
+            this.menuSeparator.Text = "-";
+            // Initialize menuCut
+            this.menuCut.Index = 3;
+            this.menuCut.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("CUT");
+            this.menuCut.Click += new System.EventHandler(this.OnCutClick);
 
-            // Initialize menuItem4
-            this.menuItem4.Index = 4;
-            this.menuItem4.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("COPY");
-            this.menuItem4.Click += new System.EventHandler(this.OnCopyClick);
+            // Initialize menuCopy
+            this.menuCopy.Index = 4;
+            this.menuCopy.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("COPY");
+            this.menuCopy.Click += new System.EventHandler(this.OnCopyClick);
 
-            // Initialize menuItem6
-            this.menuItem6.Index = 5;
-            this.menuItem6.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("EDIT_PASTE");
-            this.menuItem6.Click += new System.EventHandler(this.OnPasteClick);
-            menuItem8.Index = 6;
-            menuItem8.Shortcut = System.Windows.Forms.Shortcut.CtrlE;
-            menuItem8.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("LOAD_FROM_FILE");
-            menuItem8.Click += new System.EventHandler(openHandler);
+            // Initialize menuPaste
+            this.menuPaste.Index = 5;
+            this.menuPaste.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("EDIT_PASTE");
+            this.menuPaste.Click += new System.EventHandler(this.OnPasteClick);
+            menuLoadFromFile.Index = 6;
+            menuLoadFromFile.Shortcut = System.Windows.Forms.Shortcut.CtrlE;
+            menuLoadFromFile.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("LOAD_FROM_FILE");
+            menuLoadFromFile.Click += new System.EventHandler(openHandler);
             menuSaveToFile.Index = 7;
             menuSaveToFile.Shortcut = System.Windows.Forms.Shortcut.CtrlI;
             menuSaveToFile.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("MENU_SAVE_TO_FILE_CMD");
@@ -483,10 +483,10 @@ namespace IBM.Data.Tools.GUI.Designers
                 this.menuItemQBPage.Click += new System.EventHandler(this.OnQueryBuilderClick);
 				// When ShowQueryBuilder is set, menuCheckSyntax has not been created at this point
 				// and is still null.
-				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7, menuItem3, menuItem4, menuItem6, new MenuItem("-"), menuItem8, menuSaveToFile, new MenuItem("-"), menuCheckSyntax, new MenuItem("-"), menuItemQBPage});
+				contextMenu.MenuItems.AddRange(new MenuItem[] {menuUndo, menuRedo, menuSeparator, menuCut, menuCopy, menuPaste, new MenuItem("-"), menuLoadFromFile, menuSaveToFile, new MenuItem("-"), menuCheckSyntax, new MenuItem("-"), menuItemQBPage});
 			}
 			else
-				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7,menuItem3, menuItem4, menuItem6, new MenuItem("-"), menuItem8, menuSaveToFile});
+				contextMenu.MenuItems.AddRange(new MenuItem[] {menuUndo, menuRedo, menuSeparator,menuCut, menuCopy, menuPaste, new MenuItem("-"), menuLoadFromFile, menuSaveToFile});
 		}
 
 
