@@ -55,8 +55,8 @@ namespace IBM.Data.Tools.GUI.Designers
 		private IContainer components;
 		bool textSetInternally = false;
 		public bool DirtyFlag = false;
-		bool intellEditorThread = false;
-        int intellEditorStart = 0;
+		bool infoTipActive = false;
+        int infoTipOffset = 0;
 		// Taken by the lookup threads, one lookup at a time: a lookup's changes to the lists are not mixed with another's.
 		object intellLookupLock = new object();
 		public int validHandle = 0;
@@ -532,7 +532,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			DirtyFlag = true;
             // Hook events
             db2IntellisenseEditorWidget.LostFocus += new System.EventHandler(DB2Edit_ValidationIntellisense_LostFocus);
-			intellEditorThread = false;
+			infoTipActive = false;
             // The SQL highlighting grammar is loaded from IBMDB2.SQL.language in the tools folder.
             string FileName = Path.Combine(IBM.Data.Tools.Extension.Common.ExtensionUtil.ToolsVSNetLocation, "IBMDB2.SQL");
             db2IntellisenseEditorWidget.LoadLanguageDomainFromBinary(FileName + ".language");
@@ -898,7 +898,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			// '(' starts a parameter-tip lookup on a worker thread, for the routine name read here,
 			// on the UI thread, before the '(' is in the text. ')' hides the tip and ',' shows it
-			// again, but only while intellEditorThread says a tip is active.
+			// again, but only while infoTipActive says a tip is active.
 			if (e.KeyChar == '(')
 			{
 				int start;
@@ -907,42 +907,42 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			else if(e.KeyChar == ')') 
 			{
-                bool _intellEditorThread = false;
+                bool _infoTipActive = false;
 				lock(this)
 				{
-					_intellEditorThread = this.intellEditorThread;
+					_infoTipActive = this.infoTipActive;
 				}
-                if (!_intellEditorThread)
+                if (!_infoTipActive)
                     return;
 				db2IntellisenseEditorWidget.IntelliPrompt.InfoTip.Hide();
 				lock(this)
 				{
-					this.intellEditorThread = false;
+					this.infoTipActive = false;
 				}
 			}
             else if (e.KeyChar == ',')
             {
-                bool _intellEditorThread = false;
-                int _intellEdiitorStart = 0;
+                bool _infoTipActive = false;
+                int _infoTipOffset = 0;
                 lock (this)
                 {
-                    _intellEditorThread = this.intellEditorThread;
-                    _intellEdiitorStart = this.intellEditorStart;
+                    _infoTipActive = this.infoTipActive;
+                    _infoTipOffset = this.infoTipOffset;
                 }
 
-                if (_intellEditorThread)
+                if (_infoTipActive)
                 {
-                    db2IntellisenseEditorWidget.IntelliPrompt.InfoTip.Show(_intellEdiitorStart);
+                    db2IntellisenseEditorWidget.IntelliPrompt.InfoTip.Show(_infoTipOffset);
                 }
             }
 		}
 
 		/// <summary>
 		/// Runs on a worker thread, under intellLookupLock, for the name before the '(' and its left
-		/// edge. intellEditorStart is shared with the key handler and the UI callbacks, so every
+		/// edge. infoTipOffset is shared with the key handler and the UI callbacks, so every
 		/// write after the first one is made under lock(this).
 		/// </summary>
-		private void DoIntellisense(string str, int start)
+		private void DoIntellisense(string routineName, int start)
 		{
             if ((object)IBMSQLAnalyzer == null)
             {
@@ -951,19 +951,19 @@ namespace IBM.Data.Tools.GUI.Designers
             this.Invoke(new EditorCallback(ClearInfoTipList));
             // The tip is anchored at the name's left edge. A trailing '(' is removed so only the
             // routine name is looked up.
-            intellEditorStart = start;
-            if (str == null)
+            infoTipOffset = start;
+            if (routineName == null)
                 return;
-            str = str.Trim();
-            if (str.EndsWith("("))
-                str = str.Substring(0, str.Length - 1).TrimEnd();
-            if (str.Length == 0)
+            routineName = routineName.Trim();
+            if (routineName.EndsWith("("))
+                routineName = routineName.Substring(0, routineName.Length - 1).TrimEnd();
+            if (routineName.Length == 0)
                 return;
 
             #region variable_declarations
 
             int maxUDFParamSize = 0;
-            ArrayList overloadList = IBMSQLAnalyzer.GetOverloadList(str);
+            ArrayList overloadList = IBMSQLAnalyzer.GetOverloadList(routineName);
 
             #endregion
 
@@ -976,7 +976,7 @@ namespace IBM.Data.Tools.GUI.Designers
             // nothing after a failed lookup.
             lock (this)
             {
-                intellEditorThread = true;
+                infoTipActive = true;
             }
 
             maxUDFParamSize = 0;
@@ -1003,17 +1003,17 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 #region variable_declarations
 
-            int _intellEditorStart = 0;
+            int _infoTipOffset = 0;
             ActiproSoftware.SyntaxEditor.IntelliPromptInfoTip intellPrompt = null;
 #endregion
 
             lock (this)
             {
-                _intellEditorStart = intellEditorStart;
+                _infoTipOffset = infoTipOffset;
                 intellPrompt = db2IntellisenseEditorWidget.IntelliPrompt.InfoTip;
             }
 
-            intellPrompt.Show(_intellEditorStart);
+            intellPrompt.Show(_infoTipOffset);
 		}
 
 		private void ClearInfoTipList()
