@@ -291,7 +291,7 @@ namespace IBM.Data.Tools.GUI.Designers
             this.db2IntellisenseEditorWidget.Trigger += new ActiproSoftware.SyntaxEditor.TriggerEventHandler(this.db2IntellisenseEditorWidget_Trigger);
             this.db2IntellisenseEditorWidget.TextChanged += new ActiproSoftware.SyntaxEditor.DocumentModificationEventHandler(this.db2IntellisenseEditorWidget_TextChanged);
             this.db2IntellisenseEditorWidget.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.db2IntellisenseEditorWidget_KeyPress);
-            this.db2IntellisenseEditorWidget.Enter += new System.EventHandler(this.DB2Conn_IntelliEditor_LostFocus);
+            this.db2IntellisenseEditorWidget.Enter += new System.EventHandler(this.db2IntellisenseEditorWidget_Enter);
             this.db2IntellisenseEditorWidget.IntelliPromptMemberListSelectedItemChanged += new System.EventHandler(this.db2IntellisenseEditorWidget_IntelliPromptMemberListSelectedItemChanged);
             this.db2IntellisenseEditorWidget.KeyUp += new System.Windows.Forms.KeyEventHandler(this.db2IntellisenseEditorWidget_KeyUp);
             this.AccessibleDescription = resources.GetString("$this.AccessibleDescription");
@@ -531,7 +531,7 @@ namespace IBM.Data.Tools.GUI.Designers
             db2IntellisenseEditorWidget.UnicodeEnabled = ControlStyler.isUnicode(out sTrailingBlanks);
 			DirtyFlag = true;
             // Hook events
-            db2IntellisenseEditorWidget.LostFocus += new System.EventHandler(DB2Edit_ValidationIntellisense_LostFocus);
+            db2IntellisenseEditorWidget.LostFocus += new System.EventHandler(db2IntellisenseEditorWidget_LostFocus);
 			infoTipActive = false;
             // The SQL highlighting grammar is loaded from IBMDB2.SQL.language in the tools folder.
             string FileName = Path.Combine(IBM.Data.Tools.Extension.Common.ExtensionUtil.ToolsVSNetLocation, "IBMDB2.SQL");
@@ -810,13 +810,13 @@ namespace IBM.Data.Tools.GUI.Designers
 
         private void DB2_AddMemberList(ActiproSoftware.SyntaxEditor.IntelliPromptMemberListItem item)
         {
-            ActiproSoftware.SyntaxEditor.IntelliPromptMemberList listitem = null;
+            ActiproSoftware.SyntaxEditor.IntelliPromptMemberList memList = null;
 
             lock (this)
             {
-                listitem = db2IntellisenseEditorWidget.IntelliPrompt.MemberList;
-                if (listitem != null)
-                    listitem.Add(item);
+                memList = db2IntellisenseEditorWidget.IntelliPrompt.MemberList;
+                if (memList != null)
+                    memList.Add(item);
             }
         }
 
@@ -984,12 +984,12 @@ namespace IBM.Data.Tools.GUI.Designers
             while (enumerator.MoveNext())
             {
                 string tip = null;
-                IBM.Data.Tools.IBMObjects.OverloadMethod tableMethod = (IBM.Data.Tools.IBMObjects.OverloadMethod)enumerator.Current;
+                IBM.Data.Tools.IBMObjects.OverloadMethod overload = (IBM.Data.Tools.IBMObjects.OverloadMethod)enumerator.Current;
                 // Each overload becomes one info-tip entry in the form <b>Name(</b>params<b>)</b>,
                 // with the routine comment on a second line when there is one.
-                tip = "<b>" + tableMethod.Name + "(</b>" + tableMethod.GetFormalParmList() + "<b>)</b>";
-                if (tableMethod.Comment != null && tableMethod.Comment.Trim().Length > 0)
-                    tip = tip + "<br/>" + tableMethod.Comment;
+                tip = "<b>" + overload.Name + "(</b>" + overload.GetFormalParmList() + "<b>)</b>";
+                if (overload.Comment != null && overload.Comment.Trim().Length > 0)
+                    tip = tip + "<br/>" + overload.Comment;
                 this.Invoke(new ItemCallback<string>(DoAddInfoTip),
                 new object[] { tip });
                 if (tip.Length > maxUDFParamSize)
@@ -1052,7 +1052,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				OnDB2EditorKeyUp(sender, e);
 		}
 
-        private void DB2Edit_ValidationIntellisense_LostFocus(object sender, System.EventArgs e)
+        private void db2IntellisenseEditorWidget_LostFocus(object sender, System.EventArgs e)
         {
             try
             {
@@ -1068,7 +1068,7 @@ namespace IBM.Data.Tools.GUI.Designers
         {
         }
 
-		private void DB2Conn_IntelliEditor_LostFocus(object sender, System.EventArgs e)
+		private void db2IntellisenseEditorWidget_Enter(object sender, System.EventArgs e)
 		{
 			this.SetAccessibility(stringAccessibleDesc + ". " + db2IntellisenseEditorWidget.Text);
 		}
@@ -1141,8 +1141,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 IBM.Data.Tools.IBMObjects.DataConn db2DataConn = FenveRaManager.CurrentActiveDesigner.getDataConnectionFromHierarchy();
                 VSConnection dbConn = null;
                 dbConn = db2DataConn.VsConnInst;
-                VSCommand dbEmdb2 = dbConn.CreateCommand(sql);
-                dbEmdb2.DbCommandInst.Prepare();
+                VSCommand command = dbConn.CreateCommand(sql);
+                command.DbCommandInst.Prepare();
 
                 MessageBox.Show("Command passed the syntax check.", "Validate SQL");
             }
