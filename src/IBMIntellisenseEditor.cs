@@ -327,7 +327,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				if(textSetInternally)
                     return;
                 // A null value becomes an empty string, so the Trim below never runs on null.
-                if ((object)value == null)
+                if (value == null)
                     value = new string(' ', 0);
 				db2IntellisenseEditorWidget.Text = value;
                 // The validate button is enabled only while the text contains characters other
@@ -351,8 +351,7 @@ namespace IBM.Data.Tools.GUI.Designers
             {
                 return;
             }
-            string str = this.db2IntellisenseEditorWidget.Text;
-            IBMSQLAnalyzer.AutomaticCheckText_custom_40(str, true, this);
+            IBMSQLAnalyzer.AutomaticCheckText_custom_40(this.db2IntellisenseEditorWidget.Text, true, this);
         }
 
         public System.Windows.Forms.Button SQLValidateButton
@@ -688,7 +687,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
             if (line == null)
                 return;
-            if ((object)this.IBMSQLAnalyzer == null)
+            if (this.IBMSQLAnalyzer == null)
             {
                 return;
             }
@@ -944,7 +943,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		/// </summary>
 		private void DoIntellisense(string routineName, int start)
 		{
-            if ((object)IBMSQLAnalyzer == null)
+            if (IBMSQLAnalyzer == null)
             {
                 return;
             }
