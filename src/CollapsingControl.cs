@@ -33,8 +33,8 @@ namespace IBM.Data.Tools.GUI.Designers
 		private System.Windows.Forms.Panel panelHeader;
 		int xheight = 0;
 		private System.Windows.Forms.Panel panelBody;
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Button btn1;
+		private System.Windows.Forms.Label titleLabel;
+		private System.Windows.Forms.Button collapseExpandButton;
 		private System.Windows.Forms.ImageList imageSymbolList;
 
 		int paddingbtleft=5;
@@ -59,7 +59,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			get
 			{
-				return this.btn1;
+				return this.collapseExpandButton;
 			}
 		}
 		#region Metodos de configuracion
@@ -71,16 +71,16 @@ namespace IBM.Data.Tools.GUI.Designers
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CollapsingControl));
 			this.panelHeader = new System.Windows.Forms.Panel();
-            this.label1 = new System.Windows.Forms.Label();
-			this.btn1 = new System.Windows.Forms.Button();
+            this.titleLabel = new System.Windows.Forms.Label();
+			this.collapseExpandButton = new System.Windows.Forms.Button();
 			this.imageSymbolList = new System.Windows.Forms.ImageList(this.components);
 			this.panelBody = new System.Windows.Forms.Panel();
 			this.panelHeader.SuspendLayout();
 			this.SuspendLayout();
 
 			// panelHeader
-			this.panelHeader.Controls.Add(this.label1);
-			this.panelHeader.Controls.Add(this.btn1);
+			this.panelHeader.Controls.Add(this.titleLabel);
+			this.panelHeader.Controls.Add(this.collapseExpandButton);
 			this.panelHeader.Dock = System.Windows.Forms.DockStyle.Top;
 			this.panelHeader.Location = new System.Drawing.Point(0, 0);
 			this.panelHeader.Name = "panel1";
@@ -89,26 +89,26 @@ namespace IBM.Data.Tools.GUI.Designers
 			this.panelHeader.Paint  += new System.Windows.Forms.PaintEventHandler(this.panelHeader_Paint);
 			
 			// label
-			this.label1.AutoSize = true;
-			this.label1.BackColor = System.Drawing.SystemColors.Control;
-			this.label1.ForeColor = System.Drawing.SystemColors.WindowText;
-			this.label1.Location = new System.Drawing.Point(22, 4);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(88, 13);
-			this.label1.TabIndex = 5;
-			this.label1.Text = "CollapsingControl";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.titleLabel.AutoSize = true;
+			this.titleLabel.BackColor = System.Drawing.SystemColors.Control;
+			this.titleLabel.ForeColor = System.Drawing.SystemColors.WindowText;
+			this.titleLabel.Location = new System.Drawing.Point(22, 4);
+			this.titleLabel.Name = "label1";
+			this.titleLabel.Size = new System.Drawing.Size(88, 13);
+			this.titleLabel.TabIndex = 5;
+			this.titleLabel.Text = "CollapsingControl";
+			this.titleLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 
-			this.btn1.Anchor = System.Windows.Forms.AnchorStyles.Left;
-			this.btn1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.btn1.ForeColor = System.Drawing.SystemColors.Control;
-			this.btn1.ImageKey = "Minus.gif";
-			this.btn1.ImageList = imageSymbolList;
-			this.btn1.Location = new System.Drawing.Point(0,2);
-			this.btn1.Name = "btn1";
-			this.btn1.Size = new System.Drawing.Size(16, 16);
-			this.btn1.TabIndex = 0;
-			this.btn1.Click += new System.EventHandler(this.btn1_Click);
+			this.collapseExpandButton.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			this.collapseExpandButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.collapseExpandButton.ForeColor = System.Drawing.SystemColors.Control;
+			this.collapseExpandButton.ImageKey = "Minus.gif";
+			this.collapseExpandButton.ImageList = imageSymbolList;
+			this.collapseExpandButton.Location = new System.Drawing.Point(0,2);
+			this.collapseExpandButton.Name = "btn1";
+			this.collapseExpandButton.Size = new System.Drawing.Size(16, 16);
+			this.collapseExpandButton.TabIndex = 0;
+			this.collapseExpandButton.Click += new System.EventHandler(this.collapseExpandButton_Click);
 
 			// imageList
 			this.imageSymbolList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
@@ -153,8 +153,8 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				if (checkStateOut != "+")
 				{
-					btn1.Tag = "+";
-					btn1.Image = imageSymbolList.Images[1];
+					collapseExpandButton.Tag = "+";
+					collapseExpandButton.Image = imageSymbolList.Images[1];
 					// Keeps the height from before collapsing, for whoever handles Collapsed.
 					HeightEx = this.Height;
 					RaiseCollapsed();
@@ -164,8 +164,8 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				if (checkStateOut != "-")
 				{
-					btn1.Tag = "-";
-					btn1.Image = imageSymbolList.Images[0];
+					collapseExpandButton.Tag = "-";
+					collapseExpandButton.Image = imageSymbolList.Images[0];
 					RaiseExpanded();
 				}
 			}
@@ -182,7 +182,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// The child fills the header and the button is hidden, so after this the section can't
 			// be toggled from the header.
 			cntChild.Dock = System.Windows.Forms.DockStyle.Fill;			
-			btn1.Visible = false;			
+			collapseExpandButton.Visible = false;			
 			panelHeader.BorderStyle = System.Windows.Forms.BorderStyle.None;			
 			this.Height = cntChild.Height;
 			// Tells panelHeader_Paint to skip the separator lines, for this control and for the
@@ -204,14 +204,14 @@ namespace IBM.Data.Tools.GUI.Designers
 			string checkStateOut = CheckState;
 			if (checkStateOut == "+")
 			{
-				btn1.Tag = "-";
-				btn1.Image = imageSymbolList.Images[0];
+				collapseExpandButton.Tag = "-";
+				collapseExpandButton.Image = imageSymbolList.Images[0];
 				RaiseExpanded();
 			}
 			else if (checkStateOut == "-")
 			{
-				btn1.Tag = "+";
-				btn1.Image = imageSymbolList.Images[1];
+				collapseExpandButton.Tag = "+";
+				collapseExpandButton.Image = imageSymbolList.Images[1];
 				HeightEx = this.Height;
 				RaiseCollapsed();
 			}
@@ -229,8 +229,8 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		internal void SetTabIndex(int tabIndex)
 		{
-			btn1.TabIndex = tabIndex;
-			label1.TabIndex = tabIndex;
+			collapseExpandButton.TabIndex = tabIndex;
+			titleLabel.TabIndex = tabIndex;
 		}
 
 		// metodo que contrae el control
@@ -250,26 +250,26 @@ namespace IBM.Data.Tools.GUI.Designers
 			// Reading normalizes a null or empty Tag to "-", so a control nobody has toggled
 			// counts as expanded, and the read itself stores that value.
 			get{
-				if (btn1.Tag==null)
+				if (collapseExpandButton.Tag==null)
 				{
-					btn1.Tag = "-";
+					collapseExpandButton.Tag = "-";
 				}
 				else
 				{
-					if ((string)btn1.Tag=="")
+					if ((string)collapseExpandButton.Tag=="")
 					{
-						btn1.Tag = "-";						
+						collapseExpandButton.Tag = "-";						
 					}
 				}
-			return (string)btn1.Tag;}	
+			return (string)collapseExpandButton.Tag;}	
 			// The button shows the symbol of the state ("-" expanded, else collapsed). An empty
 			// value also hides the button, so the section can no longer be toggled from the header.
 			set{
-				btn1.Tag=value;			
-				btn1.Image = imageSymbolList.Images[value == "-" ? 0 : 1];
+				collapseExpandButton.Tag=value;			
+				collapseExpandButton.Image = imageSymbolList.Images[value == "-" ? 0 : 1];
 				if (value == "")
 				{
-					btn1.Visible = false;
+					collapseExpandButton.Visible = false;
 				}
 			}
 					
@@ -277,7 +277,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 
 		// evento del click sobre el button			
-		private void btn1_Click(object sender, System.EventArgs e)
+		private void collapseExpandButton_Click(object sender, System.EventArgs e)
 		{	
 			ToggleExpanded();			
 					
@@ -318,38 +318,38 @@ namespace IBM.Data.Tools.GUI.Designers
 		[Browsable(true)]
 		internal string Text
 		{
-			get { return label1.Text; }
-			set { base.Text = value;label1.Text = value; }
+			get { return titleLabel.Text; }
+			set { base.Text = value;titleLabel.Text = value; }
 		}
 
 		[Browsable(true)]
 		internal string Title
 		{
-			get {return label1.Text;}
+			get {return titleLabel.Text;}
 			set 
 			{
 				base.Text = value;
-				label1.Text = value;
+				titleLabel.Text = value;
 				// The button gets the same accessible name, so both are announced with the section
 				// title.
-				label1.AccessibleName = value;
-				label1.AccessibleDescription = value;
-				btn1.AccessibleName = value;
-				btn1.AccessibleDescription = value;
+				titleLabel.AccessibleName = value;
+				titleLabel.AccessibleDescription = value;
+				collapseExpandButton.AccessibleName = value;
+				collapseExpandButton.AccessibleDescription = value;
 				}
 		}
 
 		[Browsable(true)]
 		internal Font CaptionFont
 		{
-			get { return label1.Font; }
-			set { base.Font = value; label1.Font = value; }
+			get { return titleLabel.Font; }
+			set { base.Font = value; titleLabel.Font = value; }
 		}
 		[Browsable(true)]
 		internal ContentAlignment TextAlign
 		{
-			get { return label1.TextAlign; }
-			set { label1.TextAlign = value; }
+			get { return titleLabel.TextAlign; }
+			set { titleLabel.TextAlign = value; }
 		}
 		[Browsable(true)]
 		// definicion de la altura
