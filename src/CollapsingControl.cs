@@ -443,9 +443,9 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		private void panelHeader_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			CollapsingControl xserver;	//Object Container
-			int xi;				//Iterator
-			CollapsingControl x2server;	//Object Container
+			CollapsingControl previousSibling;	//Object Container
+			int i;				//Iterator
+			CollapsingControl sibling;	//Object Container
 			Graphics g=e.Graphics;
 			// The pens are released when the painting ends, also on the early returns.
 			using (Pen blue = new Pen(panelHeader.BackColor,1), white = new Pen(Color.WhiteSmoke,1), gray = new Pen(Color.Gray,1))
@@ -469,29 +469,29 @@ namespace IBM.Data.Tools.GUI.Designers
 				// as expanded.
 				if (string.Compare(CheckState, "-") == 0)
 				{
-					xserver=null;
-					for (xi=0; xi < this.Parent.Controls.Count; xi++)
+					previousSibling=null;
+					for (i=0; i < this.Parent.Controls.Count; i++)
 					{
-						x2server=this.Parent.Controls[xi] as CollapsingControl;
-						if(x2server.Index!=Index)
+						sibling=this.Parent.Controls[i] as CollapsingControl;
+						if(sibling.Index!=Index)
 						{
 							continue;
 						}
 						//Obtenemos el control anterior
 						try
 						{
-							// For the first child, index -1 throws; the catch leaves xserver at its
+							// For the first child, index -1 throws; the catch leaves previousSibling at its
 							// previous value.
-							xserver=this.Parent.Controls[xi-1] as CollapsingControl;
+							previousSibling=this.Parent.Controls[i-1] as CollapsingControl;
 						}
 						catch
 						{
 						}
-						if(xserver==null)
+						if(previousSibling==null)
 						{
 							continue;
 						}
-						if(xserver.isControlDocked)
+						if(previousSibling.isControlDocked)
 						{
 							return;
 						}
