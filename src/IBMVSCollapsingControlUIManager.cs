@@ -271,11 +271,11 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		public void AddSection(string SectionCaption, Control ctlRef, out string sectionKey, bool bCollapsed)
 		{
-			string p = "";
+			string key = "";
 			
 			// The key comes from the basic overload; the collapsed list is keyed by it and only
 			// used by the next ResetLayout.
-			AddSection(SectionCaption, ctlRef, out p); //Key
+			AddSection(SectionCaption, ctlRef, out key); //Key
 			
 			if (bCollapsed == true)
 			{
@@ -284,33 +284,33 @@ namespace IBM.Data.Tools.GUI.Designers
 				for (int i=0; i< this.ExpandedControlList.Count; i++)
 				{
 					c = this.ExpandedControlList.GetByIndex(i) as CollapsingControl;
-					if(c.Name == p)
+					if(c.Name == key)
 					{
-						this.CollapsedControlList.Add(p, c);
+						this.CollapsedControlList.Add(key, c);
 					}
 				}
 			}
 
-			sectionKey = p;
+			sectionKey = key;
 			ResetLayout();
 		}
 
 		public void AddSection (string SectionCaption, Control ctlRef, out string sectionKey,bool bLocked, object indention )
 		{
-			string p = "";
+			string key = "";
 			CollapsingControl c = null;
 			int i = 0;
 			
 			
-			AddSection(SectionCaption, ctlRef, out p); //Key
+			AddSection(SectionCaption, ctlRef, out key); //Key
 			for (i=0; i< this.ExpandedControlList.Count; i++)
 			{				
 				c = this.ExpandedControlList.GetByIndex(i) as CollapsingControl;
-				if(c.Name == p)
+				if(c.Name == key)
 				{
 					// An empty CheckState marks the section as one with no collapse button;
 					// AdjustControl skips such sections.
-					this.ctlCollapsedIndention.Add(p, c);	
+					this.ctlCollapsedIndention.Add(key, c);	
 					c.CheckState = ("");
 					break;
 				}
@@ -331,7 +331,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				string m = ex.Message; 
 			}
-			sectionKey = p;
+			sectionKey = key;
 			ResetLayout();
 		}
 
@@ -622,39 +622,39 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		internal void SetSectionVisible(bool bVisible, string SectionKey)
 		{
-			CollapsingControl CC3;
+			CollapsingControl section;
 
 			for (int i = 0; i <= ExpandedControlList.Count - 1; i++)
 			{
 				if ((string)ExpandedControlList.GetKey(i) == SectionKey)
 				{
-					CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(i);
-					CC3.Visible = bVisible;
+					section = (CollapsingControl)ExpandedControlList.GetByIndex(i);
+					section.Visible = bVisible;
 					return;
 				}
 			}
 		}
 
-		internal void ReplaceSectionContent(string i,string S,Control ctl)
+		internal void ReplaceSectionContent(string sectionKey,string caption,Control ctl)
 		{
 			int j;
-			CollapsingControl CC3;
+			CollapsingControl section;
 
 			//remove current one ...
 			for (j = 0; j <= ExpandedControlList.Count - 1; j++)
 			{
-				if ((string)ExpandedControlList.GetKey(j) == i)
+				if ((string)ExpandedControlList.GetKey(j) == sectionKey)
 				{
-					CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(j);
+					section = (CollapsingControl)ExpandedControlList.GetByIndex(j);
 					// This expects the section to already hold a content control at position 0.
-					CC3.Controls.Remove(CC3.Controls[0]);
-					CC3.Controls.Add(ctl);
-					CC3.Title = S;
-					CC3.HeightExpanded = ctl.Height;
+					section.Controls.Remove(section.Controls[0]);
+					section.Controls.Add(ctl);
+					section.Title = caption;
+					section.HeightExpanded = ctl.Height;
 					// The stored height and width, under the section's key, are updated so the next
 					// layout uses the new content size for its row and scroll size.
-					ctlCollapsedHeight[i] = ctl.Height;
-					this.ExpandedControlWidth[i] = ctl.Width;
+					ctlCollapsedHeight[sectionKey] = ctl.Height;
+					this.ExpandedControlWidth[sectionKey] = ctl.Width;
 
 					if (ctl == null)
 					{
@@ -675,12 +675,12 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				if ((string)ExpandedControlList.GetKey(i) == SectionKey)
 				{
-					CollapsingControl CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(i);
-					if (CC3 == null)
+					CollapsingControl section = (CollapsingControl)ExpandedControlList.GetByIndex(i);
+					if (section == null)
 					{
 						return;
 					}
-					CC3.CaptionFont = vNewValue;
+					section.CaptionFont = vNewValue;
 					return;
 				}
 			}
@@ -689,19 +689,19 @@ namespace IBM.Data.Tools.GUI.Designers
 		internal Font GetSectionCaptionFont(string vKey)
 		{
 			int i;
-			CollapsingControl CC3 = null;
+			CollapsingControl section = null;
 
 			for (i = 0; i <= ExpandedControlList.Count - 1; i++)
 			{
 				if ((string)ExpandedControlList.GetKey(i) == vKey)
 				{
-					CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(i);
+					section = (CollapsingControl)ExpandedControlList.GetByIndex(i);
 					break;
 				}
 			}
 
-			// This throws when the key is not found, because CC3 is still null.
-			return CC3.CaptionFont;
+			// This throws when the key is not found, because section is still null.
+			return section.CaptionFont;
 		}
 
 		internal void ClearSections()
