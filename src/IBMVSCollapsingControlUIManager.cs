@@ -16,7 +16,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		SortedList		CollapsedControlList;
 		SortedList		ExpandedControlList;
-		SortedList		ctlCollapsedHeight;
+		SortedList		ExpandedControlHeight;
 		SortedList		ctlCollapsedIndention;
 		SortedList		ExpandedControlWidth;
 
@@ -84,7 +84,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// 
 			this.Controls.Add(this.c1);
 			this.Name = "IBMVSCollapsingControlUIManager";
-			this.SizeChanged += new System.EventHandler(this.ucww_SizeChanged);
+			this.SizeChanged += new System.EventHandler(this.IBMVSCollapsingControlUIManager_SizeChanged);
 			((System.ComponentModel.ISupportInitialize)(this.c1)).EndInit();
 			this.ResumeLayout(false);
 
@@ -133,7 +133,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 		}
 
-		private void ucww_SizeChanged(object sender, System.EventArgs e)
+		private void IBMVSCollapsingControlUIManager_SizeChanged(object sender, System.EventArgs e)
 		{
 		}
 
@@ -359,9 +359,9 @@ namespace IBM.Data.Tools.GUI.Designers
 				ExpandedControlList = new SortedList();
 			}
 
-			if (ctlCollapsedHeight == null)
+			if (ExpandedControlHeight == null)
 			{
-				ctlCollapsedHeight = new SortedList();
+				ExpandedControlHeight = new SortedList();
 			}
 
 			if (CollapsedControlList == null)
@@ -391,7 +391,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				ctlC.HeightExpanded = ctlC.Height;
 				// Heights and widths are only recorded when content is given, so the height and
 				// width lists can have fewer entries than the section list.
-				ctlCollapsedHeight.Add(ctlC.Name, ctlC.Height);
+				ExpandedControlHeight.Add(ctlC.Name, ctlC.Height);
 				ExpandedControlWidth.Add(ctlC.Name, ctlRef.Width);
 			}
 
@@ -449,11 +449,11 @@ namespace IBM.Data.Tools.GUI.Designers
 			CollapsingControl ctlC;
 
 			//Ensure that total height and width are accurate...
-			for (i = 0; i <= ctlCollapsedHeight.Count - 1; i++)
+			for (i = 0; i <= ExpandedControlHeight.Count - 1; i++)
 			{
 				// Each section adds its content height plus 30 for the caption strip. Example: two
 				// sections of 100 and 200 give 130 + 230 + 60 = 420 for the scroll height.
-				totalHeight = totalHeight + (int)ctlCollapsedHeight.GetByIndex(i) + 30;
+				totalHeight = totalHeight + (int)ExpandedControlHeight.GetByIndex(i) + 30;
 				if ((int)this.ExpandedControlWidth.GetByIndex(i) > totalWidth)
 				{
 					totalWidth = (int)this.ExpandedControlWidth.GetByIndex(i);
@@ -533,7 +533,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					{
 						// The height is looked up by the section's key; a section added without
 						// content has none and gets the caption strip alone.
-						object height = ctlCollapsedHeight[ExpandedControlList.GetKey(i)];
+						object height = ExpandedControlHeight[ExpandedControlList.GetKey(i)];
 						this.c1.Grid.Rows[i].Size = (height == null ? 0 : (int)height) + 30;
 					}
 					this.c1.Grid.Rows[i].IsFixedSize = true;
@@ -653,7 +653,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					section.HeightExpanded = ctl.Height;
 					// The stored height and width, under the section's key, are updated so the next
 					// layout uses the new content size for its row and scroll size.
-					ctlCollapsedHeight[sectionKey] = ctl.Height;
+					ExpandedControlHeight[sectionKey] = ctl.Height;
 					this.ExpandedControlWidth[sectionKey] = ctl.Width;
 
 					if (ctl == null)
@@ -718,7 +718,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			// Every list keyed by section is reset, so no entry of a removed section is left.
 			ExpandedControlList = new SortedList();
-			ctlCollapsedHeight = new SortedList();
+			ExpandedControlHeight = new SortedList();
 			CollapsedControlList = new SortedList();
 			ctlCollapsedIndention = new SortedList();
 			ExpandedControlWidth = new SortedList();
@@ -738,9 +738,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			ctlC = (Control)ExpandedControlList[SectionKey];
 			ExpandedControlList.Remove(SectionKey);
 
-			if (ctlCollapsedHeight.Contains(SectionKey) == true)
+			if (ExpandedControlHeight.Contains(SectionKey) == true)
 			{
-				ctlCollapsedHeight.Remove(SectionKey);
+				ExpandedControlHeight.Remove(SectionKey);
 			}
 
 			if (CollapsedControlList.Contains(SectionKey) == true)
