@@ -29,16 +29,16 @@ namespace IBM.Data.Tools.GUI.Designers
 
         private System.ComponentModel.IContainer components;
         private XmlDocument xmlDocumentModelForAllWidgets;
-        private IBMVSCodeGenerator _everyNewProjectNeedsAWizard;
-        private string globalVariableDefiningValueOfCurrentClump;
-        private string thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo;
+        private IBMVSCodeGenerator codeGenerator;
+        private string xmlManagerRootTagName;
+        private string connectionXML;
         internal IBMVSCodeGenerator.CodeGeneratorMode currentMode;
 
         public string ManagerID;
 
         private ArrayList childManagers = new ArrayList();
         internal ArrayList childWidgets = new ArrayList();
-        private bool isConvertingManagerDocumentToString = true;
+        private bool includeConnectionXML = true;
         internal bool isInitializing = true;
         private Hashtable hotKeyList = new Hashtable();
 
@@ -253,11 +253,11 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             get
             {
-                return isConvertingManagerDocumentToString;
+                return includeConnectionXML;
             }
             set
             {
-                isConvertingManagerDocumentToString = value;
+                includeConnectionXML = value;
                 if (this.MasterModelDOM == null)
                 {
                     return;
@@ -304,11 +304,11 @@ namespace IBM.Data.Tools.GUI.Designers
             manager.ModelDOMXpath = tmpManager.ModelDOMXpath + "/" + manager.XMLManagerRootTagName;
             // The backing field is written directly, so no declaration stripping or cascade to
             // children happens here; the recursion below covers the children instead.
-            if (FenveRaUtilities.Are2StringsTheSame(manager.thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo, tmpManager.DataConnectionXML) == false)
+            if (FenveRaUtilities.Are2StringsTheSame(manager.connectionXML, tmpManager.DataConnectionXML) == false)
             {
-                if (manager.OnDataConnectionXMLChanged(manager.thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo, tmpManager.DataConnectionXML))
+                if (manager.OnDataConnectionXMLChanged(manager.connectionXML, tmpManager.DataConnectionXML))
                 {
-                    manager.thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo = tmpManager.DataConnectionXML;
+                    manager.connectionXML = tmpManager.DataConnectionXML;
                 }
             }
             // The field is set rather than Mode, so no OnModeChanged events fire while the tree is
@@ -472,11 +472,11 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             get
             {
-                return _everyNewProjectNeedsAWizard;
+                return codeGenerator;
             }
             set
             {
-                _everyNewProjectNeedsAWizard = value;
+                codeGenerator = value;
             }
         }
 
@@ -511,11 +511,11 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             get
             {
-                return globalVariableDefiningValueOfCurrentClump;
+                return xmlManagerRootTagName;
             }
             set
             {
-                globalVariableDefiningValueOfCurrentClump = value;
+                xmlManagerRootTagName = value;
             }
         }
 
@@ -528,7 +528,7 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             get
             {
-                return thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo;
+                return connectionXML;
             }
             set
             {
@@ -539,15 +539,15 @@ namespace IBM.Data.Tools.GUI.Designers
                 {
                     // The veto hook is consulted only after initialization and only for a real
                     // change; a rejected value leaves this manager and its children unchanged.
-                    if (!FenveRaUtilities.Are2StringsTheSame(thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo, value))
+                    if (!FenveRaUtilities.Are2StringsTheSame(connectionXML, value))
                     {
-                        if (OnDataConnectionXMLChanged(thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo, value) == false)
+                        if (OnDataConnectionXMLChanged(connectionXML, value) == false)
                         {
                             return;
                         }
                     }
                 }
-                thisIsWhatTellsUsWhichConnectionThisDataStreamIsBoundTo = value;
+                connectionXML = value;
                 // Children receive the value even when it did not change, and each one may apply
                 // its own veto.
                 foreach (IBMVSWidgetManager child in childManagers)
