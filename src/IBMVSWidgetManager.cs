@@ -127,7 +127,7 @@ namespace IBM.Data.Tools.GUI.Designers
             // fully set up: first for the child managers, which deferred theirs while this one
             // was initializing, then for this one.
             intializeTheManagerUsingConnectionString(topLevelRootXmlTagName, dataConnectionXML, managerID);
-            MeInitializeMySelfAndTheChildren(this);
+            PostInitializeWithChildren(this);
         }
 
         private void intializeTheManagerUsingConnectionString(string topLevelRootXmlTagName, string dataConnectionXML, string managerID)
@@ -186,21 +186,21 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             if (UIManager == null)
             {
-                this.MeInitializeMySelfAndTheChildren(this);
+                this.PostInitializeWithChildren(this);
                 return;
             }
             if (UIManager.isInitializing)
             {
                 return;
             }
-            this.MeInitializeMySelfAndTheChildren(UIManager);
+            this.PostInitializeWithChildren(UIManager);
         }
 
         /// <summary>
         /// Post-order walk: every child manager gets PostInitialize before its parent, so a parent
         /// can rely on initialized children.
         /// </summary>
-        private void MeInitializeMySelfAndTheChildren(IBMVSWidgetManager uiManager)
+        private void PostInitializeWithChildren(IBMVSWidgetManager uiManager)
         {
             if (uiManager == null)
             {
@@ -208,7 +208,7 @@ namespace IBM.Data.Tools.GUI.Designers
             }
             foreach (IBMVSWidgetManager child in uiManager.childManagers)
             {
-                this.MeInitializeMySelfAndTheChildren(child);
+                this.PostInitializeWithChildren(child);
             }
             uiManager.PostInitialize();
         }
@@ -297,23 +297,23 @@ namespace IBM.Data.Tools.GUI.Designers
         /// paths, e.g. parent path "IBM_VS_WIDGET_MANAGER" and tag "TABLE" give
         /// "IBM_VS_WIDGET_MANAGER/TABLE".
         /// </summary>
-        private void ShareModelWithChild(IBMVSWidgetManager manager, IBMVSWidgetManager tmpManager)
+        private void ShareModelWithChild(IBMVSWidgetManager manager, IBMVSWidgetManager parentManager)
         {
-            manager.MasterModelDOM = tmpManager.MasterModelDOM;
-            manager.OriginalMasterModelDOM = tmpManager.OriginalMasterModelDOM;
-            manager.ModelDOMXpath = tmpManager.ModelDOMXpath + "/" + manager.XMLManagerRootTagName;
+            manager.MasterModelDOM = parentManager.MasterModelDOM;
+            manager.OriginalMasterModelDOM = parentManager.OriginalMasterModelDOM;
+            manager.ModelDOMXpath = parentManager.ModelDOMXpath + "/" + manager.XMLManagerRootTagName;
             // The backing field is written directly, so no declaration stripping or cascade to
             // children happens here; the recursion below covers the children instead.
-            if (FenveRaUtilities.Are2StringsTheSame(manager.connectionXML, tmpManager.DataConnectionXML) == false)
+            if (FenveRaUtilities.Are2StringsTheSame(manager.connectionXML, parentManager.DataConnectionXML) == false)
             {
-                if (manager.OnDataConnectionXMLChanged(manager.connectionXML, tmpManager.DataConnectionXML))
+                if (manager.OnDataConnectionXMLChanged(manager.connectionXML, parentManager.DataConnectionXML))
                 {
-                    manager.connectionXML = tmpManager.DataConnectionXML;
+                    manager.connectionXML = parentManager.DataConnectionXML;
                 }
             }
             // The field is set rather than Mode, so no OnModeChanged events fire while the tree is
             // being wired.
-            manager.currentMode = tmpManager.Mode;
+            manager.currentMode = parentManager.Mode;
             foreach (IBMVSWidgetManager child in manager.childManagers)
             {
                 this.ShareModelWithChild(child, manager);
@@ -409,14 +409,14 @@ namespace IBM.Data.Tools.GUI.Designers
         /// <summary>
         /// Afterwards every manager in the tree shares the same current and original documents.
         /// </summary>
-        private void setObjectAndChildrenXml(IBMVSWidgetManager me, XmlDocument bureau, XmlDocument bureau2)
+        private void setObjectAndChildrenXml(IBMVSWidgetManager manager, XmlDocument modelDOM, XmlDocument originalModelDOM)
         {
-            foreach (IBMVSWidgetManager child in me.childManagers)
+            foreach (IBMVSWidgetManager child in manager.childManagers)
             {
-                setObjectAndChildrenXml(child, bureau, bureau2);
+                setObjectAndChildrenXml(child, modelDOM, originalModelDOM);
             }
-            me.MasterModelDOM = bureau;
-            me.OriginalMasterModelDOM = bureau2;
+            manager.MasterModelDOM = modelDOM;
+            manager.OriginalMasterModelDOM = originalModelDOM;
         }
 
         /// <summary>
@@ -442,12 +442,12 @@ namespace IBM.Data.Tools.GUI.Designers
             {
                 return;
             }
-            XmlNode manginal = defaultingNode.ParentNode;
-            if (manginal != null)
+            XmlNode parentNode = defaultingNode.ParentNode;
+            if (parentNode != null)
             {
                 defaultingNode.ParentNode.RemoveChild(defaultingNode);
             }
-            defaultingNode = this.ImportIntoTheXMLModel(defaultXMLString, manginal);
+            defaultingNode = this.ImportIntoTheXMLModel(defaultXMLString, parentNode);
             // A child always follows its parent's connection; only a top-level manager reads it
             // from the loaded state.
             if (UIManager != null)
@@ -557,31 +557,31 @@ namespace IBM.Data.Tools.GUI.Designers
             }
         }
 
-        private string StripXmlDeclaration(string composer)
+        private string StripXmlDeclaration(string xml)
         {
-            if (composer == null)
+            if (xml == null)
             {
-                return composer;
+                return xml;
             }
-            if (composer.Trim().Length == 0)
+            if (xml.Trim().Length == 0)
             {
-                return composer;
+                return xml;
             }
             // The check ignores case but needs the declaration at the very start; leading
             // whitespace leaves the text unchanged.
-            if (!composer.ToLower().StartsWith("<?xml version"))
+            if (!xml.ToLower().StartsWith("<?xml version"))
             {
-                return composer;
+                return xml;
             }
-            int indx = composer.ToLower().IndexOf("?>");
+            int indx = xml.ToLower().IndexOf("?>");
             if (indx == -1)
             {
-                return composer;
+                return xml;
             }
             // Skips both characters of "?>" so the result starts right after the declaration.
             indx++;
             indx++;
-            return composer.Substring(indx);
+            return xml.Substring(indx);
         }
 
         public virtual IBMVSCodeGenerator.CodeGeneratorMode Mode
@@ -598,7 +598,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 {
                     return;
                 }
-                bool tmp = !currentMode.Equals(value);
+                bool changed = !currentMode.Equals(value);
                 currentMode = value;
                 if (CodeGenerator != null)
                 {
@@ -607,7 +607,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 // Children and the generator are updated on every set, but OnModeChanged fires
                 // only when the value actually changed.
                 this.ModeChangeAndNotify();
-                if (!tmp)
+                if (!changed)
                 {
                     return;
                 }
@@ -638,12 +638,12 @@ namespace IBM.Data.Tools.GUI.Designers
         /// </summary>
         private void HandleVisibleChanged(object sender, EventArgs e)
         {
-            FenveRaCore fang = UIManager as FenveRaCore;
-            if (fang == null)
+            FenveRaCore designerCore = UIManager as FenveRaCore;
+            if (designerCore == null)
             {
                 return;
             }
-            fang.HideSection(!this.Visible, this);
+            designerCore.HideSection(!this.Visible, this);
         }
 
     }
