@@ -25,7 +25,7 @@ namespace IBM.Data.Tools.GUI.Designers
 	[Guid("A79B724A-03EF-47d3-BF5D-ECE55F70ADD6")]
 	public class IBMVSWidgetCore : UserControl
 	{
-		private string refXML;
+		private string modelDOMXpath;
 		private IBMVSWidgetManager refWidgetManager;
 
 		public object[] UserData;
@@ -267,11 +267,11 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			get
 			{
-				return this.refXML;
+				return this.modelDOMXpath;
 			}
 			set
 			{
-				this.refXML = value;
+				this.modelDOMXpath = value;
 			}
 		}
 
