@@ -28,7 +28,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		public System.Windows.Forms.RadioButton noProjRadioBtn;
 		public System.Windows.Forms.GroupBox projectSelectiongroupBox;
 		public System.Windows.Forms.RadioButton existingProjRadioBtn;
-		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.GroupBox separatorGroupBox;
 		public System.Windows.Forms.CheckBox executeScriptCheckBox;
 		/// <summary>
 		/// Represents what project the user
@@ -101,11 +101,11 @@ namespace IBM.Data.Tools.GUI.Designers
 				if(!this.executeScriptCheckBox.Visible)
 				{
 					// The separator group box is shown and hidden together with the check box.
-					this.groupBox1.Visible = false;
+					this.separatorGroupBox.Visible = false;
 				}
 				else
 				{
-					this.groupBox1.Visible = true;
+					this.separatorGroupBox.Visible = true;
 				}
 			}
 		}
@@ -163,7 +163,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		private void InitializeComponent()
 		{
 			this.executeScriptCheckBox = new System.Windows.Forms.CheckBox();
-			this.groupBox1 = new System.Windows.Forms.GroupBox();
+			this.separatorGroupBox = new System.Windows.Forms.GroupBox();
 			this.projectSelectiongroupBox = new System.Windows.Forms.GroupBox();
 			this.newProjDirLocationBtn = new System.Windows.Forms.Button();
 			this.newProjectSelection = new System.Windows.Forms.TextBox();
@@ -187,14 +187,14 @@ namespace IBM.Data.Tools.GUI.Designers
 			this.executeScriptCheckBox.Text = "text Execute script against the database";
 			this.executeScriptCheckBox.CheckedChanged += new System.EventHandler(this.executeScriptCheckBox_CheckedChanged);
 			// 
-			// groupBox1
+			// separatorGroupBox
 			// 
-			this.groupBox1.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
-			this.groupBox1.Location = new System.Drawing.Point(0, 32);
-			this.groupBox1.Name = "groupBox1";
-			this.groupBox1.Size = new System.Drawing.Size(512, 8);
-			this.groupBox1.TabIndex = 1;
-			this.groupBox1.TabStop = false;
+			this.separatorGroupBox.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
+			this.separatorGroupBox.Location = new System.Drawing.Point(0, 32);
+			this.separatorGroupBox.Name = "groupBox1";
+			this.separatorGroupBox.Size = new System.Drawing.Size(512, 8);
+			this.separatorGroupBox.TabIndex = 1;
+			this.separatorGroupBox.TabStop = false;
 			// 
 			// projectSelectiongroupBox
 			// 
@@ -264,7 +264,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			this.existingProjRadioBtn.Size = new System.Drawing.Size(488, 24);
 			this.existingProjRadioBtn.TabIndex = 3;
 			this.existingProjRadioBtn.Text = "Add to an existing project";
-			this.existingProjRadioBtn.CheckedChanged += new System.EventHandler(this.existngProjRadioBtn_CheckedChanged);
+			this.existingProjRadioBtn.CheckedChanged += new System.EventHandler(this.existingProjRadioBtn_CheckedChanged);
 			// 
 			// noProjRadioBtn
 			// 
@@ -283,7 +283,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// IBMVSSelectProjWidget
 			// 
 			this.Controls.Add(this.projectSelectiongroupBox);
-			this.Controls.Add(this.groupBox1);
+			this.Controls.Add(this.separatorGroupBox);
 			this.Controls.Add(this.executeScriptCheckBox);
 			this.Name = "IBMVSSelectProjWidget";
 			this.Size = new System.Drawing.Size(512, 208);
@@ -374,7 +374,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			noProjRadioBtn.Checked = true;
 		}
 
-		private void existngProjRadioBtn_CheckedChanged(object sender, System.EventArgs e)
+		private void existingProjRadioBtn_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// Each radio handler enables only the input that belongs to the checked option and
 			// disables the rest.
