@@ -416,11 +416,11 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			SortedList _projNames = FenveRaUtilities.GetDB2ProjectNamesForTheCurrentSolution();
 			if (_projNames == null || _projNames.Count == 0 ) return;
-			IEnumerator _anum = _projNames.Keys.GetEnumerator();
-			while ( _anum.MoveNext() )
+			IEnumerator _keys = _projNames.Keys.GetEnumerator();
+			while ( _keys.MoveNext() )
 			{
-				string _valye = (string)_anum.Current;
-				this.existingProjSelection.Items.Add(_valye);
+				string _name = (string)_keys.Current;
+				this.existingProjSelection.Items.Add(_name);
 			}
 			// Selecting index 0 raises SelectedIndexChanged. The browse entry is not in the list
 			// yet, so the handler sees a project name and returns early without opening a dialog.
@@ -470,9 +470,9 @@ namespace IBM.Data.Tools.GUI.Designers
 		}
 
 
-		internal static void CreateProjectOptionsNode(IBMVSWidgetCore ibmVSSelectProjWidget)
+		internal static void CreateProjectOptionsNode(IBMVSWidgetCore widget)
 		{
-			XmlNode _parentNode = ibmVSSelectProjWidget.MasterModelDOM.SelectSingleNode(ibmVSSelectProjWidget.ModelDOMXpath);
+			XmlNode _parentNode = widget.MasterModelDOM.SelectSingleNode(widget.ModelDOMXpath);
 			if( _parentNode == null)
 			{
 				return;
@@ -485,15 +485,15 @@ namespace IBM.Data.Tools.GUI.Designers
 				return;
 			}
 			XmlNode _projectSelectionOptions = 
-				ibmVSSelectProjWidget.CreateAndAppendNode("PROJECT_SELECTION_OPTIONS",_parentNode);				
+				widget.CreateAndAppendNode("PROJECT_SELECTION_OPTIONS",_parentNode);				
 			XmlNode _user_selection = 
-				ibmVSSelectProjWidget.CreateAndAppendNode("USERSELECTION",_projectSelectionOptions);
+				widget.CreateAndAppendNode("USERSELECTION",_projectSelectionOptions);
 			// These defaults match _childInitializer: no project, an empty file, and "execute"
 			// checked.
 			_user_selection.InnerText = UserSelection.NO_PROJECT.ToString();
-			ibmVSSelectProjWidget.CreateAndAppendNode("USERSELECTION_FILE",_projectSelectionOptions);
+			widget.CreateAndAppendNode("USERSELECTION_FILE",_projectSelectionOptions);
 			_user_selection = 
-				ibmVSSelectProjWidget.CreateAndAppendNode("EXECUTE_SCRIPT_CHECKBOX",_projectSelectionOptions);
+				widget.CreateAndAppendNode("EXECUTE_SCRIPT_CHECKBOX",_projectSelectionOptions);
 			_user_selection.InnerText = "True";				
 		}
 		#endregion
