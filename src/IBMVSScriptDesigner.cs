@@ -301,9 +301,9 @@ namespace IBM.Data.Tools.GUI.Designers
 					dte.Windows.Item(EnvDTE.Constants.vsWindowKindOutput).Visible = true;
 
 					// Display the DB2 Output tool window
-					object Guid = null;
-					object customGuid = "IBM Output Message Pane";
-					dte.Commands.Raise(OUTPUTIBMGUID, DISPLAYCOMMANDID, ref customGuid, ref Guid);
+					object customOut = null;
+					object customIn = "IBM Output Message Pane";
+					dte.Commands.Raise(OUTPUTIBMGUID, DISPLAYCOMMANDID, ref customIn, ref customOut);
 				}
 			}
 			catch (Exception)
@@ -564,20 +564,20 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		private void AddToProjectScriptInternal(IBMVSScriptEventArgs args)
 		{
-			string Answer;
+			string projectSelectionXML;
 			string attrValue = null;
 			int iResult;
 
-			IBMVSAddToProjectForm ap = new IBMVSAddToProjectForm(core);
-			DialogResult aDialogResult = ap.ShowDialog();
+			IBMVSAddToProjectForm addToProjectForm = new IBMVSAddToProjectForm(core);
+			DialogResult aDialogResult = addToProjectForm.ShowDialog();
 			if (aDialogResult.Equals(System.Windows.Forms.DialogResult.Cancel))
 			{
 				return;
 			}
 
 			//Get the selected project from the option dialogue
-			bool flag = false;
-			Answer = FenveRaUtilities.ConstructProjectSelectionOptionXML(this, out flag);
+			bool proceed = false;
+			projectSelectionXML = FenveRaUtilities.ConstructProjectSelectionOptionXML(this, out proceed);
 
 			attrValue = GetXmlNodeValueRelative("PROJECT_SELECTION_OPTIONS/USERSELECTION");
 			// The user selection node is read after ConstructProjectSelectionOptionXML has written
@@ -589,7 +589,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			iResult = -1;
 			string sScriptFilename = "";
-			SqlErrorParser.a(Answer, args.script, out iResult, out sScriptFilename);
+			SqlErrorParser.a(projectSelectionXML, args.script, out iResult, out sScriptFilename);
 
 			// Without an after-add listener the result code is never reported, even on failure.
 			if (this.OnAfterAddProject == null)
@@ -731,26 +731,26 @@ namespace IBM.Data.Tools.GUI.Designers
 		}
 		public void generateGrant()
 		{
-			string sTmp = GenerateGrantStatement();
-			if (sTmp != null)
+			string grant = GenerateGrantStatement();
+			if (grant != null)
 			{
-				if (sTmp.Trim().Length != 0)
+				if (grant.Trim().Length != 0)
 				{
 					writeCode(statementSeparator);
-					writeCode(sTmp);
+					writeCode(grant);
 				}
 			}
 			return;
 		}
 		public void generateComments()
 		{
-			string sTmp = GenerateComments();
-			if (sTmp != null)
+			string comments = GenerateComments();
+			if (comments != null)
 			{
-				if (sTmp.Trim().Length != 0)
+				if (comments.Trim().Length != 0)
 				{
 					writeCode(statementSeparator);
-					writeCode(sTmp);
+					writeCode(comments);
 				}
 			}
 			return;

@@ -33,11 +33,11 @@ using System;
 									/// </summary>
 									protected override void OnClick(IBMVSToolBarItemEventArgs args)
 									{
-										IBMVSScriptDesigner dlg = FenveRaManager.CurrentActiveDesigner as IBMVSScriptDesigner;
+										IBMVSScriptDesigner designer = FenveRaManager.CurrentActiveDesigner as IBMVSScriptDesigner;
 
-										if (dlg != null)
+										if (designer != null)
 										{
-											dlg.ShowScript();
+											designer.ShowScript();
 										}
 									}
 								}
