@@ -252,8 +252,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			if (sObj.af() != null)
 				objectName = sObj.af() + CaptionSeparator + objectName;
 			DataConn conn = sObj.Parent as DataConn;
-			string title = conn.ConnectionName + CaptionSeparator + objectName;
-			UpdateDesignerTitle(title);
+			UpdateDesignerTitle(conn.ConnectionName + CaptionSeparator + objectName);
 		}
 
 		internal static void CheckSyntax(string sql)
@@ -569,8 +568,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			int iResult;
 
 			IBMVSAddToProjectForm addToProjectForm = new IBMVSAddToProjectForm(core);
-			DialogResult aDialogResult = addToProjectForm.ShowDialog();
-			if (aDialogResult.Equals(System.Windows.Forms.DialogResult.Cancel))
+			if (addToProjectForm.ShowDialog().Equals(System.Windows.Forms.DialogResult.Cancel))
 			{
 				return;
 			}

@@ -420,8 +420,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		public XmlNode GetXMLNodeAbsolute()
 		{
 			// Returns null when the widget's path matches nothing in the document.
-			XmlNode rootDepot = this.MasterModelDOM.SelectSingleNode(this.ModelDOMXpath);
-			return rootDepot;
+			return this.MasterModelDOM.SelectSingleNode(this.ModelDOMXpath);
 		}
 
 		/// <summary>
