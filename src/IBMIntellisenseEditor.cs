@@ -55,8 +55,8 @@ namespace IBM.Data.Tools.GUI.Designers
 		private IContainer components;
 		bool textSetInternally = false;
 		public bool DirtyFlag = false;
-		bool intellEditorThread = false;
-        int intellEditorStart = 0;
+		bool infoTipActive = false;
+        int infoTipOffset = 0;
 		// Taken by the lookup threads, one lookup at a time: a lookup's changes to the lists are not mixed with another's.
 		object intellLookupLock = new object();
 		public int validHandle = 0;
@@ -69,14 +69,14 @@ namespace IBM.Data.Tools.GUI.Designers
         public string SQLSyntaxError;
         private string stringAccessibleDesc;
 
-		private MenuItem menuItem1;
-		private MenuItem menuItem2;
-		private MenuItem menuItem7;
-		private MenuItem menuItem3;
-		private MenuItem menuItem4;
-		private MenuItem menuItem6;
+		private MenuItem menuUndo;
+		private MenuItem menuRedo;
+		private MenuItem menuSeparator;
+		private MenuItem menuCut;
+		private MenuItem menuCopy;
+		private MenuItem menuPaste;
 		private System.Windows.Forms.MenuItem menuSaveToFile;
-		private MenuItem menuItem8;
+		private MenuItem menuLoadFromFile;
         private System.Windows.Forms.MenuItem menuCheckSyntax;
         private System.Windows.Forms.MenuItem menuItemQBPage;
 		private System.Windows.Forms.ContextMenu _contextMenu;
@@ -203,7 +203,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 return this.db2IntellisenseEditorWidget.ReadOnly;
             }
             // Making the editor read-only disables the editing, paste and load menu items. Copy
-            // (menuItem4) and Save stay enabled.
+            // (menuCopy) and Save stay enabled.
             set
             {
                 this.db2IntellisenseEditorWidget.ReadOnly = value;
@@ -211,11 +211,11 @@ namespace IBM.Data.Tools.GUI.Designers
                 {
                     this.db2IntellisenseEditorWidget.BackColor = System.Drawing.SystemColors.Window;
                     this.Initialize();
-                    this.menuItem1.Enabled = true;
-                    this.menuItem3.Enabled = true;
-                    this.menuItem2.Enabled = true;
-                    this.menuItem6.Enabled = true;
-                    this.menuItem8.Enabled = true;
+                    this.menuUndo.Enabled = true;
+                    this.menuCut.Enabled = true;
+                    this.menuRedo.Enabled = true;
+                    this.menuPaste.Enabled = true;
+                    this.menuLoadFromFile.Enabled = true;
                     if (menuCheckSyntax != null)
                         menuCheckSyntax.Enabled = true;
                     if (this.menuItemQBPage != null)
@@ -224,11 +224,11 @@ namespace IBM.Data.Tools.GUI.Designers
                 else
                 {
                     this.db2IntellisenseEditorWidget.BackColor = System.Drawing.SystemColors.ButtonFace;
-                    this.menuItem1.Enabled = false;
-                    this.menuItem3.Enabled = false;
-                    this.menuItem2.Enabled = false;
-                    this.menuItem6.Enabled = false;
-                    this.menuItem8.Enabled = false;
+                    this.menuUndo.Enabled = false;
+                    this.menuCut.Enabled = false;
+                    this.menuRedo.Enabled = false;
+                    this.menuPaste.Enabled = false;
+                    this.menuLoadFromFile.Enabled = false;
                     if (this.menuCheckSyntax != null)
                         this.menuCheckSyntax.Enabled = false;
                     if (this.menuItemQBPage != null)
@@ -291,7 +291,7 @@ namespace IBM.Data.Tools.GUI.Designers
             this.db2IntellisenseEditorWidget.Trigger += new ActiproSoftware.SyntaxEditor.TriggerEventHandler(this.db2IntellisenseEditorWidget_Trigger);
             this.db2IntellisenseEditorWidget.TextChanged += new ActiproSoftware.SyntaxEditor.DocumentModificationEventHandler(this.db2IntellisenseEditorWidget_TextChanged);
             this.db2IntellisenseEditorWidget.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.db2IntellisenseEditorWidget_KeyPress);
-            this.db2IntellisenseEditorWidget.Enter += new System.EventHandler(this.DB2Conn_IntelliEditor_LostFocus);
+            this.db2IntellisenseEditorWidget.Enter += new System.EventHandler(this.db2IntellisenseEditorWidget_Enter);
             this.db2IntellisenseEditorWidget.IntelliPromptMemberListSelectedItemChanged += new System.EventHandler(this.db2IntellisenseEditorWidget_IntelliPromptMemberListSelectedItemChanged);
             this.db2IntellisenseEditorWidget.KeyUp += new System.Windows.Forms.KeyEventHandler(this.db2IntellisenseEditorWidget_KeyUp);
             this.AccessibleDescription = resources.GetString("$this.AccessibleDescription");
@@ -327,7 +327,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				if(textSetInternally)
                     return;
                 // A null value becomes an empty string, so the Trim below never runs on null.
-                if ((object)value == null)
+                if (value == null)
                     value = new string(' ', 0);
 				db2IntellisenseEditorWidget.Text = value;
                 // The validate button is enabled only while the text contains characters other
@@ -351,8 +351,7 @@ namespace IBM.Data.Tools.GUI.Designers
             {
                 return;
             }
-            string str = this.db2IntellisenseEditorWidget.Text;
-            IBMSQLAnalyzer.AutomaticCheckText_custom_40(str, true, this);
+            IBMSQLAnalyzer.AutomaticCheckText_custom_40(this.db2IntellisenseEditorWidget.Text, true, this);
         }
 
         public System.Windows.Forms.Button SQLValidateButton
@@ -413,7 +412,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		/// <summary>
 		/// The menu order is Undo, Redo, separator, Cut, Copy, Paste, separator, Load, Save.
-		/// menuItem7 is the first separator; each later one is an item of its own, since a menu
+		/// menuSeparator is the first separator; each later one is an item of its own, since a menu
 		/// holds an item once.
 		/// </summary>
 		private void CreateMenu(ContextMenu contextMenu, System.EventHandler openHandler, System.EventHandler saveHandler)
@@ -432,44 +431,44 @@ namespace IBM.Data.Tools.GUI.Designers
                 IBMVSSQLDisplayerControl.m_OpenFileDialog.FilterIndex = 1;
             }
 
-            menuItem8 = new System.Windows.Forms.MenuItem();
+            menuLoadFromFile = new System.Windows.Forms.MenuItem();
             menuSaveToFile = new System.Windows.Forms.MenuItem();
-            menuItem1 = new System.Windows.Forms.MenuItem();
-            menuItem2 = new System.Windows.Forms.MenuItem();
-            menuItem7 = new System.Windows.Forms.MenuItem();
-            menuItem3 = new System.Windows.Forms.MenuItem();
-            menuItem4 = new System.Windows.Forms.MenuItem();
-            menuItem6 = new System.Windows.Forms.MenuItem();
+            menuUndo = new System.Windows.Forms.MenuItem();
+            menuRedo = new System.Windows.Forms.MenuItem();
+            menuSeparator = new System.Windows.Forms.MenuItem();
+            menuCut = new System.Windows.Forms.MenuItem();
+            menuCopy = new System.Windows.Forms.MenuItem();
+            menuPaste = new System.Windows.Forms.MenuItem();
 
-            this.menuItem1.Index = 0;
-            this.menuItem1.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("UNDO");
-            this.menuItem1.Click += new System.EventHandler(this.OnUndoClick);
+            this.menuUndo.Index = 0;
+            this.menuUndo.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("UNDO");
+            this.menuUndo.Click += new System.EventHandler(this.OnUndoClick);
 
-            this.menuItem2.Index = 1;
-            this.menuItem2.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("REDO");
-            this.menuItem2.Click += new System.EventHandler(this.OnRedoClick);
+            this.menuRedo.Index = 1;
+            this.menuRedo.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("REDO");
+            this.menuRedo.Click += new System.EventHandler(this.OnRedoClick);
 
-            // Initialize menuItem7
-            this.menuItem7.Index = 2;
-            this.menuItem7.Text = "-";
-            // Initialize menuItem3
-            this.menuItem3.Index = 3;
-            this.menuItem3.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("CUT");
-            this.menuItem3.Click += new System.EventHandler(this.OnCutClick);
+            // Initialize menuSeparator
+            this.menuSeparator.Index = 2;
+            this.menuSeparator.Text = "-";
+            // Initialize menuCut
+            this.menuCut.Index = 3;
+            this.menuCut.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("CUT");
+            this.menuCut.Click += new System.EventHandler(this.OnCutClick);
 
-            // Initialize menuItem4
-            this.menuItem4.Index = 4;
-            this.menuItem4.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("COPY");
-            this.menuItem4.Click += new System.EventHandler(this.OnCopyClick);
+            // Initialize menuCopy
+            this.menuCopy.Index = 4;
+            this.menuCopy.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("COPY");
+            this.menuCopy.Click += new System.EventHandler(this.OnCopyClick);
 
-            // Initialize menuItem6
-            this.menuItem6.Index = 5;
-            this.menuItem6.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("EDIT_PASTE");
-            this.menuItem6.Click += new System.EventHandler(this.OnPasteClick);
-            menuItem8.Index = 6;
-            menuItem8.Shortcut = System.Windows.Forms.Shortcut.CtrlE;
-            menuItem8.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("LOAD_FROM_FILE");
-            menuItem8.Click += new System.EventHandler(openHandler);
+            // Initialize menuPaste
+            this.menuPaste.Index = 5;
+            this.menuPaste.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("EDIT_PASTE");
+            this.menuPaste.Click += new System.EventHandler(this.OnPasteClick);
+            menuLoadFromFile.Index = 6;
+            menuLoadFromFile.Shortcut = System.Windows.Forms.Shortcut.CtrlE;
+            menuLoadFromFile.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("LOAD_FROM_FILE");
+            menuLoadFromFile.Click += new System.EventHandler(openHandler);
             menuSaveToFile.Index = 7;
             menuSaveToFile.Shortcut = System.Windows.Forms.Shortcut.CtrlI;
             menuSaveToFile.Text = IBM.Data.Tools.Utilities.Common.CNLS.loadString("MENU_SAVE_TO_FILE_CMD");
@@ -483,10 +482,10 @@ namespace IBM.Data.Tools.GUI.Designers
                 this.menuItemQBPage.Click += new System.EventHandler(this.OnQueryBuilderClick);
 				// When ShowQueryBuilder is set, menuCheckSyntax has not been created at this point
 				// and is still null.
-				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7, menuItem3, menuItem4, menuItem6, new MenuItem("-"), menuItem8, menuSaveToFile, new MenuItem("-"), menuCheckSyntax, new MenuItem("-"), menuItemQBPage});
+				contextMenu.MenuItems.AddRange(new MenuItem[] {menuUndo, menuRedo, menuSeparator, menuCut, menuCopy, menuPaste, new MenuItem("-"), menuLoadFromFile, menuSaveToFile, new MenuItem("-"), menuCheckSyntax, new MenuItem("-"), menuItemQBPage});
 			}
 			else
-				contextMenu.MenuItems.AddRange(new MenuItem[] {menuItem1, menuItem2, menuItem7,menuItem3, menuItem4, menuItem6, new MenuItem("-"), menuItem8, menuSaveToFile});
+				contextMenu.MenuItems.AddRange(new MenuItem[] {menuUndo, menuRedo, menuSeparator,menuCut, menuCopy, menuPaste, new MenuItem("-"), menuLoadFromFile, menuSaveToFile});
 		}
 
 
@@ -531,8 +530,8 @@ namespace IBM.Data.Tools.GUI.Designers
             db2IntellisenseEditorWidget.UnicodeEnabled = ControlStyler.isUnicode(out sTrailingBlanks);
 			DirtyFlag = true;
             // Hook events
-            db2IntellisenseEditorWidget.LostFocus += new System.EventHandler(DB2Edit_ValidationIntellisense_LostFocus);
-			intellEditorThread = false;
+            db2IntellisenseEditorWidget.LostFocus += new System.EventHandler(db2IntellisenseEditorWidget_LostFocus);
+			infoTipActive = false;
             // The SQL highlighting grammar is loaded from IBMDB2.SQL.language in the tools folder.
             string FileName = Path.Combine(IBM.Data.Tools.Extension.Common.ExtensionUtil.ToolsVSNetLocation, "IBMDB2.SQL");
             db2IntellisenseEditorWidget.LoadLanguageDomainFromBinary(FileName + ".language");
@@ -688,7 +687,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
             if (line == null)
                 return;
-            if ((object)this.IBMSQLAnalyzer == null)
+            if (this.IBMSQLAnalyzer == null)
             {
                 return;
             }
@@ -810,13 +809,13 @@ namespace IBM.Data.Tools.GUI.Designers
 
         private void DB2_AddMemberList(ActiproSoftware.SyntaxEditor.IntelliPromptMemberListItem item)
         {
-            ActiproSoftware.SyntaxEditor.IntelliPromptMemberList listitem = null;
+            ActiproSoftware.SyntaxEditor.IntelliPromptMemberList memList = null;
 
             lock (this)
             {
-                listitem = db2IntellisenseEditorWidget.IntelliPrompt.MemberList;
-                if (listitem != null)
-                    listitem.Add(item);
+                memList = db2IntellisenseEditorWidget.IntelliPrompt.MemberList;
+                if (memList != null)
+                    memList.Add(item);
             }
         }
 
@@ -898,7 +897,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 			// '(' starts a parameter-tip lookup on a worker thread, for the routine name read here,
 			// on the UI thread, before the '(' is in the text. ')' hides the tip and ',' shows it
-			// again, but only while intellEditorThread says a tip is active.
+			// again, but only while infoTipActive says a tip is active.
 			if (e.KeyChar == '(')
 			{
 				int start;
@@ -907,63 +906,63 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			else if(e.KeyChar == ')') 
 			{
-                bool _intellEditorThread = false;
+                bool _infoTipActive = false;
 				lock(this)
 				{
-					_intellEditorThread = this.intellEditorThread;
+					_infoTipActive = this.infoTipActive;
 				}
-                if (!_intellEditorThread)
+                if (!_infoTipActive)
                     return;
 				db2IntellisenseEditorWidget.IntelliPrompt.InfoTip.Hide();
 				lock(this)
 				{
-					this.intellEditorThread = false;
+					this.infoTipActive = false;
 				}
 			}
             else if (e.KeyChar == ',')
             {
-                bool _intellEditorThread = false;
-                int _intellEdiitorStart = 0;
+                bool _infoTipActive = false;
+                int _infoTipOffset = 0;
                 lock (this)
                 {
-                    _intellEditorThread = this.intellEditorThread;
-                    _intellEdiitorStart = this.intellEditorStart;
+                    _infoTipActive = this.infoTipActive;
+                    _infoTipOffset = this.infoTipOffset;
                 }
 
-                if (_intellEditorThread)
+                if (_infoTipActive)
                 {
-                    db2IntellisenseEditorWidget.IntelliPrompt.InfoTip.Show(_intellEdiitorStart);
+                    db2IntellisenseEditorWidget.IntelliPrompt.InfoTip.Show(_infoTipOffset);
                 }
             }
 		}
 
 		/// <summary>
 		/// Runs on a worker thread, under intellLookupLock, for the name before the '(' and its left
-		/// edge. intellEditorStart is shared with the key handler and the UI callbacks, so every
+		/// edge. infoTipOffset is shared with the key handler and the UI callbacks, so every
 		/// write after the first one is made under lock(this).
 		/// </summary>
-		private void DoIntellisense(string str, int start)
+		private void DoIntellisense(string routineName, int start)
 		{
-            if ((object)IBMSQLAnalyzer == null)
+            if (IBMSQLAnalyzer == null)
             {
                 return;
             }
             this.Invoke(new EditorCallback(ClearInfoTipList));
             // The tip is anchored at the name's left edge. A trailing '(' is removed so only the
             // routine name is looked up.
-            intellEditorStart = start;
-            if (str == null)
+            infoTipOffset = start;
+            if (routineName == null)
                 return;
-            str = str.Trim();
-            if (str.EndsWith("("))
-                str = str.Substring(0, str.Length - 1).TrimEnd();
-            if (str.Length == 0)
+            routineName = routineName.Trim();
+            if (routineName.EndsWith("("))
+                routineName = routineName.Substring(0, routineName.Length - 1).TrimEnd();
+            if (routineName.Length == 0)
                 return;
 
             #region variable_declarations
 
             int maxUDFParamSize = 0;
-            ArrayList overloadList = IBMSQLAnalyzer.GetOverloadList(str);
+            ArrayList overloadList = IBMSQLAnalyzer.GetOverloadList(routineName);
 
             #endregion
 
@@ -976,7 +975,7 @@ namespace IBM.Data.Tools.GUI.Designers
             // nothing after a failed lookup.
             lock (this)
             {
-                intellEditorThread = true;
+                infoTipActive = true;
             }
 
             maxUDFParamSize = 0;
@@ -984,12 +983,12 @@ namespace IBM.Data.Tools.GUI.Designers
             while (enumerator.MoveNext())
             {
                 string tip = null;
-                IBM.Data.Tools.IBMObjects.OverloadMethod tableMethod = (IBM.Data.Tools.IBMObjects.OverloadMethod)enumerator.Current;
+                IBM.Data.Tools.IBMObjects.OverloadMethod overload = (IBM.Data.Tools.IBMObjects.OverloadMethod)enumerator.Current;
                 // Each overload becomes one info-tip entry in the form <b>Name(</b>params<b>)</b>,
                 // with the routine comment on a second line when there is one.
-                tip = "<b>" + tableMethod.Name + "(</b>" + tableMethod.GetFormalParmList() + "<b>)</b>";
-                if (tableMethod.Comment != null && tableMethod.Comment.Trim().Length > 0)
-                    tip = tip + "<br/>" + tableMethod.Comment;
+                tip = "<b>" + overload.Name + "(</b>" + overload.GetFormalParmList() + "<b>)</b>";
+                if (overload.Comment != null && overload.Comment.Trim().Length > 0)
+                    tip = tip + "<br/>" + overload.Comment;
                 this.Invoke(new ItemCallback<string>(DoAddInfoTip),
                 new object[] { tip });
                 if (tip.Length > maxUDFParamSize)
@@ -1003,17 +1002,17 @@ namespace IBM.Data.Tools.GUI.Designers
 		{
 #region variable_declarations
 
-            int _intellEditorStart = 0;
+            int _infoTipOffset = 0;
             ActiproSoftware.SyntaxEditor.IntelliPromptInfoTip intellPrompt = null;
 #endregion
 
             lock (this)
             {
-                _intellEditorStart = intellEditorStart;
+                _infoTipOffset = infoTipOffset;
                 intellPrompt = db2IntellisenseEditorWidget.IntelliPrompt.InfoTip;
             }
 
-            intellPrompt.Show(_intellEditorStart);
+            intellPrompt.Show(_infoTipOffset);
 		}
 
 		private void ClearInfoTipList()
@@ -1052,7 +1051,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				OnDB2EditorKeyUp(sender, e);
 		}
 
-        private void DB2Edit_ValidationIntellisense_LostFocus(object sender, System.EventArgs e)
+        private void db2IntellisenseEditorWidget_LostFocus(object sender, System.EventArgs e)
         {
             try
             {
@@ -1068,7 +1067,7 @@ namespace IBM.Data.Tools.GUI.Designers
         {
         }
 
-		private void DB2Conn_IntelliEditor_LostFocus(object sender, System.EventArgs e)
+		private void db2IntellisenseEditorWidget_Enter(object sender, System.EventArgs e)
 		{
 			this.SetAccessibility(stringAccessibleDesc + ". " + db2IntellisenseEditorWidget.Text);
 		}
@@ -1141,8 +1140,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 IBM.Data.Tools.IBMObjects.DataConn db2DataConn = FenveRaManager.CurrentActiveDesigner.getDataConnectionFromHierarchy();
                 VSConnection dbConn = null;
                 dbConn = db2DataConn.VsConnInst;
-                VSCommand dbEmdb2 = dbConn.CreateCommand(sql);
-                dbEmdb2.DbCommandInst.Prepare();
+                VSCommand command = dbConn.CreateCommand(sql);
+                command.DbCommandInst.Prepare();
 
                 MessageBox.Show("Command passed the syntax check.", "Validate SQL");
             }

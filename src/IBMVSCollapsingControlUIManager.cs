@@ -16,7 +16,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		SortedList		CollapsedControlList;
 		SortedList		ExpandedControlList;
-		SortedList		ctlCollapsedHeight;
+		SortedList		ExpandedControlHeight;
 		SortedList		ctlCollapsedIndention;
 		SortedList		ExpandedControlWidth;
 
@@ -84,7 +84,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// 
 			this.Controls.Add(this.c1);
 			this.Name = "IBMVSCollapsingControlUIManager";
-			this.SizeChanged += new System.EventHandler(this.ucww_SizeChanged);
+			this.SizeChanged += new System.EventHandler(this.IBMVSCollapsingControlUIManager_SizeChanged);
 			((System.ComponentModel.ISupportInitialize)(this.c1)).EndInit();
 			this.ResumeLayout(false);
 
@@ -133,7 +133,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 		}
 
-		private void ucww_SizeChanged(object sender, System.EventArgs e)
+		private void IBMVSCollapsingControlUIManager_SizeChanged(object sender, System.EventArgs e)
 		{
 		}
 
@@ -271,11 +271,11 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		public void AddSection(string SectionCaption, Control ctlRef, out string sectionKey, bool bCollapsed)
 		{
-			string p = "";
+			string key = "";
 			
 			// The key comes from the basic overload; the collapsed list is keyed by it and only
 			// used by the next ResetLayout.
-			AddSection(SectionCaption, ctlRef, out p); //Key
+			AddSection(SectionCaption, ctlRef, out key); //Key
 			
 			if (bCollapsed == true)
 			{
@@ -284,33 +284,33 @@ namespace IBM.Data.Tools.GUI.Designers
 				for (int i=0; i< this.ExpandedControlList.Count; i++)
 				{
 					c = this.ExpandedControlList.GetByIndex(i) as CollapsingControl;
-					if(c.Name == p)
+					if(c.Name == key)
 					{
-						this.CollapsedControlList.Add(p, c);
+						this.CollapsedControlList.Add(key, c);
 					}
 				}
 			}
 
-			sectionKey = p;
+			sectionKey = key;
 			ResetLayout();
 		}
 
 		public void AddSection (string SectionCaption, Control ctlRef, out string sectionKey,bool bLocked, object indention )
 		{
-			string p = "";
+			string key = "";
 			CollapsingControl c = null;
 			int i = 0;
 			
 			
-			AddSection(SectionCaption, ctlRef, out p); //Key
+			AddSection(SectionCaption, ctlRef, out key); //Key
 			for (i=0; i< this.ExpandedControlList.Count; i++)
 			{				
 				c = this.ExpandedControlList.GetByIndex(i) as CollapsingControl;
-				if(c.Name == p)
+				if(c.Name == key)
 				{
 					// An empty CheckState marks the section as one with no collapse button;
 					// AdjustControl skips such sections.
-					this.ctlCollapsedIndention.Add(p, c);	
+					this.ctlCollapsedIndention.Add(key, c);	
 					c.CheckState = ("");
 					break;
 				}
@@ -331,7 +331,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				string m = ex.Message; 
 			}
-			sectionKey = p;
+			sectionKey = key;
 			ResetLayout();
 		}
 
@@ -359,9 +359,9 @@ namespace IBM.Data.Tools.GUI.Designers
 				ExpandedControlList = new SortedList();
 			}
 
-			if (ctlCollapsedHeight == null)
+			if (ExpandedControlHeight == null)
 			{
-				ctlCollapsedHeight = new SortedList();
+				ExpandedControlHeight = new SortedList();
 			}
 
 			if (CollapsedControlList == null)
@@ -391,7 +391,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				ctlC.HeightExpanded = ctlC.Height;
 				// Heights and widths are only recorded when content is given, so the height and
 				// width lists can have fewer entries than the section list.
-				ctlCollapsedHeight.Add(ctlC.Name, ctlC.Height);
+				ExpandedControlHeight.Add(ctlC.Name, ctlC.Height);
 				ExpandedControlWidth.Add(ctlC.Name, ctlRef.Width);
 			}
 
@@ -449,11 +449,11 @@ namespace IBM.Data.Tools.GUI.Designers
 			CollapsingControl ctlC;
 
 			//Ensure that total height and width are accurate...
-			for (i = 0; i <= ctlCollapsedHeight.Count - 1; i++)
+			for (i = 0; i <= ExpandedControlHeight.Count - 1; i++)
 			{
 				// Each section adds its content height plus 30 for the caption strip. Example: two
 				// sections of 100 and 200 give 130 + 230 + 60 = 420 for the scroll height.
-				totalHeight = totalHeight + (int)ctlCollapsedHeight.GetByIndex(i) + 30;
+				totalHeight = totalHeight + (int)ExpandedControlHeight.GetByIndex(i) + 30;
 				if ((int)this.ExpandedControlWidth.GetByIndex(i) > totalWidth)
 				{
 					totalWidth = (int)this.ExpandedControlWidth.GetByIndex(i);
@@ -533,7 +533,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					{
 						// The height is looked up by the section's key; a section added without
 						// content has none and gets the caption strip alone.
-						object height = ctlCollapsedHeight[ExpandedControlList.GetKey(i)];
+						object height = ExpandedControlHeight[ExpandedControlList.GetKey(i)];
 						this.c1.Grid.Rows[i].Size = (height == null ? 0 : (int)height) + 30;
 					}
 					this.c1.Grid.Rows[i].IsFixedSize = true;
@@ -622,39 +622,39 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		internal void SetSectionVisible(bool bVisible, string SectionKey)
 		{
-			CollapsingControl CC3;
+			CollapsingControl section;
 
 			for (int i = 0; i <= ExpandedControlList.Count - 1; i++)
 			{
 				if ((string)ExpandedControlList.GetKey(i) == SectionKey)
 				{
-					CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(i);
-					CC3.Visible = bVisible;
+					section = (CollapsingControl)ExpandedControlList.GetByIndex(i);
+					section.Visible = bVisible;
 					return;
 				}
 			}
 		}
 
-		internal void ReplaceSectionContent(string i,string S,Control ctl)
+		internal void ReplaceSectionContent(string sectionKey,string caption,Control ctl)
 		{
 			int j;
-			CollapsingControl CC3;
+			CollapsingControl section;
 
 			//remove current one ...
 			for (j = 0; j <= ExpandedControlList.Count - 1; j++)
 			{
-				if ((string)ExpandedControlList.GetKey(j) == i)
+				if ((string)ExpandedControlList.GetKey(j) == sectionKey)
 				{
-					CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(j);
+					section = (CollapsingControl)ExpandedControlList.GetByIndex(j);
 					// This expects the section to already hold a content control at position 0.
-					CC3.Controls.Remove(CC3.Controls[0]);
-					CC3.Controls.Add(ctl);
-					CC3.Title = S;
-					CC3.HeightExpanded = ctl.Height;
+					section.Controls.Remove(section.Controls[0]);
+					section.Controls.Add(ctl);
+					section.Title = caption;
+					section.HeightExpanded = ctl.Height;
 					// The stored height and width, under the section's key, are updated so the next
 					// layout uses the new content size for its row and scroll size.
-					ctlCollapsedHeight[i] = ctl.Height;
-					this.ExpandedControlWidth[i] = ctl.Width;
+					ExpandedControlHeight[sectionKey] = ctl.Height;
+					this.ExpandedControlWidth[sectionKey] = ctl.Width;
 
 					if (ctl == null)
 					{
@@ -675,12 +675,12 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				if ((string)ExpandedControlList.GetKey(i) == SectionKey)
 				{
-					CollapsingControl CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(i);
-					if (CC3 == null)
+					CollapsingControl section = (CollapsingControl)ExpandedControlList.GetByIndex(i);
+					if (section == null)
 					{
 						return;
 					}
-					CC3.CaptionFont = vNewValue;
+					section.CaptionFont = vNewValue;
 					return;
 				}
 			}
@@ -689,19 +689,19 @@ namespace IBM.Data.Tools.GUI.Designers
 		internal Font GetSectionCaptionFont(string vKey)
 		{
 			int i;
-			CollapsingControl CC3 = null;
+			CollapsingControl section = null;
 
 			for (i = 0; i <= ExpandedControlList.Count - 1; i++)
 			{
 				if ((string)ExpandedControlList.GetKey(i) == vKey)
 				{
-					CC3 = (CollapsingControl)ExpandedControlList.GetByIndex(i);
+					section = (CollapsingControl)ExpandedControlList.GetByIndex(i);
 					break;
 				}
 			}
 
-			// This throws when the key is not found, because CC3 is still null.
-			return CC3.CaptionFont;
+			// This throws when the key is not found, because section is still null.
+			return section.CaptionFont;
 		}
 
 		internal void ClearSections()
@@ -718,7 +718,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			// Every list keyed by section is reset, so no entry of a removed section is left.
 			ExpandedControlList = new SortedList();
-			ctlCollapsedHeight = new SortedList();
+			ExpandedControlHeight = new SortedList();
 			CollapsedControlList = new SortedList();
 			ctlCollapsedIndention = new SortedList();
 			ExpandedControlWidth = new SortedList();
@@ -738,9 +738,9 @@ namespace IBM.Data.Tools.GUI.Designers
 			ctlC = (Control)ExpandedControlList[SectionKey];
 			ExpandedControlList.Remove(SectionKey);
 
-			if (ctlCollapsedHeight.Contains(SectionKey) == true)
+			if (ExpandedControlHeight.Contains(SectionKey) == true)
 			{
-				ctlCollapsedHeight.Remove(SectionKey);
+				ExpandedControlHeight.Remove(SectionKey);
 			}
 
 			if (CollapsedControlList.Contains(SectionKey) == true)
