@@ -151,19 +151,19 @@ namespace IBM.Data.Tools.GUI.Designers
 				IBM.Data.Tools.GUI.Designers.VirtualProjectHierarchy)MireRio.Instance.GetService(typeof(
 				IBM.Data.Tools.GUI.Designers.VirtualProjectHierarchy));
 
-			IVsUIHierarchy root = (IVsUIHierarchy)projectHierarchy;
+			IVsUIHierarchy root = projectHierarchy;
 			hr = projectHierarchy.RegisterDesigner(des, out itemId);
 			// A failed registration throws before any window is opened.
 			Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(hr);
 
 			hr = documentOpener.OpenSpecificEditor(
-					(uint)0, // flags
+					0, // flags
 					dcmpath, // full document path
 					ref ceditorFactory,	// editor factory
 					null,	// Optional: relative path to project containing file
 					ref commandUIGuid, // logical view
 					physicalView,	// physical view
-					(IVsUIHierarchy)root, // hierarchy for document
+					root, // hierarchy for document
 					itemId, // itemid for document
 					IntPtr.Zero, // registered document data external to IVsPersistDocData
 					serviceProvider, // service provider for document

@@ -164,7 +164,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// that Initialize then uses.
 			this.DesignerViewInitializer(this.UserData);
 
-			this.Initialize((IBMVSWidgetManager)this.ParentDesigner.core, this.UserData);
+			this.Initialize(this.ParentDesigner.core, this.UserData);
 
 			// Finally let the 3rd party Designer(if any) consume the Message.
 			this.ParentDesignerNotify();

@@ -128,7 +128,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				this.viewController.host.multiViewEditor.windowFrame.GetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, out oldMoniker);
 				// The frame is renamed before the hierarchy and running-document table are told,
 				// so every later step already sees the new name.
-				this.viewController.host.multiViewEditor.windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, (object)this.moniker);
+				this.viewController.host.multiViewEditor.windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, this.moniker);
 
 				if (this.viewController.host.multiViewEditor.m_codeView != null)
 					this.viewController.host.multiViewEditor.m_codeView.SetUserDataValue(this.moniker);
@@ -285,7 +285,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// The moniker is set here, before viewController exists, so only the field changes;
 			// the window is renamed on later assignments.
 			this.Moniker = propertyMoniker;
-			this.ParentDesigner.InitializeChildrenInternal((IBMVSWidgetManager)this, localDesignerXMLRootTagName);
+			this.ParentDesigner.InitializeChildrenInternal(this, localDesignerXMLRootTagName);
 
 			// Load the designer views, given as pairs of assemblyName and className
 			ArrayList factories = this.GetParentDesignerViews();

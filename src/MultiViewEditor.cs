@@ -55,7 +55,7 @@ namespace IBM.Data.Tools.GUI.Designers
     internal FenveRa designer = null;
     private IVsUserContext m_userContext;
     private uint m_userContextCookie;
-    public int validHandle = (int)0;
+    public int validHandle = 0;
     private EnvDTE.Document m_dteDocument;
     private IVsTextLines textDoc;
     private EnvDTE.DocumentEvents docEvents;
@@ -173,7 +173,7 @@ namespace IBM.Data.Tools.GUI.Designers
       if (this.designer.InputObject == null)
       {
         if (this.CurrentView.ParentDesigner.DesignerTitle.Trim().Length > 0)
-          frame.SetProperty((int)__VSFPROPID.VSFPROPID_OwnerCaption, (string)(this.CurrentView.ParentDesigner.DesignerTitle + " - "));
+          frame.SetProperty((int)__VSFPROPID.VSFPROPID_OwnerCaption, this.CurrentView.ParentDesigner.DesignerTitle + " - ");
         frame.SetProperty((int)__VSFPROPID.VSFPROPID_EditorCaption, title);
         return;
       }
@@ -182,8 +182,8 @@ namespace IBM.Data.Tools.GUI.Designers
       string captionName = "";
       if (sp_obj != null)
       {
-        if (((IBM.Data.Tools.IBMObjects.Core)sp_obj).Name != null && ((IBM.Data.Tools.IBMObjects.Core)sp_obj).Name.Length != 0)
-          captionName = ((IBM.Data.Tools.IBMObjects.Core)sp_obj).Name;
+        if (sp_obj.Name != null && sp_obj.Name.Length != 0)
+          captionName = sp_obj.Name;
         else
           captionName = title;
 
@@ -599,12 +599,12 @@ namespace IBM.Data.Tools.GUI.Designers
     #region IVsWindowPane Members
     public int SaveViewState(Microsoft.VisualStudio.OLE.Interop.IStream pStream)
     {
-      return (int)VSConstants.S_OK;
+      return VSConstants.S_OK;
     }
 
     public int LoadViewState(Microsoft.VisualStudio.OLE.Interop.IStream pStream)
     {
-      return (int)VSConstants.S_OK;
+      return VSConstants.S_OK;
     }
 
     public int GetDefaultSize(SIZE[] size)
@@ -614,7 +614,7 @@ namespace IBM.Data.Tools.GUI.Designers
         size[0].cx = this.Size.Width;
         size[0].cy = this.Size.Height;
       }
-      return (int)VSConstants.S_OK;
+      return VSConstants.S_OK;
     }
 
     /***************************************************************************************

@@ -71,7 +71,7 @@ namespace IBM.Data.Tools.GUI.Designers
             displayerWidget.Initialize(this, null);
             displayerWidget.Sectionlize = false;
             displayerWidget.ExpandInitially = false;
-            ((FenveRaCore)this).SQLAnalyzer = ParentDesigner.SQLAnalyzer;
+            SQLAnalyzer = ParentDesigner.SQLAnalyzer;
 
             sqlHeader.Initialize(this, null);
             sqlTrailer.Initialize(this, null);
