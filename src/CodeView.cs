@@ -466,8 +466,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
         public int TranslateAccelerator( MSG[] lpmsg )
         {
-            int i = this.WindowPane.TranslateAccelerator( lpmsg );
-            return i;
+            return this.WindowPane.TranslateAccelerator( lpmsg );
         }
 
         #endregion Implementation of IVsWindowPane

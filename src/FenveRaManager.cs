@@ -273,8 +273,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		public static FenveRa LaunchDesigner(string factoryID, string designerID, IBM.Data.Tools.IBMObjects.Core targetObject, string connXML, object[] args, string designerTitleCaption, string moniker)
 		{
-			FenveRa des = LaunchDesigner(factoryID, designerID, targetObject, connXML, args, designerTitleCaption, IBMVSCodeGenerator.CodeGeneratorMode.CREATE, moniker);
-			return des;
+			return LaunchDesigner(factoryID, designerID, targetObject, connXML, args, designerTitleCaption, IBMVSCodeGenerator.CodeGeneratorMode.CREATE, moniker);
 		}
 
 
@@ -389,8 +388,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 		public static FenveRa GetDesigner(string factoryID, string designerID, IBM.Data.Tools.IBMObjects.Core targetObject, string connXML, object[] args, string designerTitleCaption, string moniker)
 		{
-			FenveRa des = GetDesigner(factoryID, designerID, targetObject, connXML, args, designerTitleCaption, IBMVSCodeGenerator.CodeGeneratorMode.CREATE, moniker);
-			return des;
+			return GetDesigner(factoryID, designerID, targetObject, connXML, args, designerTitleCaption, IBMVSCodeGenerator.CodeGeneratorMode.CREATE, moniker);
 		}
 
 		/// <summary>

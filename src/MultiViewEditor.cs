@@ -371,7 +371,6 @@ namespace IBM.Data.Tools.GUI.Designers
     #region IServiceProvider Members
     public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
     {
-      int hr;
       CodeView codeView;
       IBM.Data.Tools.Debugger.ISupportBreakpoints breakpoints;
 
@@ -405,8 +404,7 @@ namespace IBM.Data.Tools.GUI.Designers
           return VSConstants.S_OK;
         }
       }
-      hr = m_vsServiceProvider.QueryService(ref guidService, ref riid, out ppvObject);
-      return hr;
+      return m_vsServiceProvider.QueryService(ref guidService, ref riid, out ppvObject);
     }
   #endregion
 
@@ -913,8 +911,7 @@ namespace IBM.Data.Tools.GUI.Designers
     public int ActivateLogicalView(ref Guid rguidLogicalView)
     {
       FenveRaView view;
-      Guid guid1;
-      int num1;
+      Guid commandUIGuid;
       if (m_userContext != null)
         m_userContext.SetDirty(-1);
       // create the design view the first time
@@ -934,12 +931,10 @@ namespace IBM.Data.Tools.GUI.Designers
       if (rguidLogicalView.Equals(EditorGuids.DesignViewGuid) == true)
       {
         this.ShowView(view);
-        guid1 = new System.Guid(this.designer.FactoryID);
-        Guid guid2 = guid1;
+        commandUIGuid = new System.Guid(this.designer.FactoryID);
         // windowFrame is read directly here, so it is set only if m_editorFrame was used earlier,
         // as LoadDocData does.
-        num1 = this.windowFrame.SetGuidProperty((int)__VSFPROPID.VSFPROPID_CmdUIGuid, ref guid2);
-        return num1;
+        return this.windowFrame.SetGuidProperty((int)__VSFPROPID.VSFPROPID_CmdUIGuid, ref commandUIGuid);
       }
       else
       {

@@ -453,8 +453,7 @@ namespace IBM.Data.Tools.GUI.Designers
             // Takes the document data from the caller's pointer. The reference stays the
             // caller's: GetObjectForIUnknown takes its own, so none is released here.
             var docData = (IVsPersistDocData)Marshal.GetObjectForIUnknown(punkDocData);
-            var functionReturnValue = docData.IsDocDataDirty(out pfDirty);
-            return functionReturnValue;
+            return docData.IsDocDataDirty(out pfDirty);
         }
 
         public int SaveItem(VSSAVEFLAGS dwSave, string pszSilentSaveAsName, uint itemid, IntPtr punkDocData, out int pfCanceled)
@@ -463,8 +462,7 @@ namespace IBM.Data.Tools.GUI.Designers
             string settingslist = null;
             // The new name written back by SaveDocData is not used. Only the result and the cancel
             // flag go back to the caller.
-            var result = docData.SaveDocData(dwSave, out settingslist, out pfCanceled);
-            return result;
+            return docData.SaveDocData(dwSave, out settingslist, out pfCanceled);
         }
 
         private bool IsItemId(uint itemId)
