@@ -128,7 +128,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			{
 				IVsSolution solution = (IVsSolution)MireRio.Instance.GetService(typeof(SVsSolution));
 				object ppvaro;
-				hr = solution.GetProperty(-8005, out ppvaro);
+				hr = solution.GetProperty((int)__VSPROPID.VSPROPID_IsSolutionOpen, out ppvaro);
 				// The result is unboxed straight to bool, so a non-bool value or a failed
 				// GetProperty that leaves it null throws here.
 				if ((bool)ppvaro == false)

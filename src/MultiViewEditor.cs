@@ -536,7 +536,7 @@ namespace IBM.Data.Tools.GUI.Designers
     public int SetSite(Microsoft.VisualStudio.OLE.Interop.IServiceProvider psp)
     {
       m_vsServiceProvider = psp;
-      return 0;
+      return VSConstants.S_OK;
     }
 
     /// <summary>
@@ -666,7 +666,7 @@ namespace IBM.Data.Tools.GUI.Designers
     public int Close()
     {
       designer.core.OnWindowBeingClosed();
-      return 0;
+      return VSConstants.S_OK;
     }
 
     /***************************************************************************************

@@ -380,7 +380,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 if (s.Equals(pszName))
                 {
                     pitemid = objectid;
-                    return 0;
+                    return VSConstants.S_OK;
                 }
             }
             functionReturnValue = Microsoft.VisualStudio.VSConstants.E_FAIL;
