@@ -585,11 +585,11 @@ namespace IBM.Data.Tools.GUI.Designers
                 core.XMLManagerRootTagName = value;
             }
         }
-        internal void InitializeCore(string id1, string id2, FenveRaFactory factory, IBM.Data.Tools.IBMObjects.Core obj, string text1, object[] userData, string text2, IBMVSCodeGenerator.CodeGeneratorMode mode, string text3)
+        internal void InitializeCore(string factoryID, string designerID, FenveRaFactory factory, IBM.Data.Tools.IBMObjects.Core targetObject, string connectionXML, object[] userData, string designerTitle, IBMVSCodeGenerator.CodeGeneratorMode mode, string moniker)
         {
-            // The parent designer is set before Initialize2 runs, so the core can use it while
+            // The parent designer is set before InitializeDesigner runs, so the core can use it while
             // initializing.
-            core.ParentDesigner = this; core.Initialize2(id1, id2, factory, obj, text1, userData, text2, mode, text3);
+            core.ParentDesigner = this; core.InitializeDesigner(factoryID, designerID, factory, targetObject, connectionXML, userData, designerTitle, mode, moniker);
         }
 
         /// <summary>

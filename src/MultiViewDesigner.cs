@@ -107,7 +107,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					this.moniker = this.ParentDesigner.FactoryID + "-" + this.ParentDesigner.DesignerID;
 
 				// Until the window controller, host, editor and frame all exist, only the field is
-				// stored; Initialize2 sets the moniker before the controller is created, so that
+				// stored; InitializeDesigner sets the moniker before the controller is created, so that
 				// first assignment never renames anything.
 				if (this.viewController == null)
 					return;
@@ -236,36 +236,36 @@ namespace IBM.Data.Tools.GUI.Designers
 			} // End of set
 		} // End of CurrentActiveView
 
-		internal void Initialize2(string DesignerXMLFactoryID, 
-								string xmlDesignerID, 
-								FenveRaFactory IBMVSDesFMFactory, 
-								IBM.Data.Tools.IBMObjects.Core ibmVSModelObject, 
-								string xmlString, 
-								object[] data, 
+		internal void InitializeDesigner(string factoryID, 
+								string designerID, 
+								FenveRaFactory factory, 
+								IBM.Data.Tools.IBMObjects.Core targetObject, 
+								string connectionXML, 
+								object[] userData, 
 								string designerTitle,
-                                IBMVSCodeGenerator.CodeGeneratorMode source,
+                                IBMVSCodeGenerator.CodeGeneratorMode mode,
                                 string propertyMoniker)
 		{
 			Cursor cursor = Cursor.Current;
             
             Cursor.Current = Cursors.WaitCursor;
 
-			this.ParentDesigner.inputObject = ibmVSModelObject;
+			this.ParentDesigner.inputObject = targetObject;
 			this.isInitializing = true;
 
 			this.EnsureCollapsingManager();
 
 			// Keep the factory in the designer
-			this.designerFactory = IBMVSDesFMFactory;
+			this.designerFactory = factory;
 
 			// Keeps the designer ID in the designer
-			this.designerName = xmlDesignerID;
+			this.designerName = designerID;
 
 			// Store the designer's factory ID
-			this.factoryId = DesignerXMLFactoryID;
+			this.factoryId = factoryID;
 
-			UserData = data;
-			this.DataConnectionXML = xmlString;
+			UserData = userData;
+			this.DataConnectionXML = connectionXML;
 
 			string localDesignerXMLRootTagName = this.XMLManagerRootTagName;
 
@@ -279,8 +279,8 @@ namespace IBM.Data.Tools.GUI.Designers
 			//Build the Master DOM.
 			this.ParentDesigner.CreateTheMasterDOM();
 
-			this.Mode = source;
-			this.ForwardUserData(data);
+			this.Mode = mode;
+			this.ForwardUserData(userData);
 			this.ParentDesigner.InitializeMasterDomModelInternal(localDesignerXMLRootTagName);
 			// The moniker is set here, before viewController exists, so only the field changes;
 			// the window is renamed on later assignments.
@@ -356,7 +356,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			this.viewController = new DesignerWindowController(this);
 
-			this.ParentDesigner.SetObject(ibmVSModelObject);
+			this.ParentDesigner.SetObject(targetObject);
 			// The XML is read back and written again after the model object is set, so every view
 			// is filled from the same master DOM.
 			SetXML(GetXML());
@@ -392,7 +392,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			Cursor.Current = cursor;
 
-		} // End of Initialize2
+		} // End of InitializeDesigner
 
 		/// <summary>
 		/// Builds one context menu from the toolbar buttons and hands it to every view.
