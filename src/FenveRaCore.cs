@@ -660,52 +660,52 @@ namespace IBM.Data.Tools.GUI.Designers
 			string viewName = "";
 			Guid designerGuid = new Guid(guid);
 			CommandBar barClone = null;
-			if(designerGuid == EditorGuids.EditorGuid17)
+			if(designerGuid == EditorGuids.TableDesignerGuid)
 			{
 				viewName = "IBM Table Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidTableDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid18)
+			else if(designerGuid == EditorGuids.ViewDesignerGuid)
 			{
 				viewName = "IBM View Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidViewDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid21)
+			else if(designerGuid == EditorGuids.ProcedureDesignerGuid)
 			{
 				viewName = "IBM Procedure Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidProcedureDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid19)
+			else if(designerGuid == EditorGuids.DataDesignerGuid)
 			{
 				viewName = "IBM Data Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidDataViewDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid20)
+			else if(designerGuid == EditorGuids.ScriptDesignerGuid)
 			{
 				viewName = "IBM Script Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidScriptDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid22)
+			else if(designerGuid == EditorGuids.OleDbTableFunctionDesignerGuid)
 			{
 				viewName = "IBM OLE DB Table Function Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidOLEDBTableFnDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid23)
+			else if(designerGuid == EditorGuids.WebServiceFunctionDesignerGuid)
 			{
 				viewName = "IBM Web Service Function Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("WSFunctionMenuBar");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid24)
+			else if(designerGuid == EditorGuids.FunctionDesignerGuid)
 			{
 				viewName = "IBM Function Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidFnDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid37)
+			else if(designerGuid == EditorGuids.DataWebServiceDesignerGuid)
 			{
 				viewName = "IBM Data Web Service Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidDWSDesigner");
 			}
-			else if(designerGuid == EditorGuids.EditorGuid26)
+			else if(designerGuid == EditorGuids.CmdConsoleDesignerGuid)
 			{
 				viewName = "IBM CmdConsole Designer";
 				fullCaption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidCmdConsoleDesigner");
@@ -788,47 +788,47 @@ namespace IBM.Data.Tools.GUI.Designers
 			Guid designerGuid = new Guid(guid);
 			string fullCaption="";
 			// compare GUID's here, not strings
-			if(designerGuid == EditorGuids.EditorGuid17)
+			if(designerGuid == EditorGuids.TableDesignerGuid)
 			{
 				fullCaption = "IBM Table Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid18)
+			else if(designerGuid == EditorGuids.ViewDesignerGuid)
 			{
 				fullCaption = "IBM View Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid21)
+			else if(designerGuid == EditorGuids.ProcedureDesignerGuid)
 			{
 				fullCaption = "IBM Procedure Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid19)
+			else if(designerGuid == EditorGuids.DataDesignerGuid)
 			{
 				fullCaption = "IBM Data Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid20)
+			else if(designerGuid == EditorGuids.ScriptDesignerGuid)
 			{
 				fullCaption = "IBM Script View Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid16)
+			else if(designerGuid == EditorGuids.XmlSchemaRepositoryGuid)
 			{
 				fullCaption = "IBM XML Schema Repository";
 			}	
-			else if(designerGuid == EditorGuids.EditorGuid22)
+			else if(designerGuid == EditorGuids.OleDbTableFunctionDesignerGuid)
 			{
 				fullCaption = "IBM OLE DB Table Function Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid23)
+			else if(designerGuid == EditorGuids.WebServiceFunctionDesignerGuid)
 			{
 				fullCaption = "IBM Web Service Function Designer";
 			}			
-			else if(designerGuid == EditorGuids.EditorGuid24)
+			else if(designerGuid == EditorGuids.FunctionDesignerGuid)
 			{
 				fullCaption = "IBM Function Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid37)
+			else if(designerGuid == EditorGuids.DataWebServiceDesignerGuid)
 			{
 				fullCaption = "IBM Data Web Service Designer";
 			}
-			else if(designerGuid == EditorGuids.EditorGuid26)
+			else if(designerGuid == EditorGuids.CmdConsoleDesignerGuid)
 			{
 				fullCaption = "IBM CmdConsole Designer";
 			}
@@ -886,7 +886,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				// Menu and toolbar positions are fixed per designer type and 1-based. One failed
 				// assignment abandons the remaining captions through the outer catch.
 				Guid toCompareWith = new Guid(this.ParentDesigner.FactoryID);
-				if(toCompareWith == EditorGuids.EditorGuid17)
+				if(toCompareWith == EditorGuids.TableDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidTableColumnView");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidTableKeys");
@@ -902,7 +902,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					}
 					catch{}
 				}
-				else if(toCompareWith == EditorGuids.EditorGuid23)
+				else if(toCompareWith == EditorGuids.WebServiceFunctionDesignerGuid)
 				{
 					try
 					{
@@ -912,7 +912,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					}
 					catch{}
 				}
-				else if(toCompareWith == EditorGuids.EditorGuid18)
+				else if(toCompareWith == EditorGuids.ViewDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidView");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidViewTrigger");
@@ -926,7 +926,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					}
 					catch{}
 				}
-				else if(toCompareWith == EditorGuids.EditorGuid21)
+				else if(toCompareWith == EditorGuids.ProcedureDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidProcedure");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidProcedurePrivileges");
@@ -940,20 +940,20 @@ namespace IBM.Data.Tools.GUI.Designers
 					}
 					catch{}
 				}
-				else if (toCompareWith == EditorGuids.EditorGuid19)
+				else if (toCompareWith == EditorGuids.DataDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidDataViewImport");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidDataViewExport");
 					menuBar.Controls[3].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidDataViweRefresh");
 				}
-				else if (toCompareWith == EditorGuids.EditorGuid22)
+				else if (toCompareWith == EditorGuids.OleDbTableFunctionDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("OLEDB_FN_VIEW");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("OLEDB_FN_DATA_VIEW");
 					menuBar.Controls[3].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidOLEDBTableFnPrivileges");
 					menuBar.Controls[4].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidOLEDBTableFnShowScript");
 				}
-				else if(toCompareWith == EditorGuids.EditorGuid24)
+				else if(toCompareWith == EditorGuids.FunctionDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidFnView");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidFnPrivileges");
@@ -976,18 +976,18 @@ namespace IBM.Data.Tools.GUI.Designers
 					}
 					catch{}
 				}
-				else if(toCompareWith == EditorGuids.EditorGuid37)
+				else if(toCompareWith == EditorGuids.DataWebServiceDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidDataWebSvceInfoView");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidWebServiceRun");
 					menuBar.Controls[3].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidWebSvceShowScript");
 				}
-				else if (toCompareWith == EditorGuids.EditorGuid20)
+				else if (toCompareWith == EditorGuids.ScriptDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidScriptViewExecute");
 					menuBar.Controls[2].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidViewCheckSyntax");
 				}
-				else if (toCompareWith == EditorGuids.EditorGuid26)
+				else if (toCompareWith == EditorGuids.CmdConsoleDesignerGuid)
 				{
 					menuBar.Controls[1].Caption = IBM.Data.Tools.Utilities.Common.CNLS.loadString("cmdidCmdConsoleExecute");
 				}

@@ -247,35 +247,35 @@ namespace IBM.Data.Tools.GUI.Designers {
     private void AddDesignerMenus()
     {
         // Each editor GUID gets both menu calls, in this order.
-        GetDesignerMenu(EditorGuids.EditorGuid17.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid17.ToString());
+        GetDesignerMenu(EditorGuids.TableDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.TableDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid18.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid18.ToString());
+        GetDesignerMenu(EditorGuids.ViewDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.ViewDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid20.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid20.ToString());
+        GetDesignerMenu(EditorGuids.ScriptDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.ScriptDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid19.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid19.ToString());
+        GetDesignerMenu(EditorGuids.DataDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.DataDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid21.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid21.ToString());
+        GetDesignerMenu(EditorGuids.ProcedureDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.ProcedureDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid22.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid22.ToString());
+        GetDesignerMenu(EditorGuids.OleDbTableFunctionDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.OleDbTableFunctionDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid23.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid23.ToString());
+        GetDesignerMenu(EditorGuids.WebServiceFunctionDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.WebServiceFunctionDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid24.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid24.ToString());
+        GetDesignerMenu(EditorGuids.FunctionDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.FunctionDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid37.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid37.ToString());
+        GetDesignerMenu(EditorGuids.DataWebServiceDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.DataWebServiceDesignerGuid.ToString());
 
-        GetDesignerMenu(EditorGuids.EditorGuid26.ToString());
-        getDesignerMenus(EditorGuids.EditorGuid26.ToString());
+        GetDesignerMenu(EditorGuids.CmdConsoleDesignerGuid.ToString());
+        getDesignerMenus(EditorGuids.CmdConsoleDesignerGuid.ToString());
     }
     #endregion
 

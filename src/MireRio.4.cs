@@ -31,52 +31,52 @@ namespace IBM.Data.Tools.GUI.Designers
             CommandBar cmdBar = default(CommandBar);
             System.Guid g = new System.Guid(guid);
 
-            if (g == EditorGuids.EditorGuid17)
+            if (g == EditorGuids.TableDesignerGuid)
             {
                 designerName = "IBM Table Designer";
                 menuString = CNLS.loadString("cmdidTableDesigner");
             }
-            else if (g == EditorGuids.EditorGuid18)
+            else if (g == EditorGuids.ViewDesignerGuid)
             {
                 designerName = "IBM View Designer";
                 menuString = CNLS.loadString("cmdidViewDesigner");
             }
-            else if (g == EditorGuids.EditorGuid21)
+            else if (g == EditorGuids.ProcedureDesignerGuid)
             {
                 designerName = "IBM Procedure Designer";
                 menuString = CNLS.loadString("cmdidProcedureDesigner");
             }
-            else if (g == EditorGuids.EditorGuid19)
+            else if (g == EditorGuids.DataDesignerGuid)
             {
                 designerName = "IBM Data Designer";
                 menuString = CNLS.loadString("cmdidDataViewDesigner");
             }
-            else if (g == EditorGuids.EditorGuid20)
+            else if (g == EditorGuids.ScriptDesignerGuid)
             {
                 designerName = "IBM Script Designer";
                 menuString = CNLS.loadString("cmdidScriptDesigner");
             }
-            else if (g == EditorGuids.EditorGuid22)
+            else if (g == EditorGuids.OleDbTableFunctionDesignerGuid)
             {
                 designerName = "IBM OLE DB Table Function Designer";
                 menuString = CNLS.loadString("cmdidOLEDBTableFnDesigner");
             }
-            else if (g == EditorGuids.EditorGuid23)
+            else if (g == EditorGuids.WebServiceFunctionDesignerGuid)
             {
                 designerName = CNLS.loadString("WSFunctionMenuBar");
                 menuString = CNLS.loadString("WSFunctionMenuBar");
             }
-            else if (g == EditorGuids.EditorGuid24)
+            else if (g == EditorGuids.FunctionDesignerGuid)
             {
                 designerName = "IBM Function Designer";
                 menuString = CNLS.loadString("cmdidFnDesigner");
             }
-            else if (g == EditorGuids.EditorGuid37)
+            else if (g == EditorGuids.DataWebServiceDesignerGuid)
             {
                 designerName = "IBM Data Web Service Designer";
                 menuString = CNLS.loadString("cmdidDWSDesigner");
             }
-            else if (g == EditorGuids.EditorGuid26)
+            else if (g == EditorGuids.CmdConsoleDesignerGuid)
             {
                 designerName = "IBM CmdConsole Designer";
                 menuString = CNLS.loadString("cmdidCmdConsoleDesigner");
@@ -260,47 +260,47 @@ namespace IBM.Data.Tools.GUI.Designers
             string designerName = "";
             System.Guid g = new System.Guid(theGuid);
 
-            if (g == EditorGuids.EditorGuid17)
+            if (g == EditorGuids.TableDesignerGuid)
             {
                 designerName = "IBM Table Designer";
             }
-            else if (g == EditorGuids.EditorGuid18)
+            else if (g == EditorGuids.ViewDesignerGuid)
             {
                 designerName = "IBM View Designer";
             }
-            else if (g == EditorGuids.EditorGuid21)
+            else if (g == EditorGuids.ProcedureDesignerGuid)
             {
                 designerName = "IBM Procedure Designer";
             }
-            else if (g == EditorGuids.EditorGuid19)
+            else if (g == EditorGuids.DataDesignerGuid)
             {
                 designerName = "IBM Data Designer";
             }
-            else if (g == EditorGuids.EditorGuid20)
+            else if (g == EditorGuids.ScriptDesignerGuid)
             {
                 designerName = "IBM Script View Designer";
             }
-            else if (g == EditorGuids.EditorGuid16)
+            else if (g == EditorGuids.XmlSchemaRepositoryGuid)
             {
                 designerName = "IBM XML Schema Repository";
             }
-            else if (g == EditorGuids.EditorGuid22)
+            else if (g == EditorGuids.OleDbTableFunctionDesignerGuid)
             {
                 designerName = "IBM OLE DB Table Function Designer";
             }
-            else if (g == EditorGuids.EditorGuid23)
+            else if (g == EditorGuids.WebServiceFunctionDesignerGuid)
             {
                 designerName = "IBM Web Service Function Designer";
             }
-            else if (g == EditorGuids.EditorGuid24)
+            else if (g == EditorGuids.FunctionDesignerGuid)
             {
                 designerName = "IBM Function Designer";
             }
-            else if (g == EditorGuids.EditorGuid37)
+            else if (g == EditorGuids.DataWebServiceDesignerGuid)
             {
                 designerName = "IBM Data Web Service Designer";
             }
-            else if (g == EditorGuids.EditorGuid26)
+            else if (g == EditorGuids.CmdConsoleDesignerGuid)
             {
                 designerName = "IBM CmdConsole Designer";
             }
