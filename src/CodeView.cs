@@ -24,7 +24,7 @@ namespace IBM.Data.Tools.GUI.Designers
         private bool m_receivedFocus = false;
         private int m_firstVisibleLine;
         private System.ComponentModel.IContainer components = null;
-        private IntPtr m_intPtr = IntPtr.Zero;
+        private IntPtr m_paneHandle = IntPtr.Zero;
 
         public CodeView() : base()
         {
@@ -56,7 +56,7 @@ namespace IBM.Data.Tools.GUI.Designers
             this.CodeWindow.SetBuffer(TextLines);
             this.WindowPane = (IVsWindowPane)this.CodeWindow;
             this.WindowPane.SetSite(Editor.m_vsServiceProvider);
-            this.WindowPane.CreatePaneWindow(this.Handle, 0, 0, this.Size.Width, this.Size.Height, out m_intPtr);
+            this.WindowPane.CreatePaneWindow(this.Handle, 0, 0, this.Size.Width, this.Size.Height, out m_paneHandle);
             this.CommandTarget = (IOleCommandTarget)this.WindowPane;
 
             IVsTextView view;
@@ -76,7 +76,7 @@ namespace IBM.Data.Tools.GUI.Designers
             {
                 // Shows the native pane window unless the editor factory asks for it to stay
                 // hidden. The value 5 is the Win32 SW_SHOW command.
-                User32.ShowWindow(m_intPtr, 5);
+                User32.ShowWindow(m_paneHandle, 5);
             }
             this.SetUserDataValue(Editor.designer.Moniker);
         }
@@ -397,12 +397,12 @@ namespace IBM.Data.Tools.GUI.Designers
         private void OnResize(System.Object sender, System.EventArgs e)
         {
             // Resize can fire before the native pane has been created.
-            if (IntPtr.Zero == this.m_intPtr)
+            if (IntPtr.Zero == this.m_paneHandle)
                 return;
-            User32.SetWindowPos(m_intPtr, IntPtr.Zero, 0, 0, this.Size.Width, this.Size.Height, 0);
+            User32.SetWindowPos(m_paneHandle, IntPtr.Zero, 0, 0, this.Size.Width, this.Size.Height, 0);
             // The inner VSEditPane child is resized as well, so that the editor fills the whole
             // control.
-            IntPtr focus = User32.FindWindowEx(m_intPtr, IntPtr.Zero, "VSEditPane", null);
+            IntPtr focus = User32.FindWindowEx(m_paneHandle, IntPtr.Zero, "VSEditPane", null);
             if (IntPtr.Zero != focus)
                 User32.SetWindowPos(focus, IntPtr.Zero, 0, 0, this.Size.Width, this.Size.Height, 0);
           }
@@ -478,7 +478,7 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             //$ HACK HACK HACK : To facilitate Undocking of the Designer Window, we want the native window that is containing TextView to get focused
             //In the process of getting Caret Co-ordinates also we are setting the native componet to get focused, as it is a frequent operation, we are using it.
-            User32.SetFocus( m_intPtr );
+            User32.SetFocus( m_paneHandle );
 
             System.Drawing.Point ContainerCoOrdinates = new System.Drawing.Point( 0, 0 );
 
@@ -605,7 +605,7 @@ namespace IBM.Data.Tools.GUI.Designers
             // clears the flag and returns instead of calling Focus() again, and OnKillFocus leaves
             // HasFocus alone in the meantime, so the two focus events cannot loop.
             m_receivedFocus = true;
-            User32.SetFocus( m_intPtr );
+            User32.SetFocus( m_paneHandle );
         }
 
         internal int FocusControl()

@@ -507,12 +507,12 @@ namespace IBM.Data.Tools.GUI.Designers
 		/// </summary>
 		internal bool CanSwitchDesigners(FenveRaCore designerWidgetBeingActivated, FenveRaCore gotFocusWidget)
 		{
-			return this.IBMWantsAboutToDeactivateEvent(designerWidgetBeingActivated, gotFocusWidget, false);
+			return this.RaiseSwitchEvents(designerWidgetBeingActivated, gotFocusWidget, false);
 		}
 
 		internal bool CanSwitchDesignersStrict(FenveRaCore designerWidgetBeingActivated, FenveRaCore gotFocusWidget)
 		{
-			return this.IBMWantsAboutToDeactivateEvent(designerWidgetBeingActivated, gotFocusWidget, true);
+			return this.RaiseSwitchEvents(designerWidgetBeingActivated, gotFocusWidget, true);
 		}
 
 		/// <summary>
@@ -520,7 +520,7 @@ namespace IBM.Data.Tools.GUI.Designers
 		/// one gaining it. The first false from a virtual hook or a listener returns false at once
 		/// and skips the remaining steps.
 		/// </summary>
-		private bool IBMWantsAboutToDeactivateEvent(FenveRaCore activatedWidget, FenveRaCore deactivatedWidget, bool handleViewAndMenus)
+		private bool RaiseSwitchEvents(FenveRaCore activatedWidget, FenveRaCore deactivatedWidget, bool handleViewAndMenus)
 		{
 			FenveRaActivateEventArgs args = new FenveRaActivateEventArgs(ParentDesigner);
 			args.ActivatedDesignerView = activatedWidget as FenveRaView;

@@ -427,7 +427,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 					mi.Enabled = toolBar.Buttons[i].Enabled;
 					mi.Click += new System.EventHandler(mi_Click);
-					mi.Popup += new System.EventHandler(OnPopup2);
+					mi.Popup += new System.EventHandler(OnMenuItemPopup);
 					// The button is kept in Tag so the popup and click handlers can read its state
 					// and forward the click.
 					mi.Tag = toolBar.Buttons[i];
@@ -474,7 +474,7 @@ namespace IBM.Data.Tools.GUI.Designers
             }
         }
 
-        private void OnPopup2(object sender, System.EventArgs e)
+        private void OnMenuItemPopup(object sender, System.EventArgs e)
         {
         }
 
