@@ -390,8 +390,8 @@ namespace IBM.Data.Tools.GUI.Designers
             object missing = System.Reflection.Missing.Value;
             try
             {
-                CommandBarButton tileHorzButton = (CommandBarButton)tb.Controls.Add(controlType, missing, missing, missing, missing);
-                tileHorzButton.Caption = caption;
+                CommandBarButton button = (CommandBarButton)tb.Controls.Add(controlType, missing, missing, missing, missing);
+                button.Caption = caption;
 
 
                 if (img != null)
@@ -401,11 +401,11 @@ namespace IBM.Data.Tools.GUI.Designers
 
                 // PasteFace takes whatever is on the clipboard, so if no image reached it, the
                 // face comes from the clipboard's previous content.
-                tileHorzButton.PasteFace();
-                tileHorzButton.Visible = true;
-                tileHorzButton.Enabled = true;
-                tileHorzButton.Click += hookFunc;
-                return tileHorzButton;
+                button.PasteFace();
+                button.Visible = true;
+                button.Enabled = true;
+                button.Click += hookFunc;
+                return button;
             }
             catch (Exception exc)
             {

@@ -288,8 +288,8 @@ namespace IBM.Data.Tools.GUI.Designers
 			this.ParentDesigner.InitializeChildrenInternal(this, localDesignerXMLRootTagName);
 
 			// Load the designer views, given as pairs of assemblyName and className
-			ArrayList factories = this.GetParentDesignerViews();
-			if (factories != null && factories.Count > 0)
+			ArrayList viewTypeNames = this.GetParentDesignerViews();
+			if (viewTypeNames != null && viewTypeNames.Count > 0)
 			{
 				int i = 0;
 				try
@@ -299,10 +299,10 @@ namespace IBM.Data.Tools.GUI.Designers
 					// The list holds pairs: an even index is the assembly name, the next odd one
 					// the class name. With an odd count the last read goes past the end and the
 					// catch below shows the message; views created before that stay loaded.
-					while (i < factories.Count)
+					while (i < viewTypeNames.Count)
 					{
-						assemName = factories[i++] as string;
-						className = factories[i++] as string;
+						assemName = viewTypeNames[i++] as string;
+						className = viewTypeNames[i++] as string;
 
 						CreateDesignerView(assemName, className);
 					}
@@ -683,14 +683,14 @@ namespace IBM.Data.Tools.GUI.Designers
 			return returnView;
 		} // End of GetDesignerViewAt
 
-		public virtual bool IsCommonCommandValid(FenveRaManager.FenveRaCommonEnum viewID)
+		public virtual bool IsCommonCommandValid(FenveRaManager.FenveRaCommonEnum command)
 		{
-			return this.ParentDesigner.IsCommandValid(viewID);
+			return this.ParentDesigner.IsCommandValid(command);
 		} // End of IsCommonCommandValid
 
-        public virtual bool IsCommandAvailable(FenveRaManager.FenveRaCommonEnum viewID)
+        public virtual bool IsCommandAvailable(FenveRaManager.FenveRaCommonEnum command)
 		{
-			return this.ParentDesigner.IsCommandValid(viewID);
+			return this.ParentDesigner.IsCommandValid(command);
 
 		} // End of IsCommandAvailable
 

@@ -649,22 +649,22 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             // UIManager must be an FenveRaView that has a ParentDesigner. The cast result is
             // used without a null check.
-            FenveRaView designer = UIManager as FenveRaView;
-            IBMVSCodeGenerator.CodeGeneratorMode userChoice = designer.Mode;
+            FenveRaView view = UIManager as FenveRaView;
+            IBMVSCodeGenerator.CodeGeneratorMode userChoice = view.Mode;
             if (modeComboBox.Text.Equals("Create"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.CREATE;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.CREATE;
             else if (modeComboBox.Text.Equals("Always Create"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALWAYS_CREATE;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALWAYS_CREATE;
             else if (modeComboBox.Text.Equals("Alter"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALTER;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALTER;
             else if (modeComboBox.Text.Equals("Drop"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.DROP;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.DROP;
             // Previews the script under the chosen mode, then puts the designer's mode back to
             // what it was before, so the combo box changes only what is shown and not the mode the
             // designer keeps. "Automatic" matches no branch, so it previews under the current
             // mode.
-            SQLDisplayText = designer.ParentDesigner.GenerateCode();
-            designer.ParentDesigner.Mode = userChoice;
+            SQLDisplayText = view.ParentDesigner.GenerateCode();
+            view.ParentDesigner.Mode = userChoice;
         }
     }
 }

@@ -459,10 +459,10 @@ namespace IBM.Data.Tools.GUI.Designers
         public int SaveItem(VSSAVEFLAGS dwSave, string pszSilentSaveAsName, uint itemid, IntPtr punkDocData, out int pfCanceled)
         {
             var docData = (IVsPersistDocData)Marshal.GetObjectForIUnknown(punkDocData);
-            string settingslist = null;
+            string newDocumentName = null;
             // The new name written back by SaveDocData is not used. Only the result and the cancel
             // flag go back to the caller.
-            return docData.SaveDocData(dwSave, out settingslist, out pfCanceled);
+            return docData.SaveDocData(dwSave, out newDocumentName, out pfCanceled);
         }
 
         private bool IsItemId(uint itemId)
