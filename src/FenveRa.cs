@@ -782,17 +782,17 @@ namespace IBM.Data.Tools.GUI.Designers
 		internal bool CanActivate(FenveRa target, FenveRa previous)
 		{
 			FenveRaActivateEventArgs info = new FenveRaActivateEventArgs(this);
-			FenveRa odesigner = FenveRaManager.CurrentActiveDesigner;
+			FenveRa activeDesigner = FenveRaManager.CurrentActiveDesigner;
 			info.ActivatedDesignerView = this.CurrentActiveView;
 			info.DeActivatedDesignerView = null;
 			// Deactivation of the old designer is consulted only when it is a different designer;
 			// switching views within the same designer skips that veto.
-			if (odesigner != null && odesigner != this)
+			if (activeDesigner != null && activeDesigner != this)
 			{
-				info.DeActivatedDesignerView = odesigner.CurrentActiveView;
+				info.DeActivatedDesignerView = activeDesigner.CurrentActiveView;
 				// The old designer's deactivate handler receives this designer as sender. A false
 				// result cancels the switch before this designer's own activate handler runs.
-				if (odesigner.OnDeActivateHandler != null && odesigner.OnDeActivateHandler(this, info) == false)
+				if (activeDesigner.OnDeActivateHandler != null && activeDesigner.OnDeActivateHandler(this, info) == false)
 					return false;
 			}
 			if (OnActivateHandler != null)
@@ -803,7 +803,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 			// The listeners added with AddDesignerListeners are held by the cores: the old
 			// designer's core hears the deactivation, this one's the activation.
-			return core.CanSwitchDesigners(core, (odesigner != null && odesigner != this) ? odesigner.core : null);
+			return core.CanSwitchDesigners(core, (activeDesigner != null && activeDesigner != this) ? activeDesigner.core : null);
 		}
 
 		#region DesignerServices Implementation

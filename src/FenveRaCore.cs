@@ -583,8 +583,8 @@ namespace IBM.Data.Tools.GUI.Designers
 				{
 					// The Save tag assumes the parent is a script designer. A cast failure is also
 					// swallowed.
-					IBMVSScriptDesigner my = (IBMVSScriptDesigner)ParentDesigner;
-					my.FileSaveMenuActionCallBack();
+					IBMVSScriptDesigner scriptDesigner = (IBMVSScriptDesigner)ParentDesigner;
+					scriptDesigner.FileSaveMenuActionCallBack();
 				}
 				else
 				{

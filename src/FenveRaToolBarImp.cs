@@ -500,21 +500,21 @@ namespace IBM.Data.Tools.GUI.Designers
                 {
                     // The Tag is expected to be an object array holding two CommandBarButtons;
                     // buttons without such a Tag are skipped.
-                    object[] obj = tb.Buttons[i].Tag as object[];
-                    if (obj == null)
+                    object[] refButtons = tb.Buttons[i].Tag as object[];
+                    if (refButtons == null)
                         continue;
 
-                    CommandBarButton cb = obj[0] as CommandBarButton;
-                    CommandBarButton cb1 = obj[1] as CommandBarButton;
+                    CommandBarButton toolbarButton = refButtons[0] as CommandBarButton;
+                    CommandBarButton menuButton = refButtons[1] as CommandBarButton;
                     System.Windows.Forms.ToolBarButton tbb = tb.Buttons[i];
 
-                    if (cb.Caption.Replace("&", "").Equals(caption))
+                    if (toolbarButton.Caption.Replace("&", "").Equals(caption))
                     {
                         tbb.Enabled = enabled;
-                        cb.Enabled = enabled;
+                        toolbarButton.Enabled = enabled;
                         // A designer without a designer menu has no second button.
-                        if (cb1 != null)
-                            cb1.Enabled = enabled;
+                        if (menuButton != null)
+                            menuButton.Enabled = enabled;
                         return;
                     }
 

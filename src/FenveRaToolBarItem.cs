@@ -118,7 +118,7 @@ using System;
 								{
 									CommandBar localCommandBar = null;
 									CommandBar cb = null;
-									string iMFMToolBarName = "IBM Table Designer";
+									string toolBarName = "IBM Table Designer";
 
 									EnvDTE._DTE dte = DesignerWindowController.Dte;
 
@@ -141,7 +141,7 @@ using System;
 												// find the toolbar by name
 												foreach (CommandBar localCB in oCommandBars)
 												{
-													if (localCB != null && localCB.Name == iMFMToolBarName)
+													if (localCB != null && localCB.Name == toolBarName)
 													{
 														localCommandBar = localCB;
 														break;

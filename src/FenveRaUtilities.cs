@@ -317,20 +317,20 @@ namespace IBM.Data.Tools.GUI.Designers
 
             XmlDocument masterDom = des.MasterModelDOM;
             errorString = null;
-            ScriptExecutor nobj = ScriptExecutor.a(null);
+            ScriptExecutor executor = ScriptExecutor.a(null);
 
-            XmlDocument d = new XmlDocument();
-            XmlNode xN2 = d.CreateElement("CONFIG");
+            XmlDocument configDocument = new XmlDocument();
+            XmlNode configNode = configDocument.CreateElement("CONFIG");
             XmlNode secNode = null;
 
             string optionsNodeName = "OS390OPTIONS";
             XmlNode optionsNode = masterDom.DocumentElement.SelectSingleNode(optionsNodeName);
             if (optionsNode != null)
             {
-                secNode = d.ImportNode(optionsNode, true);
+                secNode = configDocument.ImportNode(optionsNode, true);
                 if (secNode != null)
                 {
-                    xN2.AppendChild(secNode);
+                    configNode.AppendChild(secNode);
                 }
             }
 
@@ -338,11 +338,11 @@ namespace IBM.Data.Tools.GUI.Designers
             // master model has one; otherwise no configuration is passed.
             if (optionsNode != null)
             {
-                nobj.a(spBody, xN2.OuterXml, null, out errorString);
+                executor.a(spBody, configNode.OuterXml, null, out errorString);
             }
             else
             {
-                nobj.a(spBody, null, null, out errorString);
+                executor.a(spBody, null, null, out errorString);
             }
         }
 

@@ -178,21 +178,21 @@ namespace IBM.Data.Tools.GUI.Designers
         return;
       }
       IBM.Data.Tools.IBMObjects.DataConn conn = this.designer.InputObject.Parent as IBM.Data.Tools.IBMObjects.DataConn;
-      IBM.Data.Tools.IBMObjects.DatabaseObject sp_obj = this.designer.InputObject as IBM.Data.Tools.IBMObjects.DatabaseObject;
+      IBM.Data.Tools.IBMObjects.DatabaseObject databaseObject = this.designer.InputObject as IBM.Data.Tools.IBMObjects.DatabaseObject;
       string captionName = "";
-      if (sp_obj != null)
+      if (databaseObject != null)
       {
-        if (sp_obj.Name != null && sp_obj.Name.Length != 0)
-          captionName = sp_obj.Name;
+        if (databaseObject.Name != null && databaseObject.Name.Length != 0)
+          captionName = databaseObject.Name;
         else
           captionName = title;
 
         // When the object has no schema, the connection user name takes its place. With separator
         // "/", title "Proc", schema "S1" and name "P", the caption becomes "Proc/S1/P", and the
         // frame title becomes "<connection name>/Proc/S1/P".
-        if (sp_obj.GetSchema() == null || sp_obj.GetSchema().Length <= 0)
+        if (databaseObject.GetSchema() == null || databaseObject.GetSchema().Length <= 0)
           captionName = title + designer.CaptionSeparator + conn.UserName + designer.CaptionSeparator + captionName;
-        else captionName = title + designer.CaptionSeparator + sp_obj.GetSchema() + designer.CaptionSeparator + captionName;
+        else captionName = title + designer.CaptionSeparator + databaseObject.GetSchema() + designer.CaptionSeparator + captionName;
         frameTitle = conn.ConnectionName + designer.CaptionSeparator + captionName;
       }
       else
@@ -1047,11 +1047,11 @@ namespace IBM.Data.Tools.GUI.Designers
 
     int Microsoft.VisualStudio.Shell.Interop.IVsTextBufferProvider.GetTextBuffer(out IVsTextLines ppTextBuffer)
     {
-      CodeView vws = m_codeView;
-      if (vws != null)
+      CodeView codeView = m_codeView;
+      if (codeView != null)
       {
         Trace.WriteLine("GetTextBuffer is called - NOT NULL");
-        ppTextBuffer = vws.TextLines;
+        ppTextBuffer = codeView.TextLines;
         return VSConstants.S_OK;
       }
       else
@@ -1066,15 +1066,15 @@ namespace IBM.Data.Tools.GUI.Designers
 
     int Microsoft.VisualStudio.Shell.Interop.IVsTextBufferProvider.LockTextBuffer(int fLock)
     {
-      CodeView vws = m_codeView;
-      if (vws != null)
+      CodeView codeView = m_codeView;
+      if (codeView != null)
       {
         // Locking does nothing when there is no code view. The lock is then never applied to the
         // pane's own buffer. A zero flag releases the lock.
         if (fLock != 0)
-          vws.TextLines.LockBuffer();
+          codeView.TextLines.LockBuffer();
         else
-          vws.TextLines.UnlockBuffer();
+          codeView.TextLines.UnlockBuffer();
       }
       return VSConstants.S_OK;
     }

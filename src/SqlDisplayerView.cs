@@ -98,30 +98,30 @@ namespace IBM.Data.Tools.GUI.Designers
             // The header text is stored on the designer before GenerateCode runs, so the new
             // script includes the edit just made.
             designer.ScriptHeaderText = text;
-            string tmp = "";
+            string script = "";
             // If generation fails, the script still gets shown. A VSCreateDDLException that
             // carries DDL is shown as partial code. Any other exception, or one without DDL,
             // falls back to the script with no generated code.
             try
             {
-                tmp = designer.GenerateCode();
+                script = designer.GenerateCode();
             }
             catch (Exception ex)
             {
                 IBM.Data.Tools.Provider.Common.VSCreateDDLException exCreateDDL = ex as IBM.Data.Tools.Provider.Common.VSCreateDDLException;
                 if (null == exCreateDDL || null == exCreateDDL.DDL)
                 {
-                    tmp = designer.GenCodeWithnoCode();
+                    script = designer.GenCodeWithnoCode();
                 }
                 else
                     if (null != exCreateDDL.DDL)
                     {
-                        tmp = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
+                        script = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
                     }
             }
             finally
             {
-                displayerWidget.SQLDisplayText = tmp;
+                displayerWidget.SQLDisplayText = script;
             }
         }
 
@@ -131,27 +131,27 @@ namespace IBM.Data.Tools.GUI.Designers
             // The trailer text is stored before regenerating, so the trailer edit shows up in the
             // new script.
             designer.ScriptTrailerText = text;
-            string tmp = "";
+            string script = "";
             try
             {
-                tmp = designer.GenerateCode();
+                script = designer.GenerateCode();
             }
             catch (Exception ex)
             {
                 IBM.Data.Tools.Provider.Common.VSCreateDDLException exCreateDDL = ex as IBM.Data.Tools.Provider.Common.VSCreateDDLException;
                 if (null == exCreateDDL || null == exCreateDDL.DDL)
                 {
-                    tmp = designer.GenCodeWithnoCode();
+                    script = designer.GenCodeWithnoCode();
                 }
                 else
                     if (null != exCreateDDL.DDL)
                     {
-                        tmp = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
+                        script = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
                     }
             }
             finally
             {
-                displayerWidget.SQLDisplayText = tmp;
+                displayerWidget.SQLDisplayText = script;
             }
         }
 
