@@ -610,7 +610,6 @@ namespace IBM.Data.Tools.GUI.Designers
 				return null;
 
 			try{
-				object Missing = System.Reflection.Missing.Value;
 				CommandBars _commandBars = DTE.CommandBars as CommandBars;
 
 				IEnumerator commBarEnum = _commandBars.GetEnumerator();
@@ -733,7 +732,6 @@ namespace IBM.Data.Tools.GUI.Designers
 				return null;
 
 			try{
-				object Missing = System.Reflection.Missing.Value;
 				CommandBars _commandBars = DTE.CommandBars as CommandBars;
 		
 				IEnumerator commBarEnum = _commandBars.GetEnumerator();
@@ -853,8 +851,6 @@ namespace IBM.Data.Tools.GUI.Designers
 				return null;
 
 			try{
-				object Missing = System.Reflection.Missing.Value;
-
 				CommandBars _commandBars = DTE.CommandBars as CommandBars;
 
 				try {

@@ -118,7 +118,6 @@ namespace IBM.Data.Tools.GUI.Designers
 
             try
             {
-                System.Reflection.Missing missing = System.Reflection.Missing.Value;
                 CommandBars commandBars = dte.CommandBars as CommandBars;
                 EnvDTE.Globals IDEGlobals = dte.Globals;
 
@@ -214,7 +213,6 @@ namespace IBM.Data.Tools.GUI.Designers
 
             try
             {
-                System.Reflection.Missing missing = System.Reflection.Missing.Value;
                 CommandBars commandBars = dte.CommandBars as CommandBars;
                 EnvDTE.Globals IDEGlobals = dte.Globals;
 

@@ -131,8 +131,6 @@ using System;
 									{
 										try
 										{
-											object oMissing = System.Reflection.Missing.Value;
-
 											// Get a reference to the Command Bars from the main DTE object
 											CommandBars oCommandBars = dte.CommandBars as CommandBars;
 
