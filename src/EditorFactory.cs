@@ -118,7 +118,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			IVsWindowFrame windowFrame = null;
 			IVsUIShellOpenDocument documentOpener = (IVsUIShellOpenDocument)MireRio.Instance.GetService(typeof(IVsUIShellOpenDocument));
 			IOleServiceProvider serviceProvider = (IOleServiceProvider)MireRio.Instance.GetService(typeof(IOleServiceProvider));
-			Guid ceditorFactory = EditorGuids.EditorFactoryGuid;
+			Guid editorFactoryGuid = EditorGuids.EditorFactoryGuid;
 			Guid commandUIGuid = EditorGuids.DesignViewGuid;
 			int hr;
 
@@ -127,11 +127,11 @@ namespace IBM.Data.Tools.GUI.Designers
 			if (des.isInitialized)
 			{
 				IVsSolution solution = (IVsSolution)MireRio.Instance.GetService(typeof(SVsSolution));
-				object ppvaro;
-				hr = solution.GetProperty((int)__VSPROPID.VSPROPID_IsSolutionOpen, out ppvaro);
+				object solutionOpen;
+				hr = solution.GetProperty((int)__VSPROPID.VSPROPID_IsSolutionOpen, out solutionOpen);
 				// The result is unboxed straight to bool, so a non-bool value or a failed
 				// GetProperty that leaves it null throws here.
-				if ((bool)ppvaro == false)
+				if ((bool)solutionOpen == false)
 				{
 					hr = solution.CreateSolution(string.Empty, string.Empty, 4 /*SHOWSAVEBEFORECLOSE*/);
 				}
@@ -145,7 +145,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			// The item id starts at the root value, but RegisterDesigner overwrites it with the id
 			// assigned to this designer.
 			uint itemId = 0xffffffff; //VSITEMID_ROOT;
-			string dcmpath = des.Moniker;
+			string documentMoniker = des.Moniker;
 
 			IBM.Data.Tools.GUI.Designers.VirtualProjectHierarchy projectHierarchy = (
 				IBM.Data.Tools.GUI.Designers.VirtualProjectHierarchy)MireRio.Instance.GetService(typeof(
@@ -158,8 +158,8 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			hr = documentOpener.OpenSpecificEditor(
 					0, // flags
-					dcmpath, // full document path
-					ref ceditorFactory,	// editor factory
+					documentMoniker, // full document path
+					ref editorFactoryGuid,	// editor factory
 					null,	// Optional: relative path to project containing file
 					ref commandUIGuid, // logical view
 					physicalView,	// physical view

@@ -778,7 +778,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 		} // End of HandleDeActivateDesignerViewAndMenue
 
-		private void HandleActiveViewUpdate(FenveRaView defaultView)
+		private void HandleActiveViewUpdate(FenveRaView viewToActivate)
 		{
 			if (this.multiViewEditor == null)
 				return;
@@ -787,25 +787,25 @@ namespace IBM.Data.Tools.GUI.Designers
 				return;
 
 			// A null view falls back to the first loaded view; with none, nothing changes.
-			if (defaultView == null)
+			if (viewToActivate == null)
 			{
 				if (this.ListOfDesignerViews.Count == 0)
 					return;
 
-				defaultView = this.ListOfDesignerViews[0] as FenveRaView;
+				viewToActivate = this.ListOfDesignerViews[0] as FenveRaView;
 			}
 
 			// Only the designer in front shows the view at once; otherwise the choice is stored
 			// and the window is opened so it shows on activation.
-			if (defaultView.ParentDesigner == FenveRaManager.CurrentActiveDesigner)
+			if (viewToActivate.ParentDesigner == FenveRaManager.CurrentActiveDesigner)
 			{
-				this.CurrentActiveView = defaultView;
+				this.CurrentActiveView = viewToActivate;
 
-				this.multiViewEditor.SetDesingerTitle(defaultView.DesignerTitle);
+				this.multiViewEditor.SetDesingerTitle(viewToActivate.DesignerTitle);
 			}
 			else
 			{
-				this.currentActiveView = defaultView;
+				this.currentActiveView = viewToActivate;
 				this.viewController.EnsureDesignerOpen();
 			}
 		} // End of HandleActiveViewUpdate

@@ -48,8 +48,8 @@ namespace IBM.Data.Tools.GUI.Designers
             // Screen coordinates are narrowed to short, as POINTS requires.
             pts[0].x = (short)cp.X;
             pts[0].y = (short)cp.Y;
-            Guid csqlCmdSet = VsMenus.guidSHLMainMenu;
-            vsUIShell.ShowContextMenu(0, ref csqlCmdSet, 1037, pts, this); //SQL context menu
+            Guid menuGroup = VsMenus.guidSHLMainMenu;
+            vsUIShell.ShowContextMenu(0, ref menuGroup, 1037, pts, this); //SQL context menu
             return VSConstants.S_OK;
         }
 
