@@ -118,7 +118,6 @@ namespace IBM.Data.Tools.GUI.Designers
 
             try
             {
-                System.Reflection.Missing missing = System.Reflection.Missing.Value;
                 CommandBars commandBars = dte.CommandBars as CommandBars;
                 EnvDTE.Globals IDEGlobals = dte.Globals;
 
@@ -214,7 +213,6 @@ namespace IBM.Data.Tools.GUI.Designers
 
             try
             {
-                System.Reflection.Missing missing = System.Reflection.Missing.Value;
                 CommandBars commandBars = dte.CommandBars as CommandBars;
                 EnvDTE.Globals IDEGlobals = dte.Globals;
 
@@ -390,8 +388,8 @@ namespace IBM.Data.Tools.GUI.Designers
             object missing = System.Reflection.Missing.Value;
             try
             {
-                CommandBarButton tileHorzButton = (CommandBarButton)tb.Controls.Add(controlType, missing, missing, missing, missing);
-                tileHorzButton.Caption = caption;
+                CommandBarButton button = (CommandBarButton)tb.Controls.Add(controlType, missing, missing, missing, missing);
+                button.Caption = caption;
 
 
                 if (img != null)
@@ -401,11 +399,11 @@ namespace IBM.Data.Tools.GUI.Designers
 
                 // PasteFace takes whatever is on the clipboard, so if no image reached it, the
                 // face comes from the clipboard's previous content.
-                tileHorzButton.PasteFace();
-                tileHorzButton.Visible = true;
-                tileHorzButton.Enabled = true;
-                tileHorzButton.Click += hookFunc;
-                return tileHorzButton;
+                button.PasteFace();
+                button.Visible = true;
+                button.Enabled = true;
+                button.Click += hookFunc;
+                return button;
             }
             catch (Exception exc)
             {
@@ -500,21 +498,21 @@ namespace IBM.Data.Tools.GUI.Designers
                 {
                     // The Tag is expected to be an object array holding two CommandBarButtons;
                     // buttons without such a Tag are skipped.
-                    object[] obj = tb.Buttons[i].Tag as object[];
-                    if (obj == null)
+                    object[] refButtons = tb.Buttons[i].Tag as object[];
+                    if (refButtons == null)
                         continue;
 
-                    CommandBarButton cb = obj[0] as CommandBarButton;
-                    CommandBarButton cb1 = obj[1] as CommandBarButton;
+                    CommandBarButton toolbarButton = refButtons[0] as CommandBarButton;
+                    CommandBarButton menuButton = refButtons[1] as CommandBarButton;
                     System.Windows.Forms.ToolBarButton tbb = tb.Buttons[i];
 
-                    if (cb.Caption.Replace("&", "").Equals(caption))
+                    if (toolbarButton.Caption.Replace("&", "").Equals(caption))
                     {
                         tbb.Enabled = enabled;
-                        cb.Enabled = enabled;
+                        toolbarButton.Enabled = enabled;
                         // A designer without a designer menu has no second button.
-                        if (cb1 != null)
-                            cb1.Enabled = enabled;
+                        if (menuButton != null)
+                            menuButton.Enabled = enabled;
                         return;
                     }
 

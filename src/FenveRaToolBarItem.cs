@@ -118,7 +118,7 @@ using System;
 								{
 									CommandBar localCommandBar = null;
 									CommandBar cb = null;
-									string iMFMToolBarName = "IBM Table Designer";
+									string toolBarName = "IBM Table Designer";
 
 									EnvDTE._DTE dte = DesignerWindowController.Dte;
 
@@ -131,8 +131,6 @@ using System;
 									{
 										try
 										{
-											object oMissing = System.Reflection.Missing.Value;
-
 											// Get a reference to the Command Bars from the main DTE object
 											CommandBars oCommandBars = dte.CommandBars as CommandBars;
 
@@ -141,7 +139,7 @@ using System;
 												// find the toolbar by name
 												foreach (CommandBar localCB in oCommandBars)
 												{
-													if (localCB != null && localCB.Name == iMFMToolBarName)
+													if (localCB != null && localCB.Name == toolBarName)
 													{
 														localCommandBar = localCB;
 														break;

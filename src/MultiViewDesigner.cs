@@ -107,7 +107,7 @@ namespace IBM.Data.Tools.GUI.Designers
 					this.moniker = this.ParentDesigner.FactoryID + "-" + this.ParentDesigner.DesignerID;
 
 				// Until the window controller, host, editor and frame all exist, only the field is
-				// stored; Initialize2 sets the moniker before the controller is created, so that
+				// stored; InitializeDesigner sets the moniker before the controller is created, so that
 				// first assignment never renames anything.
 				if (this.viewController == null)
 					return;
@@ -128,7 +128,7 @@ namespace IBM.Data.Tools.GUI.Designers
 				this.viewController.host.multiViewEditor.windowFrame.GetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, out oldMoniker);
 				// The frame is renamed before the hierarchy and running-document table are told,
 				// so every later step already sees the new name.
-				this.viewController.host.multiViewEditor.windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, (object)this.moniker);
+				this.viewController.host.multiViewEditor.windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, this.moniker);
 
 				if (this.viewController.host.multiViewEditor.m_codeView != null)
 					this.viewController.host.multiViewEditor.m_codeView.SetUserDataValue(this.moniker);
@@ -236,36 +236,36 @@ namespace IBM.Data.Tools.GUI.Designers
 			} // End of set
 		} // End of CurrentActiveView
 
-		internal void Initialize2(string DesignerXMLFactoryID, 
-								string xmlDesignerID, 
-								FenveRaFactory IBMVSDesFMFactory, 
-								IBM.Data.Tools.IBMObjects.Core ibmVSModelObject, 
-								string xmlString, 
-								object[] data, 
+		internal void InitializeDesigner(string factoryID, 
+								string designerID, 
+								FenveRaFactory factory, 
+								IBM.Data.Tools.IBMObjects.Core targetObject, 
+								string connectionXML, 
+								object[] userData, 
 								string designerTitle,
-                                IBMVSCodeGenerator.CodeGeneratorMode source,
+                                IBMVSCodeGenerator.CodeGeneratorMode mode,
                                 string propertyMoniker)
 		{
 			Cursor cursor = Cursor.Current;
             
             Cursor.Current = Cursors.WaitCursor;
 
-			this.ParentDesigner.inputObject = ibmVSModelObject;
+			this.ParentDesigner.inputObject = targetObject;
 			this.isInitializing = true;
 
 			this.EnsureCollapsingManager();
 
 			// Keep the factory in the designer
-			this.designerFactory = IBMVSDesFMFactory;
+			this.designerFactory = factory;
 
 			// Keeps the designer ID in the designer
-			this.designerName = xmlDesignerID;
+			this.designerName = designerID;
 
 			// Store the designer's factory ID
-			this.factoryId = DesignerXMLFactoryID;
+			this.factoryId = factoryID;
 
-			UserData = data;
-			this.DataConnectionXML = xmlString;
+			UserData = userData;
+			this.DataConnectionXML = connectionXML;
 
 			string localDesignerXMLRootTagName = this.XMLManagerRootTagName;
 
@@ -279,17 +279,17 @@ namespace IBM.Data.Tools.GUI.Designers
 			//Build the Master DOM.
 			this.ParentDesigner.CreateTheMasterDOM();
 
-			this.Mode = source;
-			this.ForwardUserData(data);
+			this.Mode = mode;
+			this.ForwardUserData(userData);
 			this.ParentDesigner.InitializeMasterDomModelInternal(localDesignerXMLRootTagName);
 			// The moniker is set here, before viewController exists, so only the field changes;
 			// the window is renamed on later assignments.
 			this.Moniker = propertyMoniker;
-			this.ParentDesigner.InitializeChildrenInternal((IBMVSWidgetManager)this, localDesignerXMLRootTagName);
+			this.ParentDesigner.InitializeChildrenInternal(this, localDesignerXMLRootTagName);
 
 			// Load the designer views, given as pairs of assemblyName and className
-			ArrayList factories = this.GetParentDesignerViews();
-			if (factories != null && factories.Count > 0)
+			ArrayList viewTypeNames = this.GetParentDesignerViews();
+			if (viewTypeNames != null && viewTypeNames.Count > 0)
 			{
 				int i = 0;
 				try
@@ -299,10 +299,10 @@ namespace IBM.Data.Tools.GUI.Designers
 					// The list holds pairs: an even index is the assembly name, the next odd one
 					// the class name. With an odd count the last read goes past the end and the
 					// catch below shows the message; views created before that stay loaded.
-					while (i < factories.Count)
+					while (i < viewTypeNames.Count)
 					{
-						assemName = factories[i++] as string;
-						className = factories[i++] as string;
+						assemName = viewTypeNames[i++] as string;
+						className = viewTypeNames[i++] as string;
 
 						CreateDesignerView(assemName, className);
 					}
@@ -356,7 +356,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			this.viewController = new DesignerWindowController(this);
 
-			this.ParentDesigner.SetObject(ibmVSModelObject);
+			this.ParentDesigner.SetObject(targetObject);
 			// The XML is read back and written again after the model object is set, so every view
 			// is filled from the same master DOM.
 			SetXML(GetXML());
@@ -392,7 +392,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 			Cursor.Current = cursor;
 
-		} // End of Initialize2
+		} // End of InitializeDesigner
 
 		/// <summary>
 		/// Builds one context menu from the toolbar buttons and hands it to every view.
@@ -427,7 +427,7 @@ namespace IBM.Data.Tools.GUI.Designers
 
 					mi.Enabled = toolBar.Buttons[i].Enabled;
 					mi.Click += new System.EventHandler(mi_Click);
-					mi.Popup += new System.EventHandler(OnPopup2);
+					mi.Popup += new System.EventHandler(OnMenuItemPopup);
 					// The button is kept in Tag so the popup and click handlers can read its state
 					// and forward the click.
 					mi.Tag = toolBar.Buttons[i];
@@ -474,7 +474,7 @@ namespace IBM.Data.Tools.GUI.Designers
             }
         }
 
-        private void OnPopup2(object sender, System.EventArgs e)
+        private void OnMenuItemPopup(object sender, System.EventArgs e)
         {
         }
 
@@ -683,14 +683,14 @@ namespace IBM.Data.Tools.GUI.Designers
 			return returnView;
 		} // End of GetDesignerViewAt
 
-		public virtual bool IsCommonCommandValid(FenveRaManager.FenveRaCommonEnum viewID)
+		public virtual bool IsCommonCommandValid(FenveRaManager.FenveRaCommonEnum command)
 		{
-			return this.ParentDesigner.IsCommandValid(viewID);
+			return this.ParentDesigner.IsCommandValid(command);
 		} // End of IsCommonCommandValid
 
-        public virtual bool IsCommandAvailable(FenveRaManager.FenveRaCommonEnum viewID)
+        public virtual bool IsCommandAvailable(FenveRaManager.FenveRaCommonEnum command)
 		{
-			return this.ParentDesigner.IsCommandValid(viewID);
+			return this.ParentDesigner.IsCommandValid(command);
 
 		} // End of IsCommandAvailable
 
@@ -778,7 +778,7 @@ namespace IBM.Data.Tools.GUI.Designers
 			}
 		} // End of HandleDeActivateDesignerViewAndMenue
 
-		private void HandleActiveViewUpdate(FenveRaView defaultView)
+		private void HandleActiveViewUpdate(FenveRaView viewToActivate)
 		{
 			if (this.multiViewEditor == null)
 				return;
@@ -787,25 +787,25 @@ namespace IBM.Data.Tools.GUI.Designers
 				return;
 
 			// A null view falls back to the first loaded view; with none, nothing changes.
-			if (defaultView == null)
+			if (viewToActivate == null)
 			{
 				if (this.ListOfDesignerViews.Count == 0)
 					return;
 
-				defaultView = this.ListOfDesignerViews[0] as FenveRaView;
+				viewToActivate = this.ListOfDesignerViews[0] as FenveRaView;
 			}
 
 			// Only the designer in front shows the view at once; otherwise the choice is stored
 			// and the window is opened so it shows on activation.
-			if (defaultView.ParentDesigner == FenveRaManager.CurrentActiveDesigner)
+			if (viewToActivate.ParentDesigner == FenveRaManager.CurrentActiveDesigner)
 			{
-				this.CurrentActiveView = defaultView;
+				this.CurrentActiveView = viewToActivate;
 
-				this.multiViewEditor.SetDesingerTitle(defaultView.DesignerTitle);
+				this.multiViewEditor.SetDesingerTitle(viewToActivate.DesignerTitle);
 			}
 			else
 			{
-				this.currentActiveView = defaultView;
+				this.currentActiveView = viewToActivate;
 				this.viewController.EnsureDesignerOpen();
 			}
 		} // End of HandleActiveViewUpdate

@@ -55,7 +55,7 @@ namespace IBM.Data.Tools.GUI.Designers
     internal FenveRa designer = null;
     private IVsUserContext m_userContext;
     private uint m_userContextCookie;
-    public int validHandle = (int)0;
+    public int validHandle = 0;
     private EnvDTE.Document m_dteDocument;
     private IVsTextLines textDoc;
     private EnvDTE.DocumentEvents docEvents;
@@ -173,26 +173,26 @@ namespace IBM.Data.Tools.GUI.Designers
       if (this.designer.InputObject == null)
       {
         if (this.CurrentView.ParentDesigner.DesignerTitle.Trim().Length > 0)
-          frame.SetProperty((int)__VSFPROPID.VSFPROPID_OwnerCaption, (string)(this.CurrentView.ParentDesigner.DesignerTitle + " - "));
+          frame.SetProperty((int)__VSFPROPID.VSFPROPID_OwnerCaption, this.CurrentView.ParentDesigner.DesignerTitle + " - ");
         frame.SetProperty((int)__VSFPROPID.VSFPROPID_EditorCaption, title);
         return;
       }
       IBM.Data.Tools.IBMObjects.DataConn conn = this.designer.InputObject.Parent as IBM.Data.Tools.IBMObjects.DataConn;
-      IBM.Data.Tools.IBMObjects.DatabaseObject sp_obj = this.designer.InputObject as IBM.Data.Tools.IBMObjects.DatabaseObject;
+      IBM.Data.Tools.IBMObjects.DatabaseObject databaseObject = this.designer.InputObject as IBM.Data.Tools.IBMObjects.DatabaseObject;
       string captionName = "";
-      if (sp_obj != null)
+      if (databaseObject != null)
       {
-        if (((IBM.Data.Tools.IBMObjects.Core)sp_obj).Name != null && ((IBM.Data.Tools.IBMObjects.Core)sp_obj).Name.Length != 0)
-          captionName = ((IBM.Data.Tools.IBMObjects.Core)sp_obj).Name;
+        if (databaseObject.Name != null && databaseObject.Name.Length != 0)
+          captionName = databaseObject.Name;
         else
           captionName = title;
 
         // When the object has no schema, the connection user name takes its place. With separator
         // "/", title "Proc", schema "S1" and name "P", the caption becomes "Proc/S1/P", and the
         // frame title becomes "<connection name>/Proc/S1/P".
-        if (sp_obj.GetSchema() == null || sp_obj.GetSchema().Length <= 0)
+        if (databaseObject.GetSchema() == null || databaseObject.GetSchema().Length <= 0)
           captionName = title + designer.CaptionSeparator + conn.UserName + designer.CaptionSeparator + captionName;
-        else captionName = title + designer.CaptionSeparator + sp_obj.GetSchema() + designer.CaptionSeparator + captionName;
+        else captionName = title + designer.CaptionSeparator + databaseObject.GetSchema() + designer.CaptionSeparator + captionName;
         frameTitle = conn.ConnectionName + designer.CaptionSeparator + captionName;
       }
       else
@@ -371,7 +371,6 @@ namespace IBM.Data.Tools.GUI.Designers
     #region IServiceProvider Members
     public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
     {
-      int hr;
       CodeView codeView;
       IBM.Data.Tools.Debugger.ISupportBreakpoints breakpoints;
 
@@ -405,8 +404,7 @@ namespace IBM.Data.Tools.GUI.Designers
           return VSConstants.S_OK;
         }
       }
-      hr = m_vsServiceProvider.QueryService(ref guidService, ref riid, out ppvObject);
-      return hr;
+      return m_vsServiceProvider.QueryService(ref guidService, ref riid, out ppvObject);
     }
   #endregion
 
@@ -538,7 +536,7 @@ namespace IBM.Data.Tools.GUI.Designers
     public int SetSite(Microsoft.VisualStudio.OLE.Interop.IServiceProvider psp)
     {
       m_vsServiceProvider = psp;
-      return 0;
+      return VSConstants.S_OK;
     }
 
     /// <summary>
@@ -599,12 +597,12 @@ namespace IBM.Data.Tools.GUI.Designers
     #region IVsWindowPane Members
     public int SaveViewState(Microsoft.VisualStudio.OLE.Interop.IStream pStream)
     {
-      return (int)VSConstants.S_OK;
+      return VSConstants.S_OK;
     }
 
     public int LoadViewState(Microsoft.VisualStudio.OLE.Interop.IStream pStream)
     {
-      return (int)VSConstants.S_OK;
+      return VSConstants.S_OK;
     }
 
     public int GetDefaultSize(SIZE[] size)
@@ -614,7 +612,7 @@ namespace IBM.Data.Tools.GUI.Designers
         size[0].cx = this.Size.Width;
         size[0].cy = this.Size.Height;
       }
-      return (int)VSConstants.S_OK;
+      return VSConstants.S_OK;
     }
 
     /***************************************************************************************
@@ -668,7 +666,7 @@ namespace IBM.Data.Tools.GUI.Designers
     public int Close()
     {
       designer.core.OnWindowBeingClosed();
-      return 0;
+      return VSConstants.S_OK;
     }
 
     /***************************************************************************************
@@ -913,8 +911,7 @@ namespace IBM.Data.Tools.GUI.Designers
     public int ActivateLogicalView(ref Guid rguidLogicalView)
     {
       FenveRaView view;
-      Guid guid1;
-      int num1;
+      Guid commandUIGuid;
       if (m_userContext != null)
         m_userContext.SetDirty(-1);
       // create the design view the first time
@@ -934,12 +931,10 @@ namespace IBM.Data.Tools.GUI.Designers
       if (rguidLogicalView.Equals(EditorGuids.DesignViewGuid) == true)
       {
         this.ShowView(view);
-        guid1 = new System.Guid(this.designer.FactoryID);
-        Guid guid2 = guid1;
+        commandUIGuid = new System.Guid(this.designer.FactoryID);
         // windowFrame is read directly here, so it is set only if m_editorFrame was used earlier,
         // as LoadDocData does.
-        num1 = this.windowFrame.SetGuidProperty((int)__VSFPROPID.VSFPROPID_CmdUIGuid, ref guid2);
-        return num1;
+        return this.windowFrame.SetGuidProperty((int)__VSFPROPID.VSFPROPID_CmdUIGuid, ref commandUIGuid);
       }
       else
       {
@@ -1052,11 +1047,11 @@ namespace IBM.Data.Tools.GUI.Designers
 
     int Microsoft.VisualStudio.Shell.Interop.IVsTextBufferProvider.GetTextBuffer(out IVsTextLines ppTextBuffer)
     {
-      CodeView vws = m_codeView;
-      if (vws != null)
+      CodeView codeView = m_codeView;
+      if (codeView != null)
       {
         Trace.WriteLine("GetTextBuffer is called - NOT NULL");
-        ppTextBuffer = vws.TextLines;
+        ppTextBuffer = codeView.TextLines;
         return VSConstants.S_OK;
       }
       else
@@ -1071,15 +1066,15 @@ namespace IBM.Data.Tools.GUI.Designers
 
     int Microsoft.VisualStudio.Shell.Interop.IVsTextBufferProvider.LockTextBuffer(int fLock)
     {
-      CodeView vws = m_codeView;
-      if (vws != null)
+      CodeView codeView = m_codeView;
+      if (codeView != null)
       {
         // Locking does nothing when there is no code view. The lock is then never applied to the
         // pane's own buffer. A zero flag releases the lock.
         if (fLock != 0)
-          vws.TextLines.LockBuffer();
+          codeView.TextLines.LockBuffer();
         else
-          vws.TextLines.UnlockBuffer();
+          codeView.TextLines.UnlockBuffer();
       }
       return VSConstants.S_OK;
     }

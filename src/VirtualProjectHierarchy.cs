@@ -380,7 +380,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 if (s.Equals(pszName))
                 {
                     pitemid = objectid;
-                    return 0;
+                    return VSConstants.S_OK;
                 }
             }
             functionReturnValue = Microsoft.VisualStudio.VSConstants.E_FAIL;
@@ -453,18 +453,16 @@ namespace IBM.Data.Tools.GUI.Designers
             // Takes the document data from the caller's pointer. The reference stays the
             // caller's: GetObjectForIUnknown takes its own, so none is released here.
             var docData = (IVsPersistDocData)Marshal.GetObjectForIUnknown(punkDocData);
-            var functionReturnValue = docData.IsDocDataDirty(out pfDirty);
-            return functionReturnValue;
+            return docData.IsDocDataDirty(out pfDirty);
         }
 
         public int SaveItem(VSSAVEFLAGS dwSave, string pszSilentSaveAsName, uint itemid, IntPtr punkDocData, out int pfCanceled)
         {
             var docData = (IVsPersistDocData)Marshal.GetObjectForIUnknown(punkDocData);
-            string settingslist = null;
+            string newDocumentName = null;
             // The new name written back by SaveDocData is not used. Only the result and the cancel
             // flag go back to the caller.
-            var result = docData.SaveDocData(dwSave, out settingslist, out pfCanceled);
-            return result;
+            return docData.SaveDocData(dwSave, out newDocumentName, out pfCanceled);
         }
 
         private bool IsItemId(uint itemId)

@@ -71,7 +71,7 @@ namespace IBM.Data.Tools.GUI.Designers
             displayerWidget.Initialize(this, null);
             displayerWidget.Sectionlize = false;
             displayerWidget.ExpandInitially = false;
-            ((FenveRaCore)this).SQLAnalyzer = ParentDesigner.SQLAnalyzer;
+            SQLAnalyzer = ParentDesigner.SQLAnalyzer;
 
             sqlHeader.Initialize(this, null);
             sqlTrailer.Initialize(this, null);
@@ -98,30 +98,30 @@ namespace IBM.Data.Tools.GUI.Designers
             // The header text is stored on the designer before GenerateCode runs, so the new
             // script includes the edit just made.
             designer.ScriptHeaderText = text;
-            string tmp = "";
+            string script = "";
             // If generation fails, the script still gets shown. A VSCreateDDLException that
             // carries DDL is shown as partial code. Any other exception, or one without DDL,
             // falls back to the script with no generated code.
             try
             {
-                tmp = designer.GenerateCode();
+                script = designer.GenerateCode();
             }
             catch (Exception ex)
             {
                 IBM.Data.Tools.Provider.Common.VSCreateDDLException exCreateDDL = ex as IBM.Data.Tools.Provider.Common.VSCreateDDLException;
                 if (null == exCreateDDL || null == exCreateDDL.DDL)
                 {
-                    tmp = designer.GenCodeWithnoCode();
+                    script = designer.GenCodeWithnoCode();
                 }
                 else
                     if (null != exCreateDDL.DDL)
                     {
-                        tmp = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
+                        script = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
                     }
             }
             finally
             {
-                displayerWidget.SQLDisplayText = tmp;
+                displayerWidget.SQLDisplayText = script;
             }
         }
 
@@ -131,27 +131,27 @@ namespace IBM.Data.Tools.GUI.Designers
             // The trailer text is stored before regenerating, so the trailer edit shows up in the
             // new script.
             designer.ScriptTrailerText = text;
-            string tmp = "";
+            string script = "";
             try
             {
-                tmp = designer.GenerateCode();
+                script = designer.GenerateCode();
             }
             catch (Exception ex)
             {
                 IBM.Data.Tools.Provider.Common.VSCreateDDLException exCreateDDL = ex as IBM.Data.Tools.Provider.Common.VSCreateDDLException;
                 if (null == exCreateDDL || null == exCreateDDL.DDL)
                 {
-                    tmp = designer.GenCodeWithnoCode();
+                    script = designer.GenCodeWithnoCode();
                 }
                 else
                     if (null != exCreateDDL.DDL)
                     {
-                        tmp = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
+                        script = designer.GenCodeWithPartialCode(exCreateDDL.DDL);
                     }
             }
             finally
             {
-                displayerWidget.SQLDisplayText = tmp;
+                displayerWidget.SQLDisplayText = script;
             }
         }
 
@@ -649,22 +649,22 @@ namespace IBM.Data.Tools.GUI.Designers
         {
             // UIManager must be an FenveRaView that has a ParentDesigner. The cast result is
             // used without a null check.
-            FenveRaView designer = UIManager as FenveRaView;
-            IBMVSCodeGenerator.CodeGeneratorMode userChoice = designer.Mode;
+            FenveRaView view = UIManager as FenveRaView;
+            IBMVSCodeGenerator.CodeGeneratorMode userChoice = view.Mode;
             if (modeComboBox.Text.Equals("Create"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.CREATE;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.CREATE;
             else if (modeComboBox.Text.Equals("Always Create"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALWAYS_CREATE;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALWAYS_CREATE;
             else if (modeComboBox.Text.Equals("Alter"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALTER;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.ALTER;
             else if (modeComboBox.Text.Equals("Drop"))
-                designer.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.DROP;
+                view.ParentDesigner.Mode = IBMVSCodeGenerator.CodeGeneratorMode.DROP;
             // Previews the script under the chosen mode, then puts the designer's mode back to
             // what it was before, so the combo box changes only what is shown and not the mode the
             // designer keeps. "Automatic" matches no branch, so it previews under the current
             // mode.
-            SQLDisplayText = designer.ParentDesigner.GenerateCode();
-            designer.ParentDesigner.Mode = userChoice;
+            SQLDisplayText = view.ParentDesigner.GenerateCode();
+            view.ParentDesigner.Mode = userChoice;
         }
     }
 }
